@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class DisableIsInvisibleMesh : MonoBehaviour
+{
+	[SerializeField]
+	private Renderer _mesh;
+
+	[SerializeField]
+	private Camera _camera;
+
+	private void Update()
+	{
+	}
+}

@@ -1,0 +1,98 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+[RequireComponent(typeof(Canvas))]
+public class MainCanvas : SingletonBehaviour
+{
+	private static MainCanvas _main;
+
+	public static MainCanvas main
+	{
+		get
+		{
+			return getMain(ref _main, GlobalValueManager.main.defaultMainCanvas, addUIGroup: false, movetoStart: false);
+		}
+	}
+
+	/// <summary>
+	/// Sets _main here too so a canvas already in the scene becomes the singleton instead of a
+	/// second one being created.
+	/// </summary>
+	private void Awake()
+	{
+		_main = this;
+		base.transform.position = new Vector3(10000f, 10000f, 0f);
+	}
+
+	public static void Create()
+	{
+		_main = main;
+	}
+
+	/// <summary>
+	/// Gives the scaler's reference resolution, not the real screen pixels.
+	/// </summary>
+	public Vector2 screenSize
+	{
+		get
+		{
+			return GetComponent<CanvasScaler>().referenceResolution;
+		}
+	}
+
+	/// <summary>
+	/// GameObjects and components are parented to this canvas keeping local values, so pos is
+	/// applied before parenting and its world meaning is lost; other assets are just cloned.
+	/// </summary>
+	public Object InstantiateUI(Object prefab, Vector3 pos, Quaternion rot)
+	{
+		Object @object = null;
+		if (prefab == null)
+		{
+			return null;
+		}
+		if (prefab is GameObject)
+		{
+			@object = Object.Instantiate(prefab, pos, rot);
+			(@object as GameObject).transform.SetParent(base.transform, worldPositionStays: false);
+		}
+		else if (typeof(Component).IsAssignableFrom(prefab.GetType()))
+		{
+			@object = Object.Instantiate(prefab, pos, rot);
+			(@object as Component).transform.SetParent(base.transform, worldPositionStays: false);
+		}
+		else
+		{
+			@object = Object.Instantiate(prefab, pos, rot);
+		}
+		return @object;
+	}
+
+	/// <summary>
+	/// Returns null for a null prefab; otherwise the same as the overload above, using the prefab's
+	/// own transform.
+	/// </summary>
+	public Object InstantiateUI(Object prefab)
+	{
+		Object @object = null;
+		if (prefab == null)
+		{
+			return null;
+		}
+		if (prefab is GameObject)
+		{
+			@object = Object.Instantiate(prefab);
+			(@object as GameObject).transform.SetParent(base.transform, worldPositionStays: false);
+		}
+		else if (typeof(Component).IsAssignableFrom(prefab.GetType()))
+		{
+			@object = Object.Instantiate(prefab);
+			(@object as Component).transform.SetParent(base.transform, worldPositionStays: false);
+		}
+		else
+		{
+			@object = Object.Instantiate(prefab);
+		}
+		return @object;
+	}
+}

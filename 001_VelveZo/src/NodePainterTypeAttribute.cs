@@ -1,0 +1,17 @@
+using System;
+using UnityEngine;
+using UnityEditor;
+
+/// <summary>
+/// One per class; subclasses inherit it.
+/// </summary>
+[System.AttributeUsage(AttributeTargets.Class, Inherited = true, AllowMultiple = false)]
+public class NodePainterTypeAttribute : Attribute
+{
+    private string _typeName = "EditorGraphNode";
+    public string typeName { get { return _typeName; } }
+    public NodePainterTypeAttribute(string type)
+    {
+        _typeName = type;
+    }
+}

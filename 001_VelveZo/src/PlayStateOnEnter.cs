@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class PlayStateOnEnter : StateMachineBehaviour
+{
+	public string anim = "";
+
+	public string layer = "FullBody";
+
+	/// <summary>
+	/// Plays the clip on the named layer, which may differ from the layer this state is on.
+	/// </summary>
+	public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+	{
+		int layerIndex2 = animator.GetLayerIndex(layer);
+		animator.Play(anim, layerIndex2);
+	}
+}

@@ -1,0 +1,8 @@
+using SELTEZA.CloudMessaging;
+
+public class ZalrilixControllerPrimaryRelayWrapper
+{
+	public static void SendMessageFromPrimary(CloudMessage message)
+	{
+	}
+}
