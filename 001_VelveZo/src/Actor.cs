@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using VelveZo.Navigation2D;
-using VelveZo.StateVariables;
 using System;
 using System.Linq;
 

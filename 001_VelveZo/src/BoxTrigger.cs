@@ -18,7 +18,7 @@ public class BoxTrigger : Trigger
             // Checked before adding, so only the transition from empty fires Entered.
             if(_currentCollides.Count == 0)
             {
-                TriggerUsed(Trigger.TriggerState.Entered);
+                TriggerUsed(TriggerState.Entered);
             }
 
             if(!_currentCollides.Contains(other))
@@ -39,7 +39,7 @@ public class BoxTrigger : Trigger
                 // Exited fires only when the leaving collider is the last one tracked.
                 if((_currentCollides.Count == 1) && _currentCollides.Contains(other))
                 {
-                    TriggerUsed(Trigger.TriggerState.Exited);
+                    TriggerUsed(TriggerState.Exited);
                 }
 
                 if(_currentCollides.Contains(other))

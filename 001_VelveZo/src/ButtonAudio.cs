@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
+using Oxenfree;
 
 /// <summary>
 /// Plays menu sounds through one frame stamp shared by all buttons.

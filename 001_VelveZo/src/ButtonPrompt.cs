@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
+using Oxenfree;
 
 /// <summary>
 /// World prompt that follows a target. The animator's ProximityRank is 0 for far, 1 for nearby, 2

@@ -21,11 +21,11 @@ public class CompoundTrigger : Trigger
         }
     }
 
-    private void OnChildTriggered(Trigger.TriggerState state)
+    private void OnChildTriggered(TriggerState state)
     {
         switch(state)
         {
-            case Trigger.TriggerState.Entered:
+            case TriggerState.Entered:
             {
                 // Only the first child entry is forwarded; later ones just raise the count.
                 if(_score == 0)
@@ -37,7 +37,7 @@ public class CompoundTrigger : Trigger
                 break;
             }
 
-            case Trigger.TriggerState.Exited:
+            case TriggerState.Exited:
             {
                 // Guards against an exit without a matching entry, which would drive the count
                 // negative.
@@ -54,7 +54,7 @@ public class CompoundTrigger : Trigger
                 break;
             }
 
-            case Trigger.TriggerState.Stayed:
+            case TriggerState.Stayed:
             {
                 // Stays are forwarded only while some child is entered.
                 if(_score > 0)

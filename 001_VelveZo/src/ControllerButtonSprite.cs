@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using InControl;
+using Oxenfree;
 
 /// <summary>
 /// Picks the icon when enabled. It does not refresh on a mode change while it stays enabled.

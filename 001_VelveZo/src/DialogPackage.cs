@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Oxenfree;
 
 /// <summary>
 /// A ScriptableObject holding the voiced lines of one package, with a package-wide loading state

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Oxenfree;
 
 public class DownloadProgressScreen : MonoBehaviour
 {
@@ -22,8 +23,8 @@ public class DownloadProgressScreen : MonoBehaviour
 
 	public void Setup(string header, string message, float progress)
 	{
-		Subtitle.SetFixedLanguageText(headerText, header, useTranscript: true, isVoice: false);
-		Subtitle.SetFixedLanguageText(messageText, message, useTranscript: true, isVoice: false);
+		Subtitle.SetFixedLanguageText(headerText, header);
+		Subtitle.SetFixedLanguageText(messageText, message);
 		UpdateProgress(progress);
 	}
 
@@ -35,7 +36,7 @@ public class DownloadProgressScreen : MonoBehaviour
 	{
 		if (!internetErrorMessageShown)
 		{
-			Subtitle.SetFixedLanguageText(messageText, LocalizationReference.GetMain("System").Translate("200007", Dialog.textLanguage), useTranscript: true, isVoice: false);
+			Subtitle.SetFixedLanguageText(messageText, LocalizationReference.GetMain("System").Translate("200007", Dialog.textLanguage));
 			internetErrorMessageShown = true;
 		}
 	}
@@ -47,13 +48,13 @@ public class DownloadProgressScreen : MonoBehaviour
 	{
 		if (internetErrorMessageShown)
 		{
-			Subtitle.SetFixedLanguageText(messageText, LocalizationReference.GetMain("System").Translate("200004", Dialog.textLanguage), useTranscript: true, isVoice: false);
+			Subtitle.SetFixedLanguageText(messageText, LocalizationReference.GetMain("System").Translate("200004", Dialog.textLanguage));
 			internetErrorMessageShown = false;
 		}
 		// P2 multiplies by 100, so progress is expected in 0..1; 0.5 shows as "50.00 %" (exact
 		// form depends on culture).
 		string str = string.Format("{0:P2}", progress);
-		Subtitle.SetFixedLanguageText(progressText, str, useTranscript: true, isVoice: false);
+		Subtitle.SetFixedLanguageText(progressText, str);
 	}
 
 	/// <summary>

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using VelveZo.Navigation2D;
+using Oxenfree;
 
 
 /// <summary>

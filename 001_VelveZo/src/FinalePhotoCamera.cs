@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using InControl;
+using Oxenfree;
 
 /// <summary>
 /// throwaway camera script for this level

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
+using Oxenfree;
 
 public class FontSwapper : MonoBehaviour {
     [SerializeField]

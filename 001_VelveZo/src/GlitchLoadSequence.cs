@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Politics;
 
 public class GlitchLoadSequence : LevelLoadSequence
 {

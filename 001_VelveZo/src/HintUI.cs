@@ -1,4 +1,5 @@
 using UnityEngine;
+using Oxenfree;
 
 public class HintUI : MonoBehaviour
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using UnityEngine.SceneManagement;
 using UnityEngine.Serialization;
+using Oxenfree;
 
 /// <summary>
 /// Drives a button prompt through Far, Nearby, Close and NearbyDisabled. A static slot holds at

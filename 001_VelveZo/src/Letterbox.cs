@@ -12,7 +12,7 @@ public class Letterbox : SingletonBehaviour
 		{
 			// Moved far off-screen each time it is accessed, so the letterbox never sits over
 			// world objects.
-			getMain(ref _main, GlobalValueManager.main.defaultLetterbox, addUIGroup: false, movetoStart: false);
+			getMain(ref _main, GlobalValueManager.main.defaultLetterbox);
 			_main.transform.position = new Vector3(10000f, 10000f, 0f);
 			return _main;
 		}

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using MiniJSON;
 using UnityEngine.SceneManagement;
-using SimpleJSON;
 using Amazon.DynamoDBv2.Model;
 using Oxenfree.Shared;
 using VelveZo.Navigation2D;
@@ -121,7 +120,7 @@ public class LevelLoader : SingletonBehaviour, ISaveable
 	/// Sets the saved scene and spawn point and queues ExecuteAfterLoad callers until the sequence
 	/// ends; _currentLoad refers only to the newest call.
 	/// </summary>
-	public Coroutine LoadLevel(string sceneName, string spawnPoint, LevelLoadSequence loadSequence)
+	public Coroutine LoadLevel(string sceneName, string spawnPoint = "", LevelLoadSequence loadSequence = null)
 	{
 		_currentLoad = StartCoroutine(LoadSceneSequence(sceneName, spawnPoint, loadSequence));
 		return _currentLoad;

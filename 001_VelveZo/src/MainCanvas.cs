@@ -10,7 +10,7 @@ public class MainCanvas : SingletonBehaviour
 	{
 		get
 		{
-			return getMain(ref _main, GlobalValueManager.main.defaultMainCanvas, addUIGroup: false, movetoStart: false);
+			return getMain(ref _main, GlobalValueManager.main.defaultMainCanvas);
 		}
 	}
 

@@ -3,6 +3,7 @@ using UnityEngine.SocialPlatforms;
 using UnityEngine.SocialPlatforms.GameCenter;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using Oxenfree;
 
 public class MainMenu : UIMenu {
     [SerializeField]
@@ -56,7 +57,7 @@ public class MainMenu : UIMenu {
     /// game has started.
     /// </summary>
     static bool WillStartNewGame() {
-        if(!GlobalVariableManager.main.GetFlag("global_gamestarted") && SettingToggle.GetAlwaysUserSpecificSettingStatic("ngp_avail")) {
+        if(!GlobalVariableManager.main.GetFlag("global_gamestarted") && SettingToggle.GetAlwaysUserSpecificSettingStatic("ngp_avail", false)) {
             return false;
         }
 

@@ -32,13 +32,13 @@ public class MessageScreen : MonoBehaviour
 
 	public void Setup(string header, string message, string yes, string no, ReturnBoolDelegate onYes, ReturnBoolDelegate onNo)
 	{
-		Subtitle.SetFixedLanguageText(headerText, header, useTranscript: true, isVoice: false);
-		Subtitle.SetFixedLanguageText(messageText, message, useTranscript: true, isVoice: false);
-		Subtitle.SetFixedLanguageText(yesText, yes, useTranscript: true, isVoice: false);
+		Subtitle.SetFixedLanguageText(headerText, header);
+		Subtitle.SetFixedLanguageText(messageText, message);
+		Subtitle.SetFixedLanguageText(yesText, yes);
 		// The OK-style prefab may have no "no" label.
 		if (noText != null)
 		{
-			Subtitle.SetFixedLanguageText(noText, no, useTranscript: true, isVoice: false);
+			Subtitle.SetFixedLanguageText(noText, no);
 		}
 		_onNo = onNo;
 		_onYes = onYes;

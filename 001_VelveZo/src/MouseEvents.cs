@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
+using Oxenfree;
 
 /// <summary>
 /// Raises hover and click events for this object's 3D or 2D collider under the mouse.

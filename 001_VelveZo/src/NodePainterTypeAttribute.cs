@@ -1,11 +1,10 @@
 using System;
 using UnityEngine;
-using UnityEditor;
 
 /// <summary>
 /// One per class; subclasses inherit it.
 /// </summary>
-[System.AttributeUsage(AttributeTargets.Class, Inherited = true, AllowMultiple = false)]
+[System.AttributeUsage(AttributeTargets.Class | AttributeTargets.Method, Inherited = true, AllowMultiple = false)]
 public class NodePainterTypeAttribute : Attribute
 {
     private string _typeName = "EditorGraphNode";

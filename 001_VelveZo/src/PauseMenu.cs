@@ -3,6 +3,7 @@ using UnityEngine.SocialPlatforms;
 using UnityEngine.SocialPlatforms.GameCenter;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using Oxenfree;
 
 public class PauseMenu : UIMenu {
     [SerializeField]

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Oxenfree;
 
 /// <summary>
 /// Shows one collected snapshot at a time, loading its prefab from Resources under "Polaroids/"

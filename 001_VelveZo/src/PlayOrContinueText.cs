@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Oxenfree;
 
 [RequireComponent(typeof(Text))]
 public class PlayOrContinueText : MonoBehaviour

@@ -5,6 +5,7 @@ using UnityEngine.Audio;
 using Oxenfree.Shared;
 using VelveZo.Navigation2D;
 using UnityEngine.SceneManagement;
+using Oxenfree;
 
 public class PlayerCharacter : NonPlayerCharacter
 {

@@ -53,7 +53,7 @@ public class PolaroidManager : ISaveable
 		_main._photosTaken.Add (photoID);
 
 		if (notify)
-			GameObject.Destroy(MainCanvas.main.InstantiateUI(GlobalValueManager.main.photoNotificationPrefab).gameObject, 8f);
+			GameObject.Destroy(((Animator)MainCanvas.main.InstantiateUI(GlobalValueManager.main.photoNotificationPrefab)).gameObject, 8f);
 	}
 
 	public static bool GetIsPhotoTaken(string photoID)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine.Audio;
 using UnityEngine.UI;
+using Oxenfree;
 
 public class Radio : MonoBehaviour {
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Oxenfree;
 
 /// <summary>
 /// Switches a Text's alignment to a right-to-left anchor for Arabic and Hebrew and restores it

@@ -17,8 +17,8 @@ public class ReconcileScreen : MessageScreen
 	public void Setup(string header, string message, string localButtonText, string remoteButtonText, ReturnBoolDelegate onLocal, ReturnBoolDelegate onRemote, string localFileName, string remoteFileName, string localFileTimestamp, string remoteFileTimestamp)
 	{
 		Setup(header, message, localButtonText, remoteButtonText, onLocal, onRemote);
-		Subtitle.SetFixedLanguageText(localNameText, localFileName, useTranscript: true, isVoice: false);
-		Subtitle.SetFixedLanguageText(remoteNameText, remoteFileName, useTranscript: true, isVoice: false);
+		Subtitle.SetFixedLanguageText(localNameText, localFileName);
+		Subtitle.SetFixedLanguageText(remoteNameText, remoteFileName);
 		// Timestamps are set as raw text, not through the language text path.
 		localTimestampText.text = localFileTimestamp;
 		remoteTimestampText.text = remoteFileTimestamp;

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;
+using Oxenfree;
 
 /// <summary>
 /// Builds a list of screen sizes from the display's reported modes plus a fixed set of common

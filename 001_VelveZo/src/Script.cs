@@ -8,7 +8,6 @@ using System.Collections.Generic;
 /// </summary>
 public class Script : Triggerable {
 
-    public delegate void MessageDelegate();
     public event MessageDelegate onStarted;
     public event MessageDelegate onComplete;
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Oxenfree;
 
 /// <summary>
 /// 
@@ -216,7 +217,7 @@ public class ScrollToActive : MonoBehaviour
     private void OnControlModeChanged(ControlMode newmode)
     {
         // Gamepad and touch both count as pointer mode here; mouse and other modes do not.
-        if(newmode == ControlMode.gamepad || newmode == ControlMode.touch)
+        if(newmode == ControlMode.Controller || newmode == ControlMode.Touch)
         {
             this._pointerMode = true;
         }

@@ -41,7 +41,7 @@ public class SecretManager : ISaveable
         }
        
         // The stat gets the distinct count, sent even when the key was already collected.
-        Steamworks.SetStat("SecretFound", _collectedSecrets.Count);
+        UnityEngine.SocialPlatforms.Steamworks.Steamworks.SetStat("SecretFound", _collectedSecrets.Count);
     }
 
     public bool IsSecretUnlocked(string secretKey)
@@ -76,7 +76,7 @@ public class SecretManager : ISaveable
         Debug.Log("Loaded secrets. " + _collectedSecrets.Count);
 
         // Re-sends the loaded count so the stat matches the save.
-        Steamworks.SetStat("SecretFound", _collectedSecrets.Count);
+        UnityEngine.SocialPlatforms.Steamworks.Steamworks.SetStat("SecretFound", _collectedSecrets.Count);
     }
 
     public void ResetState()

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Oxenfree;
 
 /// <summary>
 /// Utility script to toggle a setting.

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Oxenfree;
 
 /// <summary>
 /// Plays dialog audio and optionally displays a speech bubble and subtitle using the current language of the <see cref="Dialog.textLanguage"/>.

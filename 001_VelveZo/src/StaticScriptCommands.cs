@@ -11,6 +11,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using InControl;
 using UnityEngine.SocialPlatforms;
+using Oxenfree;
 
 #region Delegate Commands
 
@@ -2467,7 +2468,7 @@ public static class StaticScriptCommands
 
     [CommandCategory("ObvovikNodes")]
     [NodeWidth(150)]
-    public static IEnumerator QuickGlitch(float intensity, float glitchtime, bool stay)
+    public static IEnumerator QuickGlitch(float intensity, float glitchtime, bool stay = false)
     {
 
         FullScreenGhostEffect ghostEffect = Camera.main.GetComponent<FullScreenGhostEffect>();

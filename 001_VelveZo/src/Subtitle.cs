@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
+using Oxenfree;
 
 /// <summary>
 /// Draws subtitles for <see cref="Speaker"/>. Be sure subtitles are turned on.

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using UnityEngine.UI;
+using Oxenfree;
 
 /// <summary>
 /// One dialogue choice bubble. It animates in after a delay, can expand outward, condense back,

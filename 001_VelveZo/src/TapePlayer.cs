@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Oxenfree;
 
 /// <summary>
 /// Stick turns set a radial speed that a curve maps to pitch. Holding pitch within targetRange of

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -106,5 +107,47 @@ public static class UIExtensions
         var c = rend.color;
         c.a = alpha;
         rend.color = c;
+    }
+
+    public static Color WithAlpha(this Color color, float alpha)
+    {
+        color.a = alpha;
+        return color;
+    }
+
+    static Dictionary<SpriteRenderer, Coroutine> _spriteFades = new Dictionary<SpriteRenderer, Coroutine>();
+
+    /// <summary>
+    /// Starts the fade on the shared YieldHelper and returns at once; a new fade of the same
+    /// renderer replaces the running one.
+    /// </summary>
+    public static void Fade(this SpriteRenderer rend, float targetAlpha, float time)
+    {
+        if (rend == null)
+            return;
+
+        Coroutine running;
+        if (_spriteFades.TryGetValue(rend, out running) && running != null)
+            YieldHelper.StopCoroutine(running);
+        _spriteFades[rend] = YieldHelper.StartCoroutine(_FadeSprite(rend, targetAlpha, time));
+    }
+
+    static IEnumerator _FadeSprite(SpriteRenderer rend, float targetAlpha, float time)
+    {
+        float start = rend.GetAlpha();
+
+        float t = 0;
+        while (t < time)
+        {
+            yield return null;
+            // A destroyed renderer ends the fade.
+            if (rend == null)
+                break;
+            t = Mathf.MoveTowards(t, time, Time.deltaTime);
+            rend.SetAlpha(Mathf.Lerp(start, targetAlpha, t / time));
+        }
+        if (rend != null)
+            rend.SetAlpha(targetAlpha);
+        _spriteFades.Remove(rend);
     }
 }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using InControl;
+using Oxenfree;
 
 public class UIGroup : MonoBehaviour
 {

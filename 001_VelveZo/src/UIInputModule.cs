@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Oxenfree;
 
 /// <summary>
 /// Input module that drives menu selection from named axes and buttons for controller play.

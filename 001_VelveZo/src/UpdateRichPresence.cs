@@ -1,6 +1,7 @@
 using System.Collections;
 using SELTEZA.CloudMessaging;
 using UnityEngine;
+using Oxenfree;
 
 public class UpdateRichPresence : MonoBehaviour
 {

@@ -369,10 +369,7 @@ namespace SELTEZA.UnityUtils
                         {
                             var genericArgs = field.FieldType.GetGenericArguments();
 
-                            if (genericArgs.Length == 0)
-                                break;
-
-                            referenceType = genericArgs[0];
+                            referenceType = genericArgs.Length == 0 ? field.FieldType.GetElementType() : genericArgs[0];
                         }
 
                         // Only non-abstract targets are matched, and only declaring types that are

@@ -1,0 +1,5 @@
+public enum ArithmeticType
+{
+	Sum,
+	Difference
+}

@@ -1,0 +1,11 @@
+public enum ConditionType
+{
+	None,
+	IfNot,
+	If,
+	IfEqual,
+	IfNotEqual,
+	IfLess,
+	IfGreater,
+	IfStringEqual
+}

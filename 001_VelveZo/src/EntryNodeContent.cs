@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Start of a script: does nothing itself and leads on through its "Next" port.
+/// </summary>
+public class EntryNodeContent : GraphNodeContent
+{
+    public EntryNodeContent() {
+    }
+
+    public override Vector2 nodeSize {
+        get {
+            return new Vector2(140, 40);
+        }
+    }
+
+    public override void InitializePorts() {
+        nodeRef.RegisterPort(new NextPort(nodeRef, "Next", new Vector2(nodeSize.x + 4, nodeSize.y / 2)));
+    }
+}

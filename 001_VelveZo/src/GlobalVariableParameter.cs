@@ -1,0 +1,15 @@
+using System;
+
+/// <summary>
+/// The name of a GlobalVariableManager variable of the given type (bool, int, float or string).
+/// </summary>
+public class GlobalVariableParameter : StringParameter
+{
+    private Type _variableType;
+
+    public Type variableType { get { return _variableType; } }
+
+    public GlobalVariableParameter(string paramName, string val, Type varType) : base(paramName, val ?? "") {
+        _variableType = varType;
+    }
+}

@@ -1,0 +1,8 @@
+public enum RadioStationType
+{
+	Basic,
+	Ghost,
+	Military,
+	Tour,
+	Important
+}

@@ -1,0 +1,7 @@
+public enum ScriptState
+{
+	Idle,
+	Running,
+	Paused,
+	Cancelling
+}

@@ -1,0 +1,7 @@
+public enum TouchJoystickControlType
+{
+	LeftStickUp,
+	LeftStickDown,
+	LeftStickLeft,
+	LeftStickRight
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Stored as an int by OnTriggerType entry nodes, so the order matters.
+/// </summary>
+public enum TriggerState
+{
+	Entered,
+	Exited,
+	Stayed
+}

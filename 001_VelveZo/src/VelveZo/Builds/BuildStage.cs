@@ -1,0 +1,10 @@
+namespace VelveZo.Builds
+{
+	public enum BuildStage
+	{
+		Dev,
+		Alpha,
+		Beta,
+		Final
+	}
+}

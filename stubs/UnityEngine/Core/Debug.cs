@@ -1,0 +1,82 @@
+// Stand-in for Unity's Debug and logger: messages go through Debug.unityLogger's handler, by default to the console.
+using System;
+
+namespace UnityEngine
+{
+    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+
+    public interface ILogHandler
+    {
+        void LogFormat(LogType logType, Object context, string format, params object[] args);
+        void LogException(Exception exception, Object context);
+    }
+
+    public interface ILogger : ILogHandler
+    {
+        ILogHandler logHandler { get; set; }
+        bool logEnabled { get; set; }
+        LogType filterLogType { get; set; }
+        void Log(LogType logType, object message);
+        void Log(LogType logType, object message, Object context);
+    }
+
+    public class Logger : ILogger
+    {
+        public Logger(ILogHandler logHandler) { this.logHandler = logHandler; }
+        public ILogHandler logHandler { get; set; }
+        public bool logEnabled { get; set; } = true;
+        public LogType filterLogType { get; set; } = LogType.Log;
+
+        bool Allowed(LogType t) => logEnabled && (t == LogType.Exception || t <= filterLogType);
+        static string Str(object m) => m == null ? "Null" : m.ToString();
+
+        public void Log(LogType logType, object message) { if (Allowed(logType)) logHandler?.LogFormat(logType, null, "{0}", Str(message)); }
+        public void Log(LogType logType, object message, Object context) { if (Allowed(logType)) logHandler?.LogFormat(logType, context, "{0}", Str(message)); }
+        public void LogFormat(LogType logType, Object context, string format, params object[] args) { if (Allowed(logType)) logHandler?.LogFormat(logType, context, format, args); }
+        public void LogException(Exception exception, Object context) { if (logEnabled) logHandler?.LogException(exception, context); }
+    }
+
+    // The default handler: one line per message on the console.
+    internal sealed class ConsoleLogHandler : ILogHandler
+    {
+        public void LogFormat(LogType logType, Object context, string format, params object[] args)
+        {
+            string msg = args == null || args.Length == 0 ? format : string.Format(format, args);
+            string prefix = logType == LogType.Log ? "" : logType == LogType.Warning ? "Warning: " : logType == LogType.Assert ? "Assert: " : "Error: ";
+            Console.Out.WriteLine(prefix + msg);
+        }
+        public void LogException(Exception exception, Object context) => Console.Out.WriteLine("Exception: " + exception);
+    }
+
+    public static class Debug
+    {
+        static readonly Logger s_Logger = new Logger(new ConsoleLogHandler());
+        public static ILogger unityLogger => s_Logger;
+        public static bool isDebugBuild => false;
+
+        public static void Log(object message) => s_Logger.Log(LogType.Log, message);
+        public static void Log(object message, Object context) => s_Logger.Log(LogType.Log, message, context);
+        public static void LogFormat(string format, params object[] args) => s_Logger.LogFormat(LogType.Log, null, format, args);
+        public static void LogFormat(Object context, string format, params object[] args) => s_Logger.LogFormat(LogType.Log, context, format, args);
+        public static void LogWarning(object message) => s_Logger.Log(LogType.Warning, message);
+        public static void LogWarning(object message, Object context) => s_Logger.Log(LogType.Warning, message, context);
+        public static void LogWarningFormat(string format, params object[] args) => s_Logger.LogFormat(LogType.Warning, null, format, args);
+        public static void LogWarningFormat(Object context, string format, params object[] args) => s_Logger.LogFormat(LogType.Warning, context, format, args);
+        public static void LogError(object message) => s_Logger.Log(LogType.Error, message);
+        public static void LogError(object message, Object context) => s_Logger.Log(LogType.Error, message, context);
+        public static void LogErrorFormat(string format, params object[] args) => s_Logger.LogFormat(LogType.Error, null, format, args);
+        public static void LogErrorFormat(Object context, string format, params object[] args) => s_Logger.LogFormat(LogType.Error, context, format, args);
+        public static void LogException(Exception exception) => s_Logger.LogException(exception, null);
+        public static void LogException(Exception exception, Object context) => s_Logger.LogException(exception, context);
+        public static void Assert(bool condition) { if (!condition) s_Logger.Log(LogType.Assert, "Assertion failed"); }
+        public static void Assert(bool condition, object message) { if (!condition) s_Logger.Log(LogType.Assert, message); }
+
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
+        public static void DrawRay(Vector3 start, Vector3 dir) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
+    }
+}

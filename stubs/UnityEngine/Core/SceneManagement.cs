@@ -1,0 +1,160 @@
+// Stand-in for Unity's SceneManager and Scene: scenes are not written; loading makes a new empty scene (filled by EngineLoop.RegisterScene if registered).
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single = 0, Additive = 1 }
+
+    internal sealed class SceneData
+    {
+        static int s_NextHandle;
+        public readonly int handle = ++s_NextHandle;
+        public string name;
+        public int buildIndex;
+        public bool isLoaded = true;
+    }
+
+    public struct Scene
+    {
+        readonly SceneData m_Data;
+        internal Scene(SceneData data) { m_Data = data; }
+        internal SceneData data => m_Data;
+
+        public string name => m_Data?.name;
+        public int buildIndex => m_Data?.buildIndex ?? -1;
+        public bool isLoaded => m_Data != null && m_Data.isLoaded;
+        public int handle => m_Data?.handle ?? 0;
+        public bool IsValid() => m_Data != null;
+        public int rootCount => GetRootGameObjects().Length;
+        public GameObject[] GetRootGameObjects()
+        {
+            var l = new List<GameObject>();
+            if (m_Data != null)
+                foreach (var o in EngineLoop.EnumerateLive(typeof(GameObject), true))
+                {
+                    var g = (GameObject)o;
+                    if (g.m_Transform.m_Parent == null && g.m_Scene == m_Data) l.Add(g);
+                }
+            return l.ToArray();
+        }
+
+        public static bool operator ==(Scene a, Scene b) => a.m_Data == b.m_Data;
+        public static bool operator !=(Scene a, Scene b) => a.m_Data != b.m_Data;
+        public override bool Equals(object o) => o is Scene s && s.m_Data == m_Data;
+        public override int GetHashCode() => handle;
+    }
+
+    public static class SceneManager
+    {
+        internal sealed class SceneLoadOperation : AsyncOperation
+        {
+            public string name;
+            public LoadSceneMode mode;
+            internal override bool Tick()
+            {
+                if (m_Progress < 0.9f) { m_Progress = Math.Min(0.9f, m_Progress + 0.45f); return false; }
+                if (!allowSceneActivation) return false;
+                DoLoad(name, mode);
+                Complete();
+                return true;
+            }
+        }
+
+        static readonly List<SceneData> s_Loaded = new List<SceneData>();
+        static SceneData s_Active;
+        internal static SceneData dontDestroyScene { get; private set; } = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1 };
+
+        static SceneManager() => ResetScenes();
+
+        internal static SceneData activeSceneData => s_Active;
+
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static event UnityAction<Scene> sceneUnloaded;
+        public static event UnityAction<Scene, Scene> activeSceneChanged;
+
+        public static int sceneCount => s_Loaded.Count;
+        public static Scene GetActiveScene() => new Scene(s_Active);
+        public static Scene GetSceneAt(int index) => new Scene(s_Loaded[index]);
+        public static bool SetActiveScene(Scene scene)
+        {
+            if (scene.data == null || !s_Loaded.Contains(scene.data)) return false;
+            var old = s_Active;
+            s_Active = scene.data;
+            if (old != s_Active) Raise(() => activeSceneChanged?.Invoke(new Scene(old), scene));
+            return true;
+        }
+
+        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
+        public static void LoadScene(int sceneBuildIndex) => LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single);
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(NameOf(sceneBuildIndex), mode);
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            if (EngineLoop.inFrame) EngineLoop.s_PendingLoads.Add(new KeyValuePair<string, LoadSceneMode>(sceneName, mode));
+            else DoLoad(sceneName, mode);
+        }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single);
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            var op = new SceneLoadOperation { name = sceneName, mode = mode };
+            EngineLoop.s_AsyncOps.Add(op);
+            return op;
+        }
+
+        static string NameOf(int index) =>
+            index >= 0 && index < EngineLoop.s_SceneOrder.Count ? EngineLoop.s_SceneOrder[index] : throw new ArgumentException("Scene with build index " + index + " is not registered.");
+
+        // A scene path such as "Assets/Scenes/Beach.unity" is loaded by its file name.
+        internal static void DoLoad(string sceneName, LoadSceneMode mode)
+        {
+            string name = sceneName ?? "";
+            if (name.EndsWith(".unity")) name = System.IO.Path.GetFileNameWithoutExtension(name);
+            if (mode == LoadSceneMode.Single)
+            {
+                var old = s_Loaded.ToArray();
+                foreach (var o in EngineLoop.EnumerateLiveSnapshot())
+                    if (o.m_Transform.m_Parent == null && o.m_Scene != dontDestroyScene && !o.m_Destroyed) Lifecycle.DestroyNow(o);
+                s_Loaded.Clear();
+                foreach (var s in old)
+                {
+                    s.isLoaded = false;
+                    Raise(() => sceneUnloaded?.Invoke(new Scene(s)));
+                }
+            }
+            var data = new SceneData { name = name, buildIndex = EngineLoop.s_SceneOrder.IndexOf(name) };
+            s_Loaded.Add(data);
+            if (mode == LoadSceneMode.Single)
+            {
+                var prev = s_Active;
+                s_Active = data;
+                Raise(() => activeSceneChanged?.Invoke(new Scene(prev), new Scene(data)));
+            }
+            if (EngineLoop.s_SceneBuilders.TryGetValue(name, out var build) && build != null)
+            {
+                var keep = s_Active;
+                s_Active = data;
+                try { build(new Scene(data)); }
+                catch (Exception ex) { Debug.LogException(ex); }
+                finally { if (s_Active == data) s_Active = keep; }
+            }
+            Raise(() => sceneLoaded?.Invoke(new Scene(data), mode));
+        }
+
+        static void Raise(Action a)
+        {
+            try { a(); }
+            catch (Exception ex) { Debug.LogException(ex); }
+        }
+
+        internal static void ResetScenes()
+        {
+            s_Loaded.Clear();
+            dontDestroyScene = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1 };
+            s_Active = new SceneData { name = "", buildIndex = -1 };
+            s_Loaded.Add(s_Active);
+        }
+    }
+}
