@@ -48,7 +48,7 @@ public class CameraShakeOnRadio : RadioTriggerable
         // The burst sound plays only when both a mixer group and a clip are assigned.
         if ((bool)chan && (bool)lampExplodeSFX)
         {
-            StaticScriptCommands.PlaySoundOnce(lampExplodeSFX, chan, 0.5f);
+            YieldHelper.StartCoroutine(StaticScriptCommands.PlaySoundOnce(lampExplodeSFX, chan, 0.5f));
         }
         if (lightAudioFeedBack)
         {

@@ -161,7 +161,7 @@ public class DialogPackage : ScriptableObject, IEnumerable
 
         foreach (DialogLine line in _lines)
         {
-            line.Load(lang);
+            line.Load(lang, false);
         }
 
         // The language is only recorded after every line has loaded, and AddLine then uses it for

@@ -88,7 +88,7 @@ public class FlickeringGhostLamp : RadioTriggerable
         if((bool)chan && (bool)lampExplodeSFX)
         {
             Debug.Log("Doing This");
-            StaticScriptCommands.PlaySoundOnce(lampExplodeSFX, chan, 0.5f);
+            YieldHelper.StartCoroutine(StaticScriptCommands.PlaySoundOnce(lampExplodeSFX, chan, 0.5f));
         }
         if (lightAudioFeedBack)
         {

@@ -115,7 +115,7 @@ public class GlowingObject : MonoBehaviour
 		if(constantUpdate && _intensity != _internalIntensity)
 		{
 			_internalIntensity = _intensity;
-			intensity = _intensity;
+			SetIntesity(_intensity, true);
 		}
 	}
 	

@@ -81,7 +81,7 @@ public class ImageLocalizationReference : SingletonDatabase<ImageLocalizationEnt
 	}
 	
 	public bool HasEntry(string id, SystemLanguage language) {
-		return GetEntry(id).HasLanguage(language);
+		return GetEntry(id) != null && GetEntry(id).HasLanguage(language);
 	}
 	
 	/// <summary>

@@ -6,6 +6,8 @@ public class LoadProfileButton : MonoBehaviour
 
 	public void Activate()
 	{
-		SaveUtility.LoadGame(profileName);
+		// Profile names from GetProfileNames already end in the user id that LoadGame appends.
+		string suffix = "_" + Social.Active.localUser.id;
+		SaveUtility.LoadGame(profileName.EndsWith(suffix) ? profileName.Substring(0, profileName.Length - suffix.Length) : profileName);
 	}
 }

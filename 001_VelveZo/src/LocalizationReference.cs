@@ -76,7 +76,7 @@ public class LocalizationReference : SingletonDatabase<LocalizationEntry> {
 	/// </summary>
 	public LocalizationEntry FindLocalizationWithText(SystemLanguage lang, string text) {
 		foreach(LocalizationEntry entry in _entries) {
-			if(entry[lang].Trim() == text.Trim()) {
+			if(entry[lang] != null && entry[lang].Trim() == text.Trim()) {
 				return entry;
 			}
 

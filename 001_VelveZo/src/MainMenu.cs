@@ -145,7 +145,7 @@ public class MainMenu : UIMenu {
         
         SaveUtility.LoadGame(GlobalValueManager.main.defaultSaveKey);
         
-        _isRestarting = false;
+        LevelLoader.ExecuteAfterLoad(() => _isRestarting = false);
     }
     
     public void UpdateLowPerformanceSetting(bool on) {

@@ -47,7 +47,6 @@ public class MouseEvents : MonoBehaviour {
     static int _lastRayFrame = 0;
     static Ray _ray;
 
-    RaycastHit2D[] hit2D = new RaycastHit2D[1];
     RaycastHit hit;
 
     void Update() {
@@ -84,9 +83,8 @@ public class MouseEvents : MonoBehaviour {
                 rayHit = true;
             }
         } else if (_collider2D != null) {
-            // The 2D test casts from the mouse world point with zero direction, finding colliders
-            // under that point.
-            if (_collider2D.Raycast((Vector2)_cam.ScreenToWorldPoint(Input.mousePosition), hit2D, 1000) > 0) {
+            // The 2D test asks whether the mouse world point lies inside this collider.
+            if (_collider2D.OverlapPoint(_cam.ScreenToWorldPoint(Input.mousePosition))) {
                 rayHit = true;
             }
         }

@@ -106,7 +106,7 @@ public class PauseMenu : UIMenu {
 		
         SaveUtility.LoadGame(GlobalValueManager.main.defaultSaveKey);
 
-        MainMenu._isRestarting = false;
+        LevelLoader.ExecuteAfterLoad(() => MainMenu._isRestarting = false);
     }
     
     public void SaveSettingsForZalrilixCloud() {

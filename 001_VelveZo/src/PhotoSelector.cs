@@ -1,45 +1,18 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 /// <summary>
-/// An item of the album's photo list. Selecting or clicking it shows its photo on the parent
-/// PhotosScreen; a photo not yet taken shows the screen's not-found sprite on the item.
+/// An item of the album's photo list. Selecting it shows its photo on the PhotosScreen above it,
+/// if taken; switchOK lets the screen load the newly chosen photo.
 /// </summary>
-public class PhotoSelector : MonoBehaviour, ISelectHandler, IPointerClickHandler
+public class PhotoSelector : MonoBehaviour, ISelectHandler
 {
 	public string photoName = "";
 
-	void OnEnable()
+	public void OnSelect(BaseEventData eventData)
 	{
 		PhotosScreen screen = GetComponentInParent<PhotosScreen>();
-		Image image = GetComponent<Image>();
-		if (screen != null && image != null && screen.notFoundSelectorSprite != null && !PolaroidManager.GetIsPhotoTaken(photoName))
-		{
-			image.sprite = screen.notFoundSelectorSprite;
-		}
-	}
-
-	public void OnSelect(BaseEventData data)
-	{
-		ShowPhoto();
-	}
-
-	public void OnPointerClick(PointerEventData data)
-	{
-		ShowPhoto();
-	}
-
-	/// <summary>
-	/// switchOK is set again so the screen loads the newly chosen photo.
-	/// </summary>
-	void ShowPhoto()
-	{
-		PhotosScreen screen = GetComponentInParent<PhotosScreen>();
-		if (screen != null)
-		{
-			screen.ShowPhotoIfFound(photoName);
-			screen.switchOK = true;
-		}
+		screen.ShowPhotoIfFound(photoName);
+		screen.switchOK = true;
 	}
 }

@@ -516,7 +516,7 @@ public class PlayerCharacter : NonPlayerCharacter
                     SlowDown();
             }
         }
-        _anim.SetBool(radioTuningHash, _radio.isTuning);
+        _anim.SetBool(radioTuningHash, _radio != null && _radio.isTuning);
         if (_radio != null && !_radioInputEnabled)
         {
             // A target of 0 means none, which is what StopTuneTarget sets.

@@ -321,8 +321,12 @@ public class Portal : RadioTrigger
         }
     }
 
+    bool _completed;
     protected override void OnFilled()
     {
+        // The completing frame reaches here from OnPreFilled and again from SetFillAmount.
+        if (_completed) return;
+        _completed = true;
         flash.enabled = true;
         _mesh.enabled = true;
         GetComponent<Animator>().CrossFade("PortalFlash", 0);

@@ -18,8 +18,8 @@ public class PortalTeleportTransition : MonoBehaviour
 
     public void SetStage (int stage)
 	{
-		_effect.enabled = false;
-		_stage = 0;
+		_effect.enabled = true;
+		_stage = stage;
 	}
     void Update()
     {

@@ -463,6 +463,7 @@ public class Radio : MonoBehaviour {
 		if (!_on)
 		{
 			StaticScriptCommands.StopVibration();
+			return;
 		}
 
 		if (Time.timeScale <= Mathf.Epsilon)

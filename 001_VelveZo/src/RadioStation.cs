@@ -345,11 +345,11 @@ public class RadioStation : MonoBehaviour {
 			return 0;
 		}
 
-		float distFactor = distanceFactor;
+		float distFactor = 1 - distanceFactor;
 		if (falloffType == RadioStationFalloffType.Distance)
 		{
 			// Distance factor is 1 inside minDistance and 0 beyond maxDistance. A FlatValue
-			// station returns its fixed distanceFactor unchanged.
+			// station returns 1 minus its fixed distanceFactor, its falloff as above.
 			distFactor = 1 - Mathf.Clamp01(Mathf.InverseLerp(minDistance, maxDistance, (listenerPos - transform.position).magnitude));
 		}
 		return distFactor;

@@ -102,6 +102,7 @@ public class ReturnPort : GraphNodePort {
 
     public void SetStoredValue(object val) {
         _storedReturnValue = val;
+        _store = true;
 
     }
 

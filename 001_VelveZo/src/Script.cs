@@ -27,7 +27,7 @@ public class Script : Triggerable {
     /// Cancelling still counts as busy so channels keep the script until its soft-stopped threads
     /// report in.
     /// </summary>
-    public override bool isBusy{ get { return (_scriptState == ScriptState.Running || _scriptState == ScriptState.Cancelling); } }
+    public override bool isBusy{ get { return (_scriptState == ScriptState.Running || _scriptState == ScriptState.Cancelling || _scriptState == ScriptState.Paused); } }
     public bool isCancelling {  get { return _scriptState == ScriptState.Cancelling; } }
     public bool hasEntryNode { get { return (entryNodeID >= 0 && graph.GetNode(entryNodeID) != null && graph.GetNode(entryNodeID).content.GetType() == typeof(EntryNodeContent)); } }
 
@@ -389,7 +389,7 @@ public class Script : Triggerable {
     /// Paused scripts never finish here, even with nothing left to run.
     /// </summary>
     private void TryFinishScript(){
-        if(_currentThreads.Count == 0 && _nodeQueue.Count == 0 && _scriptState != ScriptState.Paused){
+        if(_currentThreads.Count == 0 && _nodeQueue.Count == 0 && _scriptState != ScriptState.Paused && _scriptState != ScriptState.Idle){
 
             _scriptState = ScriptState.Idle;
 

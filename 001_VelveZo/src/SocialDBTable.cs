@@ -11,12 +11,10 @@ using Amazon.DynamoDBv2.Model;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
-/// <summary>
-/// Shares the answers to the three social questions (UserChoicesEntry) and the worldwide choice
-/// counts (ChoiceTotalsEntry) through DynamoDB. The client takes its endpoint, region and keys from
-/// the SDK's own settings. Requests run off the main thread; a coroutine waits for each and applies
-/// the result in a frame, so nothing here blocks. A failed request is logged and changes nothing.
-/// </summary>
+// Shares the answers to the three social questions (UserChoicesEntry) and the worldwide choice
+// counts (ChoiceTotalsEntry) through DynamoDB. The client takes its endpoint, region and keys from
+// the SDK's own settings. Requests run off the main thread; a coroutine waits for each and applies
+// the result in a frame, so nothing here blocks. A failed request is logged and changes nothing.
 public class SocialDBTable : SingletonBehaviour
 {
     private static SocialDBTable _instance;
@@ -32,10 +30,9 @@ public class SocialDBTable : SingletonBehaviour
         }
     }
 
-    /// <summary>
-    /// Another player's answer to one question: 1 to 3, or 0 while none is loaded. A locked
-    /// choice is kept as it is by later downloads.
-    /// </summary>
+    // The answer to one question: 1 to 3, or 0 while none is set. It comes from a friend's (or any
+    // player's) entry, or RemoteChoiceSplit picks one; this playthrough then goes on with it, so it
+    // is also what UploadChoices sends. A locked choice is kept as it is by later downloads.
     [Serializable]
     public class SocialChoice
     {
@@ -44,12 +41,7 @@ public class SocialDBTable : SingletonBehaviour
         public bool locked = false;
     }
 
-    public const string SOCIAL_PLATFORM = "steam";
-
-    /// <summary>
-    /// The int global variables holding the user's own answers, uploaded as q1..q3.
-    /// </summary>
-    public static readonly string[] ANSWER_VARIABLES = { "q1_answer", "q2_answer", "q3_answer" };
+    private const string SOCIAL_PLATFORM = "steam";
 
     private const int ANON_SCAN_LIMIT = 100;
 
@@ -64,12 +56,6 @@ public class SocialDBTable : SingletonBehaviour
     private Dictionary<string, ChoiceTotalsEntry> _choiceTotals = new Dictionary<string, ChoiceTotalsEntry>();
     private AmazonDynamoDBClient _client = null;
     private DynamoDBContext _context = null;
-    private int _pendingRequests = 0;
-
-    /// <summary>
-    /// True while any request is still waiting for the database.
-    /// </summary>
-    public bool isBusy { get { return _pendingRequests > 0; } }
 
     public void UploadChoices()
     {
@@ -84,18 +70,16 @@ public class SocialDBTable : SingletonBehaviour
         entry.UserID = user.id;
         entry.Username = user.userName;
         entry.SocialPlatform = SOCIAL_PLATFORM;
-        entry.Q1Answer = GetUserAnswer(0);
-        entry.Q2Answer = GetUserAnswer(1);
-        entry.Q3Answer = GetUserAnswer(2);
+        entry.Q1Answer = choice1.choiceValue;
+        entry.Q2Answer = choice2.choiceValue;
+        entry.Q3Answer = choice3.choiceValue;
 
         Request("Uploading choices", async () => { await _context.SaveAsync(entry); return entry; },
             (UserChoicesEntry saved) => Debug.Log("Uploaded choices of " + saved.Username + ": " + saved.Q1Answer + ", " + saved.Q2Answer + ", " + saved.Q3Answer));
     }
 
-    /// <summary>
-    /// Reads the entries of the local user's friends and takes, for each unlocked question, the
-    /// answer of a random friend who gave one.
-    /// </summary>
+    // Reads the entries of the local user's friends and takes, for each unlocked question, the
+    // answer of a random friend who gave one.
     public void LoadRemoteChoicesFromFriends()
     {
         ILocalUser user = Social.localUser;
@@ -132,9 +116,7 @@ public class SocialDBTable : SingletonBehaviour
         });
     }
 
-    /// <summary>
-    /// Like LoadRemoteChoicesFromFriends, from the entries of any players but the local user.
-    /// </summary>
+    // Like LoadRemoteChoicesFromFriends, from the entries of any players but the local user.
     public void LoadRemoteChoicesFromAnon()
     {
         ILocalUser user = Social.localUser;
@@ -161,9 +143,7 @@ public class SocialDBTable : SingletonBehaviour
             });
     }
 
-    /// <summary>
-    /// Adds one to the count of the choice on the server, which makes the row if needed.
-    /// </summary>
+    // Adds one to the count of the choice on the server, which makes the row if needed.
     public void IncrementChoiceTotals(string key)
     {
         if (string.IsNullOrEmpty(key)) { return; }
@@ -182,9 +162,7 @@ public class SocialDBTable : SingletonBehaviour
             (UpdateItemResponse response) => GetChoiceTotals(key).Count = int.Parse(response.Attributes[TOTALS_COUNT].N, CultureInfo.InvariantCulture));
     }
 
-    /// <summary>
-    /// The last downloaded count of the choice; a count of 0 when it has none.
-    /// </summary>
+    // The last downloaded count of the choice; a count of 0 when it has none.
     public ChoiceTotalsEntry GetChoiceTotals(string key)
     {
         ChoiceTotalsEntry totals;
@@ -194,12 +172,6 @@ public class SocialDBTable : SingletonBehaviour
             _choiceTotals[key] = totals;
         }
         return totals;
-    }
-
-    private static int GetUserAnswer(int question)
-    {
-        Parameter variable = GlobalVariableManager.main.GetVariable(ANSWER_VARIABLES[question]);
-        return (variable != null && variable.value is int) ? (int)variable.value : 0;
     }
 
     private void SetRemoteChoices(List<UserChoicesEntry> entries)
@@ -247,9 +219,7 @@ public class SocialDBTable : SingletonBehaviour
 
     private IEnumerator WaitForRequest<T>(string description, Task<T> task, Action<T> onDone)
     {
-        _pendingRequests++;
         while (!task.IsCompleted) { yield return null; }
-        _pendingRequests--;
 
         if (task.IsFaulted || task.IsCanceled)
         {

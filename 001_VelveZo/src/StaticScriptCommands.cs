@@ -1023,7 +1023,7 @@ public static class StaticScriptCommands
 
             Speaker speaker = SpeakerFinder.main.FindSpeaker(line.character);
             data.onHardCancelled += speaker.StopDialog;
-            speaker.PlayDialog(line, line.audioClip.length);
+            speaker.PlayDialog(line, line.audioClip != null ? line.audioClip.length : 0);
             while (speaker.isPlaying)
             {
                 yield return null;
@@ -2297,7 +2297,7 @@ public static class StaticScriptCommands
     [CommandCategory("Oxenfree - Other")]
     public static void UnlockPhoto(string photoName, bool notify = true)
     {
-        PolaroidManager.TakePhoto(photoName, false);
+        PolaroidManager.TakePhoto(photoName, notify);
     }
 
     //Routine is designed to remove the deep link notify preferences a few seconds after starting it

@@ -79,6 +79,7 @@ public class Subtitle : MonoBehaviour
 		CleanList();
 
 		_currentSubDuration = duration;
+		_isIgnoringTimeScale = showWhilePaused;
 		_timeStarted = showWhilePaused ? Time.unscaledTime : Time.time;
 
 		// Set the default "\n" from the XLS into one of newline markers that Unity-speak.

@@ -91,7 +91,7 @@ public class UIMenu : MonoBehaviour {
         }
 
         // Checked again because the group may have been destroyed while queued.
-        if(group == null) yield break;
+        if(group == null) { _fadeQueue.Dequeue(); yield break; }
 
         EventSystem evSysRef = EventSystem.current;
         if(evSysRef == null)

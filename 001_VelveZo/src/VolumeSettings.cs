@@ -31,7 +31,7 @@ public class VolumeSettings : MonoBehaviour
 
 	private void InitializeVolume()
 	{
-		_sliderValue = MasterVolumeManager.main.GetVolumeValue(volumeChannelKey);
+		_sliderValue = MasterVolumeManager.main.GetVolumeValue(volumeChannelKey.ToLower());
 		_slider.value = _sliderValue;
 	}
 

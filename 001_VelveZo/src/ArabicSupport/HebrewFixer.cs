@@ -299,7 +299,7 @@ public class HebrewFixer {
         for (int i = start; i < charArray.Length; i++) {
             char charToTest = charArray[i];
             if (IsHebrewCharacter(charToTest) || (i == (charArray.Length - 1))) {
-                for (int raisedPunctionLoc = i; raisedPunctionLoc > 0; raisedPunctionLoc--) {
+                for (int raisedPunctionLoc = i; raisedPunctionLoc >= 0; raisedPunctionLoc--) {
                     charToTest = charArray[raisedPunctionLoc];
                     if (!IsWhitespace(charToTest) && !IsPunctuation(charToTest) && !IsHebrewCharacter(charToTest))
                     {

@@ -242,7 +242,7 @@ namespace Oxenfree
 			
 			
 			//Are we already loaded?
-			if (_audioClip == null)
+			if (!_isLoaded)
 			{
 				//Load us in
 				if (this[lang].eclp != null)

@@ -87,8 +87,10 @@ namespace UnityEngine
                 case ScriptableObject so:
                     {
                         var copy = ScriptableObject.CreateRaw(so.GetType());
+                        if (so is ISerializationCallbackReceiver before) Safe(before.OnBeforeSerialize);
                         CopyObject(so, copy, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
                         copy.rawName = so.rawName + "(Clone)";
+                        if (copy is ISerializationCallbackReceiver after) Safe(after.OnAfterDeserialize);
                         ScriptableObject.Wake(copy);
                         return copy;
                     }
@@ -165,7 +167,14 @@ namespace UnityEngine
         internal static void CopyObject(object src, object dst, Dictionary<object, object> map)
         {
             foreach (var f in SerialFields.Get(src.GetType()))
-                f.SetValue(dst, CloneValue(f.GetValue(src), map, 0));
+            {
+                // As Unity deserializes into the instance the constructor made, a callback-receiving class field keeps its object.
+                if (f.GetValue(src) is ISerializationCallbackReceiver sv && !(sv is Object) && f.GetValue(dst) is ISerializationCallbackReceiver dv && dv.GetType() == sv.GetType())
+                {
+                    Safe(sv.OnBeforeSerialize); CopyObject(sv, dv, map); Safe(dv.OnAfterDeserialize);
+                }
+                else f.SetValue(dst, CloneValue(f.GetValue(src), map, 0));
+            }
             if (src is Object so && !(src is Component)) ((Object)dst).rawName = so.rawName;
         }
 

@@ -118,6 +118,11 @@ namespace UnityEngine
         // get OnStateEnter/Update/Move/Exit for every state of layer 0 (entered by Play/CrossFade or m_DefaultState).
         public List<StateMachineBehaviour> stateMachineBehaviours = new List<StateMachineBehaviour>();
         [SerializeField] string m_DefaultState = "";
+        // Stand-in for the states' clips' root motion: the float parameter (e.g. a locomotion blend's speed) at which
+        // they carry the root forward, in units per second; none when empty.
+        [SerializeField] string m_RootMotionSpeed = "";
+        // Stand-in for a layer's "IK Pass" setting: OnAnimatorIK(0) is sent to the object's scripts after each update.
+        [SerializeField] bool m_IKPass;
 
         public float speed = 1f;
         public bool applyRootMotion;
@@ -142,6 +147,7 @@ namespace UnityEngine
         [NonSerialized] MatchTargetWeightMask _matchMask;
         [NonSerialized] float _matchStart, _matchEnd;
         [NonSerialized] bool _hasRoot;
+        [NonSerialized] Vector3 _velocity;
         [NonSerialized] Vector3 _lookAtPosition;
         [NonSerialized] float _lookAtWeight;
         [NonSerialized] Dictionary<AvatarIKGoal, Vector3> _ikPos;
@@ -339,7 +345,7 @@ namespace UnityEngine
         public Quaternion rootRotation { get => _hasRoot ? _rootRot : transform.rotation; set { _rootRot = value; _hasRoot = true; } }
         public Vector3 deltaPosition => Vector3.zero;
         public Quaternion deltaRotation => Quaternion.identity;
-        public Vector3 velocity => Vector3.zero;
+        public Vector3 velocity => _velocity;
         public Vector3 angularVelocity => Vector3.zero;
 
         public Transform GetBoneTransform(HumanBodyBones humanBoneId)
@@ -436,12 +442,18 @@ namespace UnityEngine
                     if (t >= 1f) _matching = false;
                 }
             }
+            if (!_matching && !string.IsNullOrEmpty(m_RootMotionSpeed))
+            {
+                _rootPos = transform.position + transform.forward * (GetFloat(m_RootMotionSpeed) * dt); _rootRot = transform.rotation; _hasRoot = true;
+            }
+            _velocity = _hasRoot && dt > 0f ? (_rootPos - transform.position) / dt : Vector3.zero;
             if (_started && stateMachineBehaviours != null && stateMachineBehaviours.Count > 0)
             {
                 var info = GetLayer(0).cur;
                 foreach (var b in stateMachineBehaviours.ToArray()) if (b != null) b.OnStateUpdate(this, info, 0);
                 foreach (var b in stateMachineBehaviours.ToArray()) if (b != null) b.OnStateMove(this, info, 0);
             }
+            if (m_IKPass) gameObject.SendMessage("OnAnimatorIK", 0, SendMessageOptions.DontRequireReceiver);
         }
     }
 }

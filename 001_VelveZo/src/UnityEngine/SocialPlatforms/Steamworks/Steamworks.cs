@@ -181,7 +181,7 @@ namespace UnityEngine.SocialPlatforms.Steamworks
                 return (100f * _currentProgress / _maxProgress);
             }
             set {
-                _currentProgress = (int)(_maxProgress * Mathf.Clamp((float)value, 0f, 100f));
+                _currentProgress = (int)(_maxProgress * Mathf.Clamp((float)value, 0f, 100f) / 100f);
             }
         }
 
@@ -210,10 +210,11 @@ namespace UnityEngine.SocialPlatforms.Steamworks
                 SteamUserStats.SetAchievement(id);
             }
 
-            SteamUserStats.StoreStats();
+            bool stored = SteamUserStats.StoreStats();
 
             // Local time.
             lastReportedDate = DateTime.Now;
+            if (callback != null) callback(stored);
         }
 
         public void Clear()
