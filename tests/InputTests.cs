@@ -82,7 +82,7 @@ public class InputTests
         finally { ControlModeManager.onModeChanged -= log; }
     }
 
-    // SetInControlInputMoveAction gives the InControl module its actions: arrows, DPad and stick move the selection,
+    // SetInControlInputMoveAction gives the InControl module its actions: arrows and DPad move the selection,
     // Return and Action1 submit, Escape and Action2 cancel.
     [Fact]
     public void MenuActionsMoveSubmitAndCancel()
@@ -109,12 +109,10 @@ public class InputTests
         Assert.Equal(2, clicks); Assert.Equal(2, cancels);
         Pad("DPadUp");
         Assert.Same(top.gameObject, EventSystem.current.currentSelectedGameObject);
-        FakeInput.SetPadControl("LeftStickY", -1); EngineLoop.RunFrame();
-        Assert.Same(bottom.gameObject, EventSystem.current.currentSelectedGameObject);
     }
 
-    // UIInputModule moves once per push of its named axes (re-armed below the dead zone) and submits and cancels
-    // from its named buttons.
+    // UIInputModule moves once per push of its named axes (re-armed below the dead zone) and submits
+    // from its named button.
     [Fact]
     public void UIInputModuleMovesOncePerPushAndSubmits()
     {

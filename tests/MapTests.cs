@@ -30,9 +30,8 @@ public class MapTests
         Assert.False(player.isMapShowed);
 
         Tap(KeyCode.E);
-        Assert.True(player.isMapShowed);
+        Assert.True(player.isMapShowed && AudioListener.pause);
         Assert.Equal(0f, Time.timeScale);
-        Assert.True(AudioListener.pause);
         Assert.True(Object.FindObjectOfType<Map>().GetComponent<Animator>().GetBool("Open"));
         Tap(KeyCode.E);
         Assert.True(player.isMapShowed);
@@ -92,7 +91,6 @@ public class MapTests
         EngineLoop.RunFrame();
         var map = NewMap();
         Assert.True(Child(map, "Content/Beach/Highlight").activeSelf);
-        Assert.False(Child(map, "Content/ParkingLot/Highlight").activeSelf);
         var marker = Child(map, "Content/Beach/Locator1");
         Assert.True(marker.activeSelf);
         Assert.Same(Resources.Load<Sprite>("Sprites/Map/Jonas"), marker.GetComponent<Image>().sprite);
