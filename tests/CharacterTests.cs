@@ -55,6 +55,28 @@ namespace Tests
         }
 
         [Fact]
+        public void WalkAheadLeadsThePlayerByWaypointsAndWaits()
+        {
+            NavScene.Floor();
+            NavScene.MainCamera();
+            var player = NavScene.Player(new Vector3(1, 0, 1));
+            var waypoint = Locator("Waypoint", new Vector3(4.5f, 0, 3)).gameObject.AddComponent<Waypoint>();
+            Transform a = Locator("A", new Vector3(2, 0, 1)), end = Locator("End", new Vector3(9, 0, 1));
+            Run(s => Graphs.Command("SpawnCharacter", Graphs.Param("characterID", "jonas"), Graphs.Param("locator", NavScene.Ref(s, a))),
+                s => Graphs.Command("SetNPCWalkAhead", Graphs.Param("characterID", "jonas"), Graphs.Param("followObj", NavScene.Ref(s, player)), Graphs.Param("destination", NavScene.Ref(s, end)), Graphs.Param("aheadDist", 3f), Graphs.Param("waypoints", true)));
+            EngineLoop.RunSeconds(4);
+            var npc = (NonPlayerCharacter)Actor.GetActorWithName("Jonas");
+            // The lead point 3 along the way (4, 0, 1) moves to the waypoint beside it; there it waits, and with the
+            // waypoint gone and the player moved on, it leads on ahead of it.
+            Assert.False(npc.isMoving);
+            Assert.True((npc.transform.position - new Vector3(4.5f, 0, 3)).magnitude < 1f && npc.transform.position.z > 2, "waits at " + npc.transform.position);
+            Object.Destroy(waypoint);
+            player.agentRef.Place(new Vector3(7, 0, 1));
+            EngineLoop.RunSeconds(4);
+            Assert.True(npc.transform.position.x > 6f, "led on to " + npc.transform.position);
+        }
+
+        [Fact]
         public void DefaultSpawnPointSpawnsAfterThreeSecondsAndWalksThePlayerIn()
         {
             NavScene.Floor();

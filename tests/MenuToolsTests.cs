@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Oxenfree;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -12,7 +13,7 @@ namespace Tests
     // The credits, the debug tools, the UI plumbing and the menu rules they lean on.
     public class MenuToolsTests
     {
-        public MenuToolsTests() { Boot.Clean(); }
+        public MenuToolsTests() { Boot.Clean(); Dialog.SetTextLanguage(SystemLanguage.English); }
 
         static T Add<T>(string name, Transform parent = null) where T : Component
         {

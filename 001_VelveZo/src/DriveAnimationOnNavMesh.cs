@@ -270,7 +270,7 @@ public class DriveAnimationOnNavMesh : StateMachineBehaviour {
 					// With touch control the player turns at rate 10, other actors at 4.
 					if( ControlModeManager.main.controlMode == ControlMode.Touch )
 					{
-						if( _actorRef.actorName == PlayerCharacter.main.actorName )
+						if( PlayerCharacter.main != null && _actorRef.actorName == PlayerCharacter.main.actorName )
 						{
 							animator.transform.rotation = Quaternion.Slerp( animator.transform.rotation, Quaternion.LookRotation( MathExtensions.xz3( _currentDirection ) ), Time.deltaTime * 10.0f );
 						}

@@ -96,8 +96,8 @@ public class MatchTargetAnimState : StateMachineBehaviour
 		_clipLength = clipLength;
 		foreach (MatchTiming altTiming in altTimings)
 		{
-			Actor actorPrefab = CharacterDatabase.main.GetEntry(altTiming.characterID).actorPrefab;
-			// Matches only when the database prefab's Actor and this animator's Actor are the same
+			Actor actorPrefab = CharacterDatabase.main.GetEntry(altTiming.characterID).runtimeActor;
+			// Matches only when the character's live Actor and this animator's Actor are the same
 			// object.
 			if (actorPrefab != null && actorPrefab == ((Component)animator).GetComponent<Actor>())
 			{
