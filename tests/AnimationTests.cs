@@ -52,9 +52,7 @@ namespace Tests
             var scary = new Material((Shader)null) { name = "Scary" };
             var lantern = Chars.Obj("Lantern", Vector3.zero, g => { var f = g.AddComponent<FollowCharacter>(); f.characterID = "jonas"; f.offset = Vector3.up * 2; f.enabled = false; });
             var mirror = Chars.Obj("Mirror", new Vector3(0, 0, 9), g => g.AddComponent<Copycat>().enabled = false);
-            var beam = new GameObject("Beam");
-            var torch = Chars.Obj("Torch", Vector3.zero, g => { g.AddComponent<CharacterFlashlight>().lights = new[] { g.AddComponent<Light>() }; g.GetComponent<CharacterFlashlight>().beamObjects = new[] { beam }; });
-            Assert.False(beam.activeSelf);
+            var torch = Chars.Obj("Torch", Vector3.zero, g => { var l = g.AddComponent<Light>(); l.enabled = false; g.AddComponent<CharacterFlashlight>().lights = new[] { l }; });
 
             Chars.Run(s => Graphs.Command("SpawnCharacter", Graphs.Param("characterID", "jonas"), Graphs.Param("locator", NavScene.Ref(s, a))));
             EngineLoop.RunFrames(2);
@@ -89,7 +87,7 @@ namespace Tests
             Assert.True(playerAnim.GetFloat("InputSpeed") > 0.5f);
             Assert.Equal(playerAnim.GetFloat("InputSpeed"), mirror.GetComponent<Animator>().GetFloat("InputSpeed"));
             Assert.Equal(player.transform.position, mirror.transform.position);
-            Assert.True(torch.GetComponent<Light>().enabled && beam.activeSelf);
+            Assert.True(torch.GetComponent<Light>().enabled);
             FakeInput.ReleaseKey(KeyCode.A);
 
             // LookAtCharacter aims at the other's head; LookAway lets the weight fall to nothing.

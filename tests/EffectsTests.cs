@@ -171,5 +171,121 @@ namespace Tests
             ExecuteEvents.Execute(button, new BaseEventData(null), ExecuteEvents.cancelHandler);
             Assert.True(ba.onCancel.isPlaying);
         }
+
+        [Fact]
+        public void LightsLinesLeaksMirrorsAndFadesFollowTheirSources()
+        {
+            var cam = MainCamera();
+            cam.transform.position = new Vector3(0, 0, -10);
+            var runner = new GameObject("Script");
+            var refs = runner.AddComponent<Script>().serializedObjects;
+            // The character's flashlight beam, followed onto the z target's plane by an environment light and its duplicate.
+            var flashlight = new GameObject("Flashlight").AddComponent<CharacterFlashlight>();
+            var beam = new GameObject("Beam").AddComponent<Light>();
+            beam.transform.position = new Vector3(3, 2, -1);
+            flashlight.lights = new[] { beam };
+            var target = new GameObject("ZTarget").AddComponent<EnvFlashlightZTarget>();
+            target.transform.position = new Vector3(0, 0, 5);
+            target.NeedDuplicate = true;
+            target.DuplicateZOffset = 2f;
+            var env = new GameObject("EnvLight").AddComponent<EnvFlashlight>();
+            env.gameObject.AddComponent<Light>();
+            env.lightToFollow = beam;
+            var arm = new GameObject("Arm");
+            var lean = new GameObject("Lean").AddComponent<EnvFlashlight>();
+            lean.isFollower = false;
+            lean.transform.parent = arm.transform;
+            lean.transform.forward = Vector3.right;
+            // LightDuplicate, TramCord, LightLeak, SwapToShader and IsMobileMaterial as a scene holds them.
+            var from = new GameObject("From").AddComponent<Light>();
+            from.color = Color.red;
+            from.range = 7f;
+            var dup = new GameObject("Dup").AddComponent<LightDuplicate>();
+            Set(dup, "_lightDuplicateFrom", from);
+            Set(dup, "_lightDuplicateTo", dup.gameObject.AddComponent<Light>());
+            var cordGo = new GameObject("Cord");
+            cordGo.SetActive(false);
+            cordGo.AddComponent<LineRenderer>().positionCount = 4;
+            var cord = cordGo.AddComponent<TramCord>();
+            Transform At(float x) { var t = new GameObject("P").transform; t.position = new Vector3(x, 1, 0); return t; }
+            (cord.leftPost, cord.leftWheel, cord.rightWheel, cord.rightPost) = (At(0), At(1), At(2), At(3));
+            cordGo.SetActive(true);
+            var leak = new GameObject("Leak").AddComponent<LightLeak>();
+            leak._leakObject = new GameObject("Quad").AddComponent<MeshRenderer>();
+            var shaded = new GameObject("Shaded");
+            shaded.SetActive(false);
+            var mat = new Material(Shader.Find("Old"));
+            shaded.AddComponent<MeshRenderer>().sharedMaterial = mat;
+            shaded.AddComponent<SwapToShader>().shader = Shader.Find("New");
+            Set(shaded.AddComponent<IsMobileMaterial>(), "_mobileMaterial", new Material(Shader.Find("Mobile")));
+            shaded.SetActive(true);
+            EngineLoop.RunFrames(2);
+
+            var followers = Object.FindObjectsOfType<EnvFlashlight>().Where(e => e.isFollower).ToList();
+            Assert.Equal(2, followers.Count);
+            Assert.Contains(followers, e => !e.IsDublicate && e.transform.position == new Vector3(3, 2, 5));
+            Assert.Contains(followers, e => e.IsDublicate && e.transform.position == new Vector3(3, 2, 7));
+            Assert.Equal(0.5f, lean.transform.forward.z, 2);
+            Run(runner, Command("SwitchFlashlight", Param("flashlight", refs.AddObjectReference(flashlight)), Param("on", false)));
+            Assert.False(beam.enabled);
+            Assert.Equal(Color.red, dup.GetComponent<Light>().color);
+            Assert.Equal(7f, dup.GetComponent<Light>().range);
+            cord.leftWheel.position = new Vector3(1, -1, 0);
+            EngineLoop.RunFrame();
+            Assert.Equal(new[] { At(0).position, new Vector3(1, -1, 0), At(2).position, At(3).position }, Enumerable.Range(0, 4).Select(cordGo.GetComponent<LineRenderer>().GetPosition));
+            Assert.Equal(20f, Vector3.Distance(cam.transform.position, leak._leakObject.transform.position), 3);
+            Assert.Equal(Vector3.back, leak._leakObject.transform.forward);
+            Assert.Equal("New", mat.shader.name);
+            Assert.Same(mat, shaded.GetComponent<Renderer>().sharedMaterial);
+            // A follower without a z target takes itself away.
+            Object.Destroy(target.gameObject);
+            var lonely = new GameObject("Lonely").AddComponent<EnvFlashlight>();
+            lonely.lightToFollow = beam;
+            EngineLoop.RunFrames(2);
+            Assert.True(lonely == null);
+
+            // EnableGhostMirror swaps the mirror camera's mask and its effects.
+            var mirror = new GameObject("Mirror");
+            mirror.SetActive(false);
+            var mirrorCam = new GameObject("MirrorCam").AddComponent<Camera>();
+            mirrorCam.transform.parent = mirror.transform;
+            var gm = mirror.AddComponent<GhostMirror>();
+            gm.normalMask = 1;
+            gm.ghostMask = 256;
+            var leakEffect = mirrorCam.gameObject.AddComponent<LightLeakEffect>();
+            leakEffect.enabled = false;
+            gm.imageEffectsToEnable.Add(leakEffect);
+            gm.postEffectsToEnable.Add(cam.GetComponent<ColorCorrectionCurves>());
+            mirror.SetActive(true);
+            int m = refs.AddObjectReference(gm);
+            Run(runner, Command("EnableGhostMirror", Param("mirror", m), Param("on", true), Param("includeEffects", true)));
+            Assert.Equal(256, mirrorCam.cullingMask);
+            Assert.True(leakEffect.enabled && cam.GetComponent<ColorCorrectionCurves>().enabled);
+            Run(runner, Command("EnableGhostMirror", Param("mirror", m), Param("on", false), Param("includeEffects", false)));
+            Assert.Equal(1, mirrorCam.cullingMask);
+            Assert.True(leakEffect.enabled);
+
+            // FadeGlowingObject, FadeParticle and FadeParticles ease to their targets.
+            var glow = new GameObject("Glow").AddComponent<GlowingObject>();
+            glow.intensity = 1f;
+            var smoke = new GameObject("Smoke");
+            smoke.SetActive(false);
+            var puffs = new GameObject("Puffs").AddComponent<ParticleSystem>();
+            puffs.transform.parent = smoke.transform;
+            puffs.SetEmissionRate(10f);
+            var fp = smoke.AddComponent<FadeParticle>();
+            smoke.SetActive(true);
+            var sparks = new GameObject("Sparks").AddComponent<ParticleSystem>();
+            sparks.SetEmissionRate(4f);
+            Run(runner, Command("FadeGlowingObject", Param("obj", refs.AddObjectReference(glow)), Param("intensity", 3f), Param("duration", 0.5f)),
+                Command("FadeParticle", Param("particle", refs.AddObjectReference(fp)), Param("targetPercent", 0.5f), Param("time", 0.5f)),
+                Command("FadeParticles", Param("particle", refs.AddObjectReference(sparks)), Param("targetRate", 20f), Param("duration", 0.5f)));
+            EngineLoop.RunSeconds(0.25f);
+            Assert.InRange(glow.intensity, 1.5f, 2.5f);
+            EngineLoop.RunSeconds(1.5f);
+            Assert.Equal(3f, glow.intensity, 3);
+            Assert.Equal(5f, puffs.GetEmissionRate(), 3);
+            Assert.Equal(20f, sparks.GetEmissionRate(), 3);
+        }
     }
 }

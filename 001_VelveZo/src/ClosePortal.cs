@@ -53,6 +53,7 @@ public class ClosePortal : RadioTrigger
 	/// </summary>
 	public void reStart()
 	{
+		_completed = false;
 		Start();
 		OnFilled();
 	}
@@ -374,8 +375,12 @@ public class ClosePortal : RadioTrigger
 
 	}
 
+	bool _completed;
 	protected override void OnFilled()
 	{	
+		// While full and tuned, SetFillAmount calls this every frame.
+		if (_completed) return;
+		_completed = true;
 		// show the flash
 		flash.enabled = true;
 		GetComponent<Renderer>().enabled = true;

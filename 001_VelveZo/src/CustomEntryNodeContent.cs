@@ -7,7 +7,7 @@ public class CustomEntryNodeContent : EntryNodeContent
 {
     private string _entryKey = "";
 
-    public string entryKey { get { return _entryKey; } set { _entryKey = value; } }
+    public string entryKey { get { return _entryKey; } }
 
     public CustomEntryNodeContent() {
     }

@@ -5,11 +5,6 @@ using System;
 /// </summary>
 public class GlobalVariableParameter : StringParameter
 {
-    private Type _variableType;
-
-    public Type variableType { get { return _variableType; } }
-
     public GlobalVariableParameter(string paramName, string val, Type varType) : base(paramName, val ?? "") {
-        _variableType = varType;
     }
 }

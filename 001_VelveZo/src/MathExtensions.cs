@@ -34,17 +34,10 @@ public static class MathExtensions
     }
 
     /// <summary>
-    /// Reads a number stored in JSON, whatever numeric type or string it was parsed as.
+    /// Reads a number stored in JSON, whatever numeric type it was parsed as.
     /// </summary>
     public static float ParseFloat(object value)
     {
-        if (value == null)
-            return 0f;
-        if (value is float)
-            return (float)value;
-        string s = value as string;
-        if (s != null)
-            return float.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture);
         return Convert.ToSingle(value, CultureInfo.InvariantCulture);
     }
 

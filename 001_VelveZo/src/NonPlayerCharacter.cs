@@ -308,10 +308,4 @@ public class NonPlayerCharacter : Actor
             return waypoint.transform.position;
         return goal;
     }
-
-    void OnDrawGizmosSelected()
-    {
-        if (_navigator != null && _navigator.isPathSet)
-            _navigator.DrawGizmos();
-    }
 }

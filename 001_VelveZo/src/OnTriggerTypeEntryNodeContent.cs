@@ -10,7 +10,7 @@ public class OnTriggerTypeEntryNodeContent : EntryNodeContent
     /// <summary>
     /// The TriggerState as an int, the form it is saved in.
     /// </summary>
-    public int entryType { get { return _entryType; } set { _entryType = value; } }
+    public int entryType { get { return _entryType; } }
 
     public OnTriggerTypeEntryNodeContent() {
     }

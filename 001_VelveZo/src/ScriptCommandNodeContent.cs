@@ -26,17 +26,13 @@ public class ScriptCommandNodeContent : GraphNodeContent
     /// <summary>
     /// An inactive node is stepped over; [AlwaysActive] commands cannot be switched off.
     /// </summary>
-    public bool active { get { return _active || _alwaysActive; } set { _active = value; } }
+    public bool active { get { return _active || _alwaysActive; } }
     /// <summary>
     /// Null for commands returning void or IEnumerator.
     /// </summary>
     public ReturnPort returnPort { get { return _returnPort; } }
 
     public ScriptCommandNodeContent() {
-    }
-
-    public ScriptCommandNodeContent(string cmdName) {
-        _commandName = cmdName;
     }
 
     /// <summary>
@@ -64,14 +60,6 @@ public class ScriptCommandNodeContent : GraphNodeContent
             }
             return new Vector2(widthAtt != null ? widthAtt.width : defaultWidth, height);
         }
-    }
-
-    public override string GetPainterType() {
-        NodePainterTypeAttribute painterAtt = _command != null ? _command.GetAttribute<NodePainterTypeAttribute>() : null;
-        if (painterAtt != null) {
-            return painterAtt.typeName;
-        }
-        return base.GetPainterType();
     }
 
     /// <summary>

@@ -7,27 +7,11 @@ using UnityEngine;
 /// </summary>
 public static class SocialInitExtention
 {
-	/// <summary>
-	/// With a callback, the local user is also authenticated and the result passed on; with no
-	/// local user the result is false.
-	/// </summary>
 	public static void InitSocial(Action<bool> onAuthenticated)
 	{
 		if (!(Social.Active is UnityEngine.SocialPlatforms.Steamworks.Steamworks))
 		{
 			Social.Active = new UnityEngine.SocialPlatforms.Steamworks.Steamworks();
-		}
-
-		if (onAuthenticated != null)
-		{
-			if (Social.Active.localUser != null)
-			{
-				Social.Active.Authenticate(Social.Active.localUser, onAuthenticated);
-			}
-			else
-			{
-				onAuthenticated(false);
-			}
 		}
 	}
 }

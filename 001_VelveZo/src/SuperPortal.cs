@@ -305,7 +305,7 @@ public class SuperPortal : RadioTrigger
 
 	void UpdateFillSounds ()
 	{
-		if (!_connectingSource.isPlaying || _connectingSource.clip != connectingSounds[_count])
+		if (_count >= connectingSounds.Count || !_connectingSource.isPlaying || _connectingSource.clip != connectingSounds[_count])
 		{
 			if (_count < connectingSounds.Count)
 			{
@@ -384,13 +384,9 @@ public class SuperPortal : RadioTrigger
 	/// </summary>
 	public void FinishPortal() {
 		_count = 3;
-		triangles[0].UpdateFill(1f);
-		triangles[1].UpdateFill(1f);
-		triangles[2].UpdateFill(1f);
+		foreach (var t in triangles) t.UpdateFill(1f);
 		SetFillAmount(1f);
-		_links[0].EnableLine(true);
-		_links[1].EnableLine(true);
-		_links[2].EnableLine(true);
+		foreach (var l in _links) l.EnableLine(true);
 		GetComponent<Renderer>().enabled = true;
 	}
 
@@ -403,22 +399,12 @@ public class SuperPortal : RadioTrigger
 	}
 
 	/// <summary>
-	/// Hides the corner triangles and leaves their links as plain black lines.
+	/// Hides the triangles and leaves their links as plain black lines.
 	/// </summary>
 	public void KillPortal() {
 		RenderFromStarfield();
-		triangles[0].gameObject.SetActive(false);
-		triangles[1].gameObject.SetActive(false);
-		triangles[2].gameObject.SetActive(false);
-		_links[0].EnableAll(false);
-		_links[1].EnableAll(false);
-		_links[2].EnableAll(false);
-		_links[0].EnableLine(true);
-		_links[1].EnableLine(true);
-		_links[2].EnableLine(true);
-		_links[0].SetDead();
-		_links[1].SetDead();
-		_links[2].SetDead();
+		foreach (var t in triangles) t.gameObject.SetActive(false);
+		foreach (var l in _links) { l.EnableAll(false); l.EnableLine(true); l.SetDead(); }
 	}
 
 	IEnumerator AnimateAlpha (float time)

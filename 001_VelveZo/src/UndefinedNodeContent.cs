@@ -8,8 +8,6 @@ public class UndefinedNodeContent : GraphNodeContent
 {
     private Dictionary<string, object> _rawNodeData;
 
-    public Dictionary<string, object> rawNodeData { get { return _rawNodeData; } }
-
     public UndefinedNodeContent() {
         _rawNodeData = new Dictionary<string, object>();
     }

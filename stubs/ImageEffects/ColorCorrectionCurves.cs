@@ -10,7 +10,6 @@ namespace UnityStandardAssets.ImageEffects
         public AnimationCurve redChannel = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
         public AnimationCurve greenChannel = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
         public AnimationCurve blueChannel = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
-        public float saturation = 1f;
         public ColorCorrectionMode mode;
         public bool updateTextures = true;
 

@@ -15,9 +15,7 @@ namespace InControl
         public float analogMoveThreshold = 0.5f;
         public float moveRepeatFirstDuration = 0.8f;
         public float moveRepeatDelayDuration = 0.1f;
-        public bool allowMobileDevice = true;
         public bool allowMouseInput = true;
-        public bool focusOnMouseHover;
 
         Vector2 lastMoveDirection;
         float nextMoveRepeatTime;

@@ -17,10 +17,7 @@ namespace InControl
         static void Refresh() { InputManager.EnsureUpdated(); }
 
         public float Value { get { Refresh(); return thisValue; } }
-        public float LastValue { get { Refresh(); return lastValue; } }
-        public float RawValue { get { Refresh(); return thisValue; } }
         public bool State { get { Refresh(); return thisState; } }
-        public bool LastState { get { Refresh(); return lastState; } }
         public bool IsPressed => State;
         public bool WasPressed { get { Refresh(); return thisState && !lastState; } }
         public bool WasReleased { get { Refresh(); return !thisState && lastState; } }
@@ -75,10 +72,7 @@ namespace InControl
         static void Refresh() { InputManager.EnsureUpdated(); }
 
         public Vector2 Value { get { Refresh(); return thisValue; } }
-        public Vector2 Vector => Value;
-        public Vector2 LastValue { get { Refresh(); return lastValue; } }
         public bool State { get { Refresh(); return thisState; } }
-        public bool LastState { get { Refresh(); return lastState; } }
         public bool IsPressed => State;
         public bool WasPressed { get { Refresh(); return thisState && !lastState; } }
         public bool WasReleased { get { Refresh(); return !thisState && lastState; } }

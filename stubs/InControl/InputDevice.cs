@@ -72,9 +72,6 @@ namespace InControl
         public InputControl RightStickX => controls[InputControlType.RightStickX];
         public InputControl RightStickY => controls[InputControlType.RightStickY];
 
-        public bool AnyButtonIsPressed => AnyButton.IsPressed;
-        public bool AnyButtonWasPressed => AnyButton.WasPressed;
-        public bool MenuWasPressed => Command.WasPressed;
         public bool IsActive { get { InputManager.EnsureUpdated(); return LastChangeTick > 0; } }
 
         public void Vibrate(float leftMotor, float rightMotor) { VibrationLeft = leftMotor; VibrationRight = rightMotor; }

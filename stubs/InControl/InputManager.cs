@@ -24,7 +24,6 @@ namespace InControl
         public static bool Enabled { get; set; } = true;
         public static ulong CurrentTick { get; private set; }
         public static Vector2 MouseDelta { get; private set; }
-        public static ReadOnlyCollection<InputDevice> Devices { get { EnsureUpdated(); return devices.AsReadOnly(); } }
         public static InputDevice ActiveDevice { get { EnsureUpdated(); return activeDevice; } }
 
         internal static void Register(PlayerActionSet set) { lock (actionSets) actionSets.Add(new WeakReference<PlayerActionSet>(set)); }

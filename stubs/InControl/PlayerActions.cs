@@ -1,7 +1,6 @@
 // Stand-in for InControl's player actions (PlayerActionSet, PlayerAction, PlayerOneAxisAction, PlayerTwoAxisAction): bindings read once a frame.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using UnityEngine;
 
 namespace InControl
@@ -15,7 +14,6 @@ namespace InControl
 
         public InputDevice Device { get; set; }
         public List<InputDevice> IncludeDevices { get; } = new List<InputDevice>();
-        public ReadOnlyCollection<PlayerAction> Actions => actions.AsReadOnly();
         public BindingSourceType LastInputType { get; private set; } = BindingSourceType.None;
         public ulong LastInputTypeChangedTick { get; private set; }
         public ulong UpdateTick { get; private set; }
@@ -101,7 +99,6 @@ namespace InControl
 
         public string Name { get; }
         public PlayerActionSet Owner { get; }
-        public ReadOnlyCollection<BindingSource> Bindings => bindings.AsReadOnly();
         public BindingSourceType LastInputType { get { InputManager.EnsureUpdated(); return LastInputTypeRaw; } }
         internal BindingSourceType LastInputTypeRaw { get; private set; } = BindingSourceType.None;
         public ulong LastInputTypeChangedTick { get; private set; }
@@ -125,14 +122,6 @@ namespace InControl
             binding.BoundTo = this;
             bindings.Add(binding);
             return true;
-        }
-
-        public void RemoveBinding(BindingSource binding)
-        {
-            int i = bindings.IndexOf(binding);
-            if (i < 0) return;
-            bindings[i].BoundTo = null;
-            bindings.RemoveAt(i);
         }
 
         public void ClearBindings() { foreach (var b in bindings) b.BoundTo = null; bindings.Clear(); }

@@ -89,8 +89,6 @@ namespace Steamworks
             return true;
         }
 
-        public static void Shutdown() { IsInitialized = false; SteamUserStats.Current = null; }
-        public static bool IsSteamRunning() => IsInitialized;
         public static void RunCallbacks() { }
 
         static ulong ReadId(JsonElement e) => e.ValueKind == JsonValueKind.String ? ulong.Parse(e.GetString()) : e.GetUInt64();
@@ -188,8 +186,6 @@ namespace Steamworks
             l.Sort(StringComparer.Ordinal);
             return l;
         }
-
-        public static bool RequestCurrentStats() { if (!SteamAPI.IsInitialized) return false; Current = Read(); return true; }
 
         public static bool StoreStats()
         {

@@ -14,8 +14,6 @@ namespace UnityEngine
         public static string productName => "VelveZo";
         public static string version => "1.0";
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
 
         public static string persistentDataPath

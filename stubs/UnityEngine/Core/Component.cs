@@ -90,15 +90,9 @@ namespace UnityEngine
             if (routine != null && routine.m_Owner == this) routine.Stop();
         }
         public void StopCoroutine(string methodName) => Coroutine.StopWhere(this, c => c.m_MethodName == methodName);
-        public void StopAllCoroutines() => Coroutine.StopWhere(this, c => true);
 
         public void Invoke(string methodName, float time) => EngineLoop.AddInvoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineLoop.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => EngineLoop.CancelInvokes(this, null);
         public void CancelInvoke(string methodName) => EngineLoop.CancelInvokes(this, methodName);
-        public bool IsInvoking() => EngineLoop.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => EngineLoop.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -159,11 +159,6 @@ namespace UnityEngine
         {
             foreach (var e in s_Invokes) if (e.owner == owner && (name == null || e.name == name)) e.cancelled = true;
         }
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            foreach (var e in s_Invokes) if (!e.cancelled && ReferenceEquals(e.owner, owner) && (name == null || e.name == name)) return true;
-            return false;
-        }
         static void RunInvokes()
         {
             int n = s_Invokes.Count;

@@ -167,18 +167,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (var o in EngineLoop.EnumerateLive(typeof(GameObject), false)) if (((GameObject)o).m_Tag == tag) return (GameObject)o;
-            return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var l = new List<GameObject>();
-            foreach (var o in EngineLoop.EnumerateLive(typeof(GameObject), false)) if (((GameObject)o).m_Tag == tag) l.Add((GameObject)o);
-            return l.ToArray();
-        }
 
         // ---- messages ----
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);

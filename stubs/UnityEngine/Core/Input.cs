@@ -38,7 +38,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -100,7 +99,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static bool anyKey => s_Cur.Count > 0;
         public static bool anyKeyDown => s_Cur.Any(k => !s_Prev.Contains(k));
         public static Vector3 mousePosition => s_Mouse;
         public static Vector2 mouseScrollDelta => s_Scroll;
@@ -113,7 +111,6 @@ namespace UnityEngine
         public static bool GetButtonDown(string buttonName) => GetButton(buttonName) && !Btn(s_BtnPrev, buttonName);
         public static bool GetButtonUp(string buttonName) => !GetButton(buttonName) && Btn(s_BtnPrev, buttonName);
 
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
         public static float GetAxis(string axisName)
         {
             if (FakeInput.s_Axes.TryGetValue(axisName, out var v)) return v;
@@ -136,8 +133,6 @@ namespace UnityEngine
         public static int touchCount => s_Touches.Length;
         public static Touch[] touches => (Touch[])s_Touches.Clone();
         public static Touch GetTouch(int index) => s_Touches[index];
-        public static bool touchSupported => false;
-        public static bool multiTouchEnabled { get; set; } = true;
     }
 
     // Stand-in-only entry (not in Unity): the test's or host's keyboard, mouse, touch screen and game pad.

@@ -48,16 +48,6 @@ namespace UnityEngine
             return AssetLoader.Adapt(asset, type);
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var l = new List<T>();
-            string dir = System.IO.Path.Combine(AssetLoader.Root, Normalize(path));
-            if (System.IO.Directory.Exists(dir))
-                foreach (var f in System.IO.Directory.GetFiles(dir, "*.json"))
-                    if (Load(Normalize(path) + "/" + System.IO.Path.GetFileNameWithoutExtension(f), typeof(T)) is T t) l.Add(t);
-            return l.ToArray();
-        }
-
         public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
         public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
         public static ResourceRequest LoadAsync(string path, Type type)

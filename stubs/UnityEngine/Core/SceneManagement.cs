@@ -26,19 +26,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex => m_Data?.buildIndex ?? -1;
         public bool isLoaded => m_Data != null && m_Data.isLoaded;
         public int handle => m_Data?.handle ?? 0;
-        public bool IsValid() => m_Data != null;
-        public int rootCount => GetRootGameObjects().Length;
-        public GameObject[] GetRootGameObjects()
-        {
-            var l = new List<GameObject>();
-            if (m_Data != null)
-                foreach (var o in EngineLoop.EnumerateLive(typeof(GameObject), true))
-                {
-                    var g = (GameObject)o;
-                    if (g.m_Transform.m_Parent == null && g.m_Scene == m_Data) l.Add(g);
-                }
-            return l.ToArray();
-        }
 
         public static bool operator ==(Scene a, Scene b) => a.m_Data == b.m_Data;
         public static bool operator !=(Scene a, Scene b) => a.m_Data != b.m_Data;
@@ -74,17 +61,7 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene> sceneUnloaded;
         public static event UnityAction<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount => s_Loaded.Count;
         public static Scene GetActiveScene() => new Scene(s_Active);
-        public static Scene GetSceneAt(int index) => new Scene(s_Loaded[index]);
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene.data == null || !s_Loaded.Contains(scene.data)) return false;
-            var old = s_Active;
-            s_Active = scene.data;
-            if (old != s_Active) Raise(() => activeSceneChanged?.Invoke(new Scene(old), scene));
-            return true;
-        }
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single);

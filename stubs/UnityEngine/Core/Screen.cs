@@ -15,7 +15,6 @@ namespace UnityEngine
         public static int width => s_Width;
         public static int height => s_Height;
         public static bool fullScreen { get; set; } = true;
-        public static float dpi => 96f;
         public static Resolution currentResolution => new Resolution { width = 1920, height = 1080, refreshRate = 60 };
         public static Resolution[] resolutions => new[]
         {
@@ -36,11 +35,8 @@ namespace UnityEngine
         internal static void Reset() { s_Width = 1920; s_Height = 1080; fullScreen = true; }
     }
 
-    public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
-
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
     }
 }

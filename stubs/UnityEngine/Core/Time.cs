@@ -13,7 +13,6 @@ namespace UnityEngine
         public static float smoothDeltaTime => s_Delta;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time => (float)(EngineLoop.inFixedStep ? s_FixedTime : s_Time);
-        public static float fixedTime => (float)s_FixedTime;
         public static float unscaledTime => (float)s_UnscaledTime;
         public static float realtimeSinceStartup => (float)s_UnscaledTime;
         public static int frameCount => s_FrameCount;

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
         static readonly List<Camera> _enabled = new List<Camera>();
@@ -14,11 +12,8 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public float depth;
         public int cullingMask = -1;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public RenderTexture targetTexture;
         public bool allowHDR = true;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
@@ -45,10 +40,6 @@ namespace UnityEngine
         }
 
         public static Camera[] allCameras => new List<Camera>(Live()).ToArray();
-        public static int allCamerasCount => allCameras.Length;
-
-        public int pixelWidth => (int)pixelRect.width;
-        public int pixelHeight => (int)pixelRect.height;
 
         public Rect pixelRect
         {
@@ -77,8 +68,6 @@ namespace UnityEngine
             set => _aspect = value;
         }
 
-        public void ResetAspect() { _aspect = -1f; }
-        public void Render() { }
 
         // Camera space here: x right, y up, z forward along the view direction (Unity's transform axes).
         Vector3 ToLocal(Vector3 world) => Quaternion.Inverse(transform.rotation) * (world - transform.position);

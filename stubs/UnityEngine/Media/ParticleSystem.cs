@@ -159,6 +159,4 @@ namespace UnityEngine
             if (_playing && !_paused) Advance(Time.deltaTime);
         }
     }
-
-    public class ParticleSystemRenderer : Renderer { }
 }

@@ -259,7 +259,6 @@ namespace UnityEngine.SocialPlatforms.Impl
         public void SetUserName(string name) => m_UserName = name;
         public void SetUserID(string id) => m_ID = id;
         public void SetImage(Texture2D image) => m_Image = image;
-        public void SetIsFriend(bool value) => m_IsFriend = value;
         public void SetState(UserState state) => m_State = state;
         public string userName => m_UserName;
         public string id => m_ID;
@@ -347,10 +346,7 @@ namespace UnityEngine.SocialPlatforms.Impl
         }
 
         public void ReportScore(Action<bool> callback) => Social.Active.ReportScore(value, leaderboardID, callback);
-        public void SetDate(DateTime date) => m_Date = date;
-        public void SetFormattedValue(string value) => m_FormattedValue = value;
         public void SetUserID(string userID) => m_UserID = userID;
-        public void SetRank(int rank) => m_Rank = rank;
         public string leaderboardID { get; set; }
         public long value { get; set; }
         public DateTime date => m_Date;
@@ -361,7 +357,6 @@ namespace UnityEngine.SocialPlatforms.Impl
 
     public class Leaderboard : ILeaderboard
     {
-        bool m_Loading;
         IScore m_LocalUserScore;
         uint m_MaxRange;
         IScore[] m_Scores = new IScore[0];
@@ -379,7 +374,6 @@ namespace UnityEngine.SocialPlatforms.Impl
         public void SetMaxRange(uint maxRange) => m_MaxRange = maxRange;
         public void SetScores(IScore[] scores) => m_Scores = scores ?? new IScore[0];
         public void SetTitle(string title) => m_Title = title;
-        public string[] GetUserFilter() => m_UserIDs;
         public bool loading => Social.Active.GetLoading(this);
         public string id { get; set; }
         public UserScope userScope { get; set; }
@@ -394,14 +388,8 @@ namespace UnityEngine.SocialPlatforms.Impl
 
 namespace UnityEngine.SocialPlatforms.GameCenter
 {
-    // Game Center is not here: a local platform that signs in nobody.
-    public class GameCenterPlatform : Local
-    {
-        public static void ShowDefaultAchievementCompletionBanner(bool value) { }
-        public static void ResetAllAchievements(Action<bool> callback) { callback?.Invoke(false); }
-        public override void Authenticate(ILocalUser user, Action<bool> callback) { callback?.Invoke(false); }
-        public override void Authenticate(ILocalUser user, Action<bool, string> callback) { callback?.Invoke(false, "Game Center is not available"); }
-    }
+    // The game only names this namespace (in usings); Game Center itself is not here.
+    public class GameCenterPlatform : Local { }
 }
 
 namespace UnityEngine

@@ -26,10 +26,8 @@ namespace UnityEngine.Video
         [SerializeField] VideoClip m_Clip;
         public bool playOnAwake = true;
         public bool isLooping;
-        public bool waitForFirstFrame = true;
         public float playbackSpeed = 1f;
         public VideoRenderMode renderMode = VideoRenderMode.CameraFarPlane;
-        public Camera targetCamera;
         public RenderTexture targetTexture;
         public VideoAudioOutputMode audioOutputMode = VideoAudioOutputMode.Direct;
 
@@ -48,7 +46,6 @@ namespace UnityEngine.Video
         }
 
         public bool isPlaying => _playing;
-        public bool isPrepared => _prepared;
         public double time { get => _time; set => _time = Math.Max(0.0, value); }
         public double length => m_Clip != null ? m_Clip.length : 0.0;
         public ulong frameCount => m_Clip != null ? m_Clip.frameCount : 0;
@@ -87,8 +84,6 @@ namespace UnityEngine.Video
             if (_targets == null || _targets.Length <= trackIndex) Array.Resize(ref _targets, trackIndex + 1);
             _targets[trackIndex] = source;
         }
-
-        public AudioSource GetTargetAudioSource(ushort trackIndex) => _targets != null && trackIndex < _targets.Length ? _targets[trackIndex] : null;
 
         void Awake()
         {

@@ -11,10 +11,7 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDisable() { }
         protected virtual void OnDestroy() { }
         public virtual bool IsActive() => isActiveAndEnabled;
-        public bool IsDestroyed() => this == null;
         protected virtual void OnRectTransformDimensionsChange() { }
-        protected virtual void OnTransformParentChanged() { }
-        protected virtual void OnCanvasGroupChanged() { }
     }
 
     public enum MoveDirection { Left, Up, Right, Down, None }
@@ -31,7 +28,6 @@ namespace UnityEngine.EventSystems
     {
         private readonly EventSystem m_EventSystem;
         public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-        public BaseInputModule currentInputModule => m_EventSystem != null ? m_EventSystem.currentInputModule : null;
         public GameObject selectedObject
         {
             get => m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null;
@@ -49,7 +45,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-        public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
 
         private GameObject m_PointerPress;
         public GameObject pointerEnter { get; set; }
@@ -70,7 +65,6 @@ namespace UnityEngine.EventSystems
         public bool useDragThreshold { get; set; }
         public bool dragging { get; set; }
         public InputButton button { get; set; }
-        public Camera enterEventCamera => pointerCurrentRaycast.module == null ? null : pointerCurrentRaycast.module.eventCamera;
         public Camera pressEventCamera => pointerPressRaycast.module == null ? null : pointerPressRaycast.module.eventCamera;
         public GameObject pointerPress
         {
@@ -91,7 +85,6 @@ namespace UnityEngine.EventSystems
         public Vector3 worldPosition, worldNormal;
         public Vector2 screenPosition;
         public GameObject gameObject { get => m_GameObject; set => m_GameObject = value; }
-        public bool isValid => module != null && module.IsActive();
         public void Clear() => this = default;
         public override string ToString() => gameObject == null ? "" : "Name: " + gameObject.name;
     }
@@ -119,20 +112,16 @@ namespace UnityEngine.EventSystems
         }
 
         [SerializeField] private GameObject m_FirstSelected;
-        [SerializeField] private bool m_sendNavigationEvents = true;
         [SerializeField] private int m_DragThreshold = 10;
         private GameObject m_CurrentSelected;
         private BaseInputModule m_CurrentInputModule;
         private bool m_SelectionGuard;
         private BaseEventData m_DummyData;
 
-        public bool sendNavigationEvents { get => m_sendNavigationEvents; set => m_sendNavigationEvents = value; }
         public int pixelDragThreshold { get => m_DragThreshold; set => m_DragThreshold = value; }
-        public BaseInputModule currentInputModule => m_CurrentInputModule;
         public GameObject firstSelectedGameObject { get => m_FirstSelected; set => m_FirstSelected = value; }
         public GameObject currentSelectedGameObject => m_CurrentSelected;
         public bool alreadySelecting => m_SelectionGuard;
-        public bool isFocused => true;
 
 
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
@@ -169,9 +158,6 @@ namespace UnityEngine.EventSystems
                 return a.index.CompareTo(b.index);
             });
         }
-
-        public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
-        public bool IsPointerOverGameObject(int pointerId) => m_CurrentInputModule != null && m_CurrentInputModule.IsPointerOverGameObject(pointerId);
 
         protected override void OnEnable() { base.OnEnable(); m_EventSystems.Add(this); }
 

@@ -104,12 +104,7 @@ namespace UnityEngine.Events
         List<PersistentCall> Persistent => (m_PersistentCalls ?? (m_PersistentCalls = new PersistentCallGroup())).calls;
         protected List<Delegate> Runtime => m_RuntimeCalls ?? (m_RuntimeCalls = new List<Delegate>());
 
-        public int GetPersistentEventCount() => Persistent.Count;
-        public Object GetPersistentTarget(int index) => Persistent[index].target;
-        public string GetPersistentMethodName(int index) => Persistent[index].methodName;
-        public void RemoveAllListeners() => Runtime.Clear();
         protected void AddCall(Delegate call) { if (call != null) Runtime.Add(call); }
-        protected void RemoveCall(Delegate call) { int i = Runtime.IndexOf(call); if (i >= 0) Runtime.RemoveAt(i); }
 
         // As Unity: persistent calls first, then the runtime listeners (returned as a snapshot for the caller to run).
         protected Delegate[] InvokePersistent(Type[] types, object[] args)
@@ -127,7 +122,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => AddCall(call);
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
         public void Invoke() { foreach (UnityAction d in InvokePersistent(Type.EmptyTypes, Array.Empty<object>())) d(); }
     }
 
@@ -135,7 +129,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> d in InvokePersistent(new[] { typeof(T0) }, new object[] { arg0 })) d(arg0); }
     }
 
@@ -143,7 +136,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => RemoveCall(call);
         public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> d in InvokePersistent(new[] { typeof(T0), typeof(T1) }, new object[] { arg0, arg1 })) d(arg0, arg1); }
     }
 
@@ -151,7 +143,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0, T1, T2> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1, T2> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => RemoveCall(call);
         public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (UnityAction<T0, T1, T2> d in InvokePersistent(new[] { typeof(T0), typeof(T1), typeof(T2) }, new object[] { arg0, arg1, arg2 })) d(arg0, arg1, arg2); }
     }
 
@@ -159,7 +150,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0, T1, T2, T3> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1, T2, T3> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) => RemoveCall(call);
         public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) { foreach (UnityAction<T0, T1, T2, T3> d in InvokePersistent(new[] { typeof(T0), typeof(T1), typeof(T2), typeof(T3) }, new object[] { arg0, arg1, arg2, arg3 })) d(arg0, arg1, arg2, arg3); }
     }
 }

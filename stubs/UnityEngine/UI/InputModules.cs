@@ -19,7 +19,6 @@ namespace UnityEngine.EventSystems
         protected override void OnEnable() { base.OnEnable(); m_EventSystem = GetComponent<EventSystem>(); }
 
         public abstract void Process();
-        public virtual bool IsPointerOverGameObject(int pointerId) => false;
         public virtual bool ShouldActivateModule() => enabled && gameObject.activeInHierarchy;
         public virtual void DeactivateModule() { }
         public virtual void ActivateModule() { }
@@ -100,8 +99,6 @@ namespace UnityEngine.EventSystems
         public const int kMouseLeftId = -1;
         private PointerEventData m_Mouse;
         private Vector2 m_LastMousePosition;
-
-        public override bool IsPointerOverGameObject(int pointerId) => m_Mouse != null && m_Mouse.pointerEnter != null;
 
         protected PointerEventData GetMousePointerEventData()
         {

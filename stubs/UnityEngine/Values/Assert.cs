@@ -13,23 +13,13 @@ namespace UnityEngine.Assertions
     {
         static void Fail(string message, string userMessage) => throw new AssertionException(message, userMessage);
 
-        public static void IsTrue(bool condition, string message = null) { if (!condition) Fail("Value was False", message); }
-        public static void IsFalse(bool condition, string message = null) { if (condition) Fail("Value was True", message); }
         public static void IsNull(object value, string message = null)
         {
             if (!(value is Object o ? o == null : value == null)) Fail("Value was not Null", message);
         }
-        public static void IsNotNull(object value, string message = null)
-        {
-            if (value is Object o ? o == null : value == null) Fail("Value was Null", message);
-        }
         public static void AreEqual<T>(T expected, T actual, string message = null)
         {
             if (!EqualityComparer<T>.Default.Equals(actual, expected)) Fail("Values are not equal.\nExpected: " + expected + " == " + actual, message);
-        }
-        public static void AreNotEqual<T>(T expected, T actual, string message = null)
-        {
-            if (EqualityComparer<T>.Default.Equals(actual, expected)) Fail("Values are equal.\nExpected: " + expected + " != " + actual, message);
         }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
         public float distance { get; set; }
         public Collider collider { get => m_Collider; internal set => m_Collider = value; }
         public Transform transform => m_Collider != null ? m_Collider.transform : null;
-        public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;
     }
 
     public struct RaycastHit2D
@@ -45,8 +44,6 @@ namespace UnityEngine
             return true;
         }
         internal virtual bool RayTest(Ray ray, out float distance, out Vector3 normal) { distance = 0f; normal = Vector3.zero; return false; }
-
-        public Vector3 ClosestPoint(Vector3 position) => bounds.ClosestPoint(position);
     }
 
     public class BoxCollider : Collider
@@ -189,9 +186,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public bool isKinematic { get; set; }
         public float sleepThreshold { get; set; } = 0.005f;
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public void MovePosition(Vector3 position) { transform.position = position; }
     }
 }
