@@ -285,6 +285,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ChoiceNearScreenEdgeIsPulledIntoViewWithTailsHidden()
+        {
+            var player = SpawnPlayer();
+            player.transform.position = new Vector3(8.7f, 0, 0); // the head 0.19 units inside the right edge (5 x 16/9)
+            Build(new GameObject("Choice"), 1, Node(1, "EntryNodeContent", "{}", Port("Next", Link(2, "Last"))),
+                Choice("310000001", "310000002", -1, "Left"), SetState(3, 1, "Left")).Run();
+            EngineLoop.RunFrames(3);
+            var sel = player.CurrentSelection;
+            var corners = new Vector3[4];
+            ((RectTransform)sel.transform).GetWorldCorners(corners);
+            foreach (var c in corners) Assert.InRange(Camera.main.WorldToViewportPoint(c).x, 0f, 1.0001f);
+            foreach (var name in new[] { "Left", "Right", "Top" }) Assert.False(sel.transform.Find(name + "/Background/Tail").gameObject.activeSelf);
+        }
+
+        [Fact]
         public void LanguageChangeUpdatesLabelsImagesFontsAndAlignment()
         {
             var go = new GameObject("Options");

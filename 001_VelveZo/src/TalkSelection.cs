@@ -51,6 +51,7 @@ public class TalkSelection : MonoBehaviour
 	
 	void Awake()
 	{
+		_rect = GetComponent<RectTransform>();
 		addOfset = FindObjectOfType<EnvFlashlightZTarget>() != null && FindObjectOfType<EnvFlashlightZTarget>().NeedDuplicate;
 	}
 

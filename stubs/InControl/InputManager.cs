@@ -1,7 +1,6 @@
 // Stand-in for InControl's InputManager and InControlManager: one update a frame of the pad device and of every live PlayerActionSet.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using UnityEngine;
 
 namespace InControl
