@@ -252,6 +252,7 @@ namespace UnityEngine
             Input.Reset();
             PlayerPrefs.Forget();
             Screen.Reset();
+            AudioListener.pause = false;
         }
     }
 }
