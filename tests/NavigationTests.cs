@@ -9,7 +9,7 @@ namespace Tests
     // The scene pieces the navigation jobs rest on: a nav mesh filled as Unity loads it, a main camera, the player.
     public static class NavScene
     {
-        static string N(float x, float y, float z, float s) => MiniJSON.Json.Serialize(new Dictionary<string, object> { { "localPos_x", x }, { "localPos_y", y }, { "localPos_z", z }, { "scale", s } });
+        public static string N(float x, float y, float z, float s) => MiniJSON.Json.Serialize(new Dictionary<string, object> { { "localPos_x", x }, { "localPos_y", y }, { "localPos_z", z }, { "scale", s } });
         public static string L(int a, int b, NavMeshSurfaceType t = NavMeshSurfaceType.Normal) => "{\"nodeIndex1\":" + a + ",\"nodeIndex2\":" + b + ",\"nodeLinkType\":" + (int)t + "}";
         public static string F(int a, int b, int c, NavMeshSurfaceType t = NavMeshSurfaceType.Normal) => "{\"nodeIndex1\":" + a + ",\"nodeIndex2\":" + b + ",\"nodeIndex3\":" + c + ",\"surfaceType\":" + (int)t + "}";
 
@@ -47,8 +47,11 @@ namespace Tests
         public static T Spawn<T>(string prefab, Vector3 at) where T : Component =>
             ((GameObject)Object.Instantiate(Resources.Load<GameObject>(prefab), at, Quaternion.identity)).GetComponent<T>();
 
+        // ConversationMode keeps the time of the last line spoken (a game static) while each test's clock restarts at 0:
+        // clear it, or an earlier test's conversation lingers and caps the player's speed at 2.
         public static PlayerCharacter Player(Vector3 at)
         {
+            typeof(ConversationMode).GetField("_lastActiveTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, float.NegativeInfinity);
             var p = Spawn<PlayerCharacter>("Prefabs/PlayerCharacter", at);
             EngineLoop.RunFrame();
             return p;
@@ -139,6 +142,32 @@ namespace Tests
             Assert.True((player.transform.position - target).magnitude < 0.5f, "stopped at " + player.transform.position);
             EngineLoop.RunFrames(2);
             Assert.False(player.navigationPoint.activeSelf);
+        }
+
+        // Three nodes linked in a triangle with no face: the search walks its bare links instead of throwing on the missing face.
+        [Fact]
+        public void DestinationAcrossAFaceLessTriangleIsReachedAlongItsLinks()
+        {
+            NavScene.Mesh(new List<string> { NavScene.N(0, 0, 0, 1), NavScene.N(10, 0, 0, 1), NavScene.N(10, 0, 4, 1) },
+                new List<string> { NavScene.L(0, 1), NavScene.L(1, 2), NavScene.L(2, 0) }, new List<string>());
+            NavScene.MainCamera();
+            var player = NavScene.Player(new Vector3(2, 0, 0));
+            player.SetDestination(new Vector3(10, 0, 2));
+            Assert.True(player.isMoving);
+            EngineLoop.RunUntil(() => !player.isMoving, 10f);
+            Assert.True((player.transform.position - new Vector3(10, 0, 2)).magnitude < 0.5f, "stopped at " + player.transform.position);
+        }
+
+        // Near links and away from faces, the picked depth is weighted between the two nearest distinct links (front z=0, back z=4).
+        [Fact]
+        public void ClickBetweenTwoLinksPicksADepthWeightedBetweenThem()
+        {
+            var mesh = NavScene.Mesh(new List<string> { NavScene.N(0, 0, 0, 1), NavScene.N(10, 0, 0, 1), NavScene.N(0, 2, 4, 1), NavScene.N(10, 2, 4, 1) },
+                new List<string> { NavScene.L(0, 1), NavScene.L(0, 2), NavScene.L(1, 3), NavScene.L(2, 3) }, new List<string>());
+            var cam = NavScene.MainCamera();
+            var screen = cam.WorldToScreenPoint(new Vector3(5, 0.8f, 0));
+            var picked = mesh.FindClosestConstructPositionInScreenSpace(cam.ScreenToWorldPoint(screen), cam.ScreenPointToRay(screen));
+            Assert.Equal(1.6f, picked.z, 3);
         }
 
         [Fact]

@@ -435,7 +435,8 @@ public class NavMesh2D : MonoBehaviour, ISerializationCallbackReceiver {
         possible.Clear();
         for (int i = 0; i < node1.linkCount; i++) {
             NavMesh2DNode node3 = node1.GetLinkedNode(i);
-            if (node3.IsLinkedTo(node2))
+            // A triangle of links with no face gives no third node, so its links stay bare links.
+            if (node3.IsLinkedTo(node2) && GetFaceForNodes(node1, node2, node3) != null)
             {
                 if (allowedSurfaceType == NavMeshSurfaceType.Any || this.EvaluateFaceSurfaceType(node1, node2, node3) == allowedSurfaceType)
                 {
@@ -685,10 +686,14 @@ public class NavMesh2D : MonoBehaviour, ISerializationCallbackReceiver {
                 if (checkLink.surfaceType != NavMeshSurfaceType.AIOnly) {
                     if (checkDis < closestLink)
                     {
+                        // The replaced best becomes the second. Each link is met twice (once per end), so
+                        // the best is never taken as its own second.
+                        secondConstruct = checkConstruct;
+                        closestLine = closestLink;
                         checkConstruct = checkLink;
                         closestLink = (checkLink.position.xy3() - pos.xy3()).sqrMagnitude;
                     }
-                    else if (checkDis < closestLine)
+                    else if (checkDis < closestLine && checkLink != checkConstruct)
                     {
                         secondConstruct = checkLink;
                         closestLine = (checkLink.position.xy3() - pos.xy3()).sqrMagnitude;
@@ -705,6 +710,8 @@ public class NavMesh2D : MonoBehaviour, ISerializationCallbackReceiver {
             return ray.GetPoint(m);
         }
 
+        // With a single link it is its own second, as before.
+        if (secondConstruct == null) secondConstruct = checkConstruct;
 
         float distInLink = Vector2.Distance(checkConstruct.position, pos);
         float distInLine = Vector2.Distance(secondConstruct.position, pos);
