@@ -710,7 +710,7 @@ public class NavMesh2D : MonoBehaviour, ISerializationCallbackReceiver {
             return ray.GetPoint(m);
         }
 
-        // With a single link it is its own second, as before.
+        // With a single link, the depth is that link's own.
         if (secondConstruct == null) secondConstruct = checkConstruct;
 
         float distInLink = Vector2.Distance(checkConstruct.position, pos);
