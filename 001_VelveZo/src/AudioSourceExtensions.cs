@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,15 +14,15 @@ public static class AudioSourceExtensions
 
     public static void Fade(this AudioSource source, float targetVolume, float time)
     {
-        StartFade(_volumeFades, source, _FadeVolume(source, targetVolume, time));
+        StartFade(_volumeFades, source, targetVolume, time, s => s.volume, (s, v) => s.volume = v);
     }
 
     public static void FadePitch(this AudioSource source, float targetPitch, float time)
     {
-        StartFade(_pitchFades, source, _FadePitch(source, targetPitch, time));
+        StartFade(_pitchFades, source, targetPitch, time, s => s.pitch, (s, v) => s.pitch = v);
     }
 
-    private static void StartFade(Dictionary<AudioSource, Coroutine> fades, AudioSource source, IEnumerator routine)
+    private static void StartFade(Dictionary<AudioSource, Coroutine> fades, AudioSource source, float target, float time, Func<AudioSource, float> get, Action<AudioSource, float> set)
     {
         if (source == null)
             return;
@@ -29,12 +30,12 @@ public static class AudioSourceExtensions
         Coroutine running;
         if (fades.TryGetValue(source, out running) && running != null)
             YieldHelper.StopCoroutine(running);
-        fades[source] = YieldHelper.StartCoroutine(routine);
+        fades[source] = YieldHelper.StartCoroutine(_Fade(fades, source, target, time, get, set));
     }
 
-    private static IEnumerator _FadeVolume(AudioSource source, float target, float time)
+    private static IEnumerator _Fade(Dictionary<AudioSource, Coroutine> fades, AudioSource source, float target, float time, Func<AudioSource, float> get, Action<AudioSource, float> set)
     {
-        float start = source.volume;
+        float start = get(source);
         float t = 0;
         while (t < time)
         {
@@ -43,27 +44,10 @@ public static class AudioSourceExtensions
             if (source == null)
                 break;
             t = Mathf.MoveTowards(t, time, Time.deltaTime);
-            source.volume = Mathf.Lerp(start, target, t / time);
+            set(source, Mathf.Lerp(start, target, t / time));
         }
         if (source != null)
-            source.volume = target;
-        _volumeFades.Remove(source);
-    }
-
-    private static IEnumerator _FadePitch(AudioSource source, float target, float time)
-    {
-        float start = source.pitch;
-        float t = 0;
-        while (t < time)
-        {
-            yield return null;
-            if (source == null)
-                break;
-            t = Mathf.MoveTowards(t, time, Time.deltaTime);
-            source.pitch = Mathf.Lerp(start, target, t / time);
-        }
-        if (source != null)
-            source.pitch = target;
-        _pitchFades.Remove(source);
+            set(source, target);
+        fades.Remove(source);
     }
 }
