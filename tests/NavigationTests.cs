@@ -188,5 +188,46 @@ namespace Tests
             float xMax = cam.transform.position.x + cam.orthographicSize * cam.aspect;
             Assert.InRange(player.transform.position.x, 10f, xMax);
         }
+
+        // The pad's left stick drives the same move action: right and down (toward the front, -z).
+        [Fact]
+        public void LeftStickWalksThePlayerAcrossTheMesh()
+        {
+            NavScene.Floor();
+            NavScene.MainCamera();
+            var player = NavScene.Player(new Vector3(2, 0, 3));
+            FakeInput.SetPadConnected(true);
+            FakeInput.SetPadControl("LeftStickX", 1f);
+            FakeInput.SetPadControl("LeftStickY", -1f);
+            EngineLoop.RunSeconds(1f);
+            var p = player.transform.position;
+            Assert.True(p.x > 2.5f && p.z < 2.5f, "walked right and forward: " + p);
+        }
+
+        // A path whose next construct is AIOnly (or Blocked) stops once its centre is within reach; a destination that
+        // cannot be reached (on a Blocked face) but lies within 5 units stops the player after 3 s.
+        [Fact]
+        public void WalkStopsBeforeAnAIOnlyLinkAndOnTheTimeOut()
+        {
+            NavScene.Mesh(new List<string> { NavScene.N(0, 0, 0, 1), NavScene.N(6, 0, 0, 1), NavScene.N(0, 0, 4, 1), NavScene.N(6.5f, 0, 0, 1) },
+                new List<string> { NavScene.L(0, 1), NavScene.L(1, 2), NavScene.L(2, 0), NavScene.L(1, 3, NavMeshSurfaceType.AIOnly) },
+                new List<string> { NavScene.F(0, 1, 2) });
+            NavScene.MainCamera();
+            var player = NavScene.Player(new Vector3(3, 0, 1));
+            player.SetDestination(new Vector3(6.45f, 0, 0));
+            EngineLoop.RunUntil(() => !player.isMoving, 10f);
+            Assert.True(Time.time < 3f, "stopped at " + Time.time);
+            Assert.True(player.transform.position.x > 5.5f, "stopped at " + player.transform.position);
+
+            EngineLoop.Reset();
+            NavScene.Floor(NavMeshSurfaceType.Blocked);
+            NavScene.MainCamera();
+            player = NavScene.Player(new Vector3(2, 0, 1));
+            player.SetDestination(new Vector3(8, 0, 3.5f));
+            EngineLoop.RunSeconds(2.5f);
+            Assert.True(player.isMoving);
+            EngineLoop.RunUntil(() => !player.isMoving, 10f);
+            Assert.InRange(Time.time, 3f, 6f);
+        }
     }
 }

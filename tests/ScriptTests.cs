@@ -159,21 +159,41 @@ namespace Tests
         }
 
         [Fact]
-        public void SoftStopReachesTheCommandAsCancel()
+        public void StopReachesTheRunningCommand()
         {
-            var go = new GameObject("Lines");
+            Oxenfree.Dialog.UnloadPackage("Prologue", false);
+            Oxenfree.Dialog.SetTextLanguage(SystemLanguage.English);
+            Speaker Talker(string key) { var s = new GameObject(key).AddComponent<Speaker>(); s.characterName = key; return s; }
+            var jonas = Talker("jonas"); var alex = Talker("alex");
             var lines = "{\"name\":\"lineKeys\",\"listValueType\":\"System.String\",\"value\":[" +
-                "{\"name\":\"Elem0\",\"value\":\"a\",\"valueType\":\"System.String\"},{\"name\":\"Elem1\",\"value\":\"b\",\"valueType\":\"System.String\"}]}";
-            var script = Build(go, 1,
+                "{\"name\":\"Elem0\",\"value\":\"jonas_0001\",\"valueType\":\"System.String\"},{\"name\":\"Elem1\",\"value\":\"alex_0001\",\"valueType\":\"System.String\"}]}";
+            var script = Build(new GameObject("Lines"), 1,
                 Node(1, "EntryNodeContent", "{}", Port("Next", Link(2, "Last"))),
-                Node(2, "ScriptCommandNodeContent", Command("PlayLines", Param("package", "nopackage"), lines), Port("Last", Link(1, "Next")), Port("Next_0", Link(3, "Last")), Port("Next_1", Link(4, "Last"))),
+                Node(2, "ScriptCommandNodeContent", Command("PlayLines", Param("package", "Prologue"), lines), Port("Last", Link(1, "Next")), Port("Next_0", Link(3, "Last")), Port("Next_1", Link(4, "Last"))),
                 Node(3, "ScriptCommandNodeContent", Command("IncrementInteger", Param("key", "global_scenestate"), Param("increment", 1)), Port("Last", Link(2, "Next_0"))),
                 Node(4, "ScriptCommandNodeContent", Command("IncrementInteger", Param("key", "global_scenestate"), Param("increment", 10)), Port("Last", Link(2, "Next_1"))));
+            int completed = 0;
+            script.onComplete += () => completed++;
+
+            // Soft stop mid-line: the 3 s line plays out, then PlayLines reads isCancelled and ends before the next line.
             script.Run();
+            Assert.True(EngineLoop.RunUntil(() => jonas.isPlaying, 2));
             script.Stop(true);
-            EngineLoop.RunSeconds(3);
-            Assert.Equal(1, Vars.GetInt("global_scenestate"));
+            EngineLoop.RunSeconds(1);
+            Assert.True(jonas.isPlaying && script.isBusy);
+            Assert.False(EngineLoop.RunUntil(() => alex.isPlaying, 5));
             Assert.False(script.isBusy);
+            Assert.Equal(1, completed);
+            Assert.Equal(1, Vars.GetInt("global_scenestate"));
+
+            // Hard stop: the line is cut and the script is idle at once.
+            script.Run();
+            Assert.True(EngineLoop.RunUntil(() => jonas.isPlaying, 2));
+            script.Stop(false);
+            Assert.False(jonas.isPlaying || script.isBusy);
+            Assert.Equal(2, completed);
+            Assert.False(EngineLoop.RunUntil(() => alex.isPlaying, 5));
+            Assert.Equal(2, Vars.GetInt("global_scenestate"));
         }
 
         [Fact]
