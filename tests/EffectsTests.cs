@@ -101,8 +101,9 @@ namespace Tests
             Assert.True(flames.isPlaying);
             Assert.Equal(1f, f.lightObj.intensity);
             Run(runner, Command("StopParticle", Param("particle", 2)), Command("EnableFire", Param("fire", 1), Param("on", false)));
-            EngineLoop.RunFrame();
+            EngineLoop.RunSeconds(1.1f);
             Assert.False(flames.isPlaying || f.isOn || flames.emission.enabled);
+            Assert.Equal(0f, f.lightObj.intensity);
         }
 
         [Fact]

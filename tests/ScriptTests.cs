@@ -60,6 +60,9 @@ namespace Tests
             script.Run();
             Assert.True(Vars.GetFlag("global_gamestarted"));
             Assert.Equal(1, completed);
+            // Stopping it once it has finished changes nothing.
+            script.Stop();
+            Assert.Equal(1, completed);
         }
 
         [Fact]
@@ -277,6 +280,10 @@ namespace Tests
             Assert.False(crickets.isBusy);
             Assert.True(chatter.isBusy);
 
+            // A script destroyed while listed on the secondary channel is passed over.
+            var gone = Waiting("Gone", system.secondaryChannel);
+            gone.Run();
+            UnityEngine.Object.Destroy(gone.gameObject);
             var other = Waiting("Other", system.secondaryChannel);
             other.Run();
             EngineLoop.RunFrame();

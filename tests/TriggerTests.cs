@@ -52,6 +52,14 @@ namespace Tests
             Assert.Equal(1, Count);
             zone.SendMessage("OnTriggerExit", b);
             Assert.Equal(101, Count);
+
+            // Turned off with the player inside it reports Exited, and once on again walking in reports Entered.
+            zone.SendMessage("OnTriggerEnter", a);
+            zone.gameObject.SetActive(false);
+            Assert.Equal(202, Count);
+            zone.gameObject.SetActive(true);
+            zone.SendMessage("OnTriggerEnter", a);
+            Assert.Equal(203, Count);
         }
 
         [Fact]

@@ -30,9 +30,7 @@ public class BoxTrigger : Trigger
 
     private void OnTriggerExit(Collider other)
     {
-        // A null collider comes from OnDisable; it passes the tag test but matches no stored
-        // collider.
-        if(null == other || other.CompareTag("Player"))
+        if(other.CompareTag("Player"))
         {
             if(_currentCollides.Count > 0)
             {
@@ -52,6 +50,10 @@ public class BoxTrigger : Trigger
 
     private void OnDisable()
     {
-        OnTriggerExit(null);
+        if(_currentCollides.Count > 0)
+        {
+            TriggerUsed(TriggerState.Exited);
+        }
+        _currentCollides.Clear();
     }
 }

@@ -21,9 +21,7 @@ public class Fire : MonoBehaviour {
 			
 			UpdateParticles();
 
-			// Turning the fire off does not dim the light. Only turning it on fades toward
-			// lightIntensity.
-			if (_isOn) StartCoroutine(FadeLight());
+			StartCoroutine(FadeLight());
 		}
 	}
 
@@ -45,11 +43,11 @@ public class Fire : MonoBehaviour {
 
 	IEnumerator FadeLight()
 	{
-		// MoveTowards ends exactly on lightIntensity, so this exact comparison does terminate, at
-		// one unit of intensity per second.
-		while(lightObj.intensity != lightIntensity)
+		// MoveTowards ends exactly on the target (lightIntensity when on, 0 when off), so this exact
+		// comparison does terminate, at one unit of intensity per second.
+		while(lightObj.intensity != (_isOn ? lightIntensity : 0f))
 		{
-			lightObj.intensity = Mathf.MoveTowards(lightObj.intensity, lightIntensity, Time.deltaTime);
+			lightObj.intensity = Mathf.MoveTowards(lightObj.intensity, _isOn ? lightIntensity : 0f, Time.deltaTime);
 			yield return null;
 		}
 	}

@@ -38,11 +38,7 @@ public class FlickeringGhostLampMilncerC : RadioTriggerable
     public AudioClip lampExplodeSFX;
     private bool isFinished = false;
 
-    /// <summary>
-    /// Lowercase name means Unity never calls this as a start message, so these initial values are
-    /// not applied by it.
-    /// </summary>
-    private void start()
+    private void Start()
     {
         lightCard.SetProperty("_VisibleOffset", 2f);
         lightCard.color = Color.red;

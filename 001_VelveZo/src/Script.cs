@@ -195,6 +195,10 @@ public class Script : Triggerable {
     /// </summary>
     public void Stop(bool soft = true){
 
+        if(_scriptState == ScriptState.Idle){
+            return;
+        }
+
         _scriptState = ScriptState.Cancelling;
 
         if(debug){

@@ -116,9 +116,7 @@ public class ScriptChannel : MonoBehaviour
     public bool IsChannelBusy(List<string> skipScripts) {
         for (int i = 0; i < _currentScriptsRunning.Count; i++) {
 
-            // Read before the null test below, so a destroyed entry here throws rather than being
-            // skipped.
-            if(skipScripts.Contains(_currentScriptsRunning[i].name)) {
+            if(_currentScriptsRunning[i] != null && skipScripts.Contains(_currentScriptsRunning[i].name)) {
                 continue;
             }
 
