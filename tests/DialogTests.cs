@@ -392,6 +392,24 @@ namespace Tests
             Assert.Equal(0.5f, ghost.GetComponent<Renderer>().material.GetFloat("_Intensity"), 2);
         }
 
+        // A second thought replaces the first bubble, so hiding leaves none on screen.
+        [Fact]
+        public void ASecondThoughtReplacesTheFirstBubble()
+        {
+            MakeCamera();
+            Object.Instantiate(Resources.Load<GameObject>("Prefabs/Characters/Jonas"));
+            EngineLoop.RunFrame();
+            var go = new GameObject("Thinking");
+            int icon = go.AddComponent<Script>().serializedObjects.AddObjectReference(Resources.Load<Sprite>("Sprites/ThoughtIcon"));
+            string show = Command("ShowThoughtBubble", Param("characterID", "jonas"), Param("sprite", icon));
+            Chain(go, show, show).Run();
+            EngineLoop.RunFrames(2);
+            Assert.Single(Object.FindObjectsOfType<ThoughtBubble>());
+            Chain(new GameObject("Stop"), Command("HideThoughtBubble", Param("characterID", "jonas"))).Run();
+            EngineLoop.RunFrame();
+            Assert.Empty(Object.FindObjectsOfType<ThoughtBubble>());
+        }
+
         [Fact]
         public void PromptsFollowDistanceAndControlMode()
         {

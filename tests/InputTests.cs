@@ -82,6 +82,20 @@ public class InputTests
         finally { ControlModeManager.onModeChanged -= log; }
     }
 
+    // A hint panel made while the player is on a pad shows at once.
+    [Fact]
+    public void HintMadeOnAPadShows()
+    {
+        ControlModeManager.Init();
+        FakeInput.SetPadConnected(true);
+        FakeInput.SetPadControl("Action1", 1);
+        EngineLoop.RunFrame();
+        FakeInput.SetPadControl("Action1", 0);
+        EngineLoop.RunFrame();
+        Assert.Equal(ControlMode.Controller, ControlModeManager.main.controlMode);
+        Assert.True(Make<HintUI>("Hint", h => h.hintPanel = new GameObject("Panel")).hintPanel.activeSelf);
+    }
+
     // SetInControlInputMoveAction gives the InControl module its actions: arrows and DPad move the selection,
     // Return and Action1 submit, Escape and Action2 cancel.
     [Fact]

@@ -118,6 +118,20 @@ namespace Tests
             DisableOnLowPerformance.UpdateAll(false);
         }
 
+        // A size the display doesn't report (a built-in one, rate 0) is listed once, and selected, whatever the saved rate.
+        [Fact]
+        public void ResolutionListHoldsTheCurrentSizeOnce()
+        {
+            MainMenu menu = Boot.ToMainMenu();
+            Screen.SetResolution(1440, 900, true);
+            Transform settings = menu.transform.Find("Settings");
+            menu.EnableScreen(settings.GetComponent<UIGroup>());
+            EngineLoop.RunSeconds(1);
+            Dropdown resolution = settings.Find("Resolution").GetComponent<Dropdown>();
+            Assert.Single(resolution.options, o => o.text == "1440 x 900");
+            Assert.Equal("1440 x 900", resolution.options[resolution.value].text);
+        }
+
         [Fact]
         public void MenuLabelsFollowTheSaveAndTheBuild()
         {

@@ -116,8 +116,13 @@ namespace Tests
             jump.timeOfDay = "night";
             jump.sceneState = 3;
             jump.member2 = "jonas";
+            jump.turnFlagsOn.Add("ngp_active");
+            jump.turnFlagsOff.Add("global_gamestarted");
+            GlobalVariableManager.main.SetFlag("global_gamestarted", true);
             Party.AddToParty("alex");
             jump.Activate();
+            Assert.True(GlobalVariableManager.main.GetFlag("ngp_active"));
+            Assert.False(GlobalVariableManager.main.GetFlag("global_gamestarted"));
             Assert.Equal("night", GlobalVariableManager.main.GetString("global_progress"));
             Assert.Equal(3, GlobalVariableManager.main.GetInt("global_scenestate"));
             Assert.Equal(new[] { "jonas" }, Party.GetPartyMembers());
@@ -126,6 +131,8 @@ namespace Tests
             Assert.True(pause == null);
             Assert.Equal("MenuTests-Beach", SceneManager.GetActiveScene().name);
             Assert.Equal("dock", LevelLoader.main.savedSpawnPoint);
+            Assert.True(PlayerCharacter.main != null);
+            Assert.Null(Object.FindObjectOfType<MainMenu>());
         }
 
         [Fact]
@@ -237,6 +244,7 @@ namespace Tests
             Assert.Equal(own.GetComponent<EventSystem>(), EventSystem.current);
         }
 
+        // On a pad the list scrolls to keep the selection in view; with the mouse, a pointer, it stays where it is.
         [Fact]
         public void ScrollToActiveKeepsTheSelectionInView()
         {
@@ -265,10 +273,19 @@ namespace Tests
             Set(g.AddComponent<ScrollToActive>(), "scrollRect", scroll);
             g.SetActive(true);
             EngineLoop.RunFrames(5);
+            FakeInput.SetPadConnected(true);
+            FakeInput.SetPadControl("DPadDown", 1);
+            EngineLoop.RunFrame();
+            FakeInput.SetPadControl("DPadDown", 0);
             events.SetSelectedGameObject(items[7]);
             EngineLoop.RunSeconds(1f);
             Assert.Equal(300f, content.anchoredPosition.y, 1);
             events.SetSelectedGameObject(items[0]);
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(0f, content.anchoredPosition.y, 1);
+            FakeInput.SetMouseButton(0, true);
+            EngineLoop.RunFrame();
+            events.SetSelectedGameObject(items[9]);
             EngineLoop.RunSeconds(1f);
             Assert.Equal(0f, content.anchoredPosition.y, 1);
         }

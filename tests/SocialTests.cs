@@ -437,6 +437,17 @@ namespace Tests
             Assert.Equal(1 | 32 | 16 | 64, SceneState);
         }
 
+        // The second platform's achievements count in percent, as Steam's do: all steps done is complete.
+        [Fact]
+        public void ZalrilixAchievementCompletesAtItsLastStep()
+        {
+            var zach = new UnityEngine.SocialPlatforms.Zalrilix.ZalrilixAchievement { maxProgress = 4 };
+            zach.currentProgress = 4;
+            Assert.Equal((100d, true), (zach.percentCompleted, zach.completed));
+            zach.percentCompleted = 50;
+            Assert.Equal(2, zach.currentProgress);
+        }
+
         [Fact]
         public void OtherProfilesSupportButtonsAndRichPresence()
         {
@@ -446,7 +457,7 @@ namespace Tests
             Assert.Equal(("z9", "z9", false, UserState.Online), (zal.id, zal.userName, zal.isFriend, zal.state));
             var zach = new UnityEngine.SocialPlatforms.Zalrilix.ZalrilixAchievement { maxProgress = 4 };
             zach.currentProgress = 3;
-            Assert.Equal(0.75, zach.percentCompleted);
+            Assert.Equal(75d, zach.percentCompleted);
             Assert.False(zach.completed);
 
             var help = new GameObject("Help").AddComponent<HelpshiftHelperCaller>();

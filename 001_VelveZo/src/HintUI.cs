@@ -8,10 +8,8 @@ public class HintUI : MonoBehaviour
 	private void Awake()
 	{
 		ControlModeManager.onModeChanged += OnControlModeChanged;
-		// The current mode is applied, then the panel is hidden anyway, so it starts hidden until
-		// the next mode change.
-		OnControlModeChanged(ControlModeManager.main.controlMode);
 		hintPanel.SetActive(false);
+		OnControlModeChanged(ControlModeManager.main.controlMode);
 	}
 
 	private void OnDestroy()

@@ -31,13 +31,21 @@ public class JumpToSceneButton : MonoBehaviour
 	public List<string> turnFlagsOff = new List<string>();
 
 	/// <summary>
-	/// Sets progress and scene state, then rebuilds the party from the non-empty member slots
+	/// Sets progress, scene state and flags, then rebuilds the party from the non-empty member slots
 	/// before resuming and loading, so the new scene starts with these values.
 	/// </summary>
 	public void Activate()
 	{
 		GlobalVariableManager.main.SetString("global_progress", timeOfDay);
 		GlobalVariableManager.main.SetInt("global_scenestate", sceneState);
+		foreach (string flag in turnFlagsOn)
+		{
+			GlobalVariableManager.main.SetFlag(flag, true);
+		}
+		foreach (string flag in turnFlagsOff)
+		{
+			GlobalVariableManager.main.SetFlag(flag, false);
+		}
 		Party.ClearParty();
 		if (!string.IsNullOrEmpty(member1))
 		{
@@ -57,6 +65,8 @@ public class JumpToSceneButton : MonoBehaviour
 		}
 		// Needs a PauseMenu among the parents; without one this throws before the level loads.
 		GetComponentInParent<PauseMenu>().OnResume();
+		LevelLoader.main.showMenuOnLoad = false;
+		LevelLoader.main.beginSceneOnLoad = true;
 		LevelLoader.main.LoadLevel(sceneName, spawnPoint, null);
 	}
 }

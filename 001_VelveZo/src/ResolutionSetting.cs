@@ -67,9 +67,7 @@ public class ResolutionSetting : MonoBehaviour {
 		_currentResIndex = -1;
 		for (int i = 0; i < _resolutions.Count; i++) {
 			Resolution r = _resolutions [i];
-			// The match also needs the saved refresh rate, so a size whose surviving entry has
-			// another rate is not found and gets appended below.
-			if ((r.height == _currentHeight) && (r.width == _currentWidth)&&(r.refreshRate==_currentRefresh)) {
+			if ((r.height == _currentHeight) && (r.width == _currentWidth)) {
 				_currentResIndex = _resolutions.IndexOf(r);
 				break;
 			}

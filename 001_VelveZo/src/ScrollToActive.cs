@@ -7,7 +7,7 @@ using Oxenfree;
 /// 
 /// Can make a ScrollRect's content automatically adjust to ensure the currently selected GameObject remains in view, according to PlayStation requirements. Useful for navigating inventory and selecting dialogue options.
 /// 
-/// By default, only vertical axis adjustment and adjustment with a mouse or keyboard are supported. Horizontal adjustment can be enabled via the '_horizontal' var, and adjustment with mouse or keyboard can be enabled by unchecking 'ignore on pointer'.
+/// By default, only vertical axis adjustment and adjustment with a controller are supported. Horizontal adjustment can be enabled via the '_horizontal' var, and adjustment with mouse or keyboard can be enabled by unchecking 'ignore on pointer'.
 /// 
 /// </summary>
 public class ScrollToActive : MonoBehaviour
@@ -216,8 +216,8 @@ public class ScrollToActive : MonoBehaviour
 
     private void OnControlModeChanged(ControlMode newmode)
     {
-        // Gamepad and touch both count as pointer mode here; mouse and other modes do not.
-        if(newmode == ControlMode.Controller || newmode == ControlMode.Touch)
+        // Mouse and touch both count as pointer mode here; the gamepad does not.
+        if(newmode == ControlMode.KeyboardMouse || newmode == ControlMode.Touch)
         {
             this._pointerMode = true;
         }

@@ -233,8 +233,7 @@ public class Speaker : MonoBehaviour
         if (GlobalVariableManager.main.GetFlag("global_isdemo"))
             return;
 
-        // An older thought bubble is not closed first, so calling this twice leaves the first
-        // bubble in place while the field points to the new one.
+        HideThoughtBubble();
         _currentThoughtBubble = Instantiate(thoughtBubblePrefab);
         _currentThoughtBubble.SetImage(sprite);
         

@@ -41,12 +41,12 @@ namespace UnityEngine.SocialPlatforms.Zalrilix
         {
             get
             {
-                // A fraction, not a percent: 3 of 4 gives 0.75.
-                return ((float)_currentProgress / (float)_maxProgress);
+                // A percent: 3 of 4 gives 75.
+                return (100f * _currentProgress / _maxProgress);
             }
             set
             {
-                _currentProgress = (int)(_maxProgress * Mathf.Clamp((float)value, 0f, 100f));
+                _currentProgress = (int)(_maxProgress * Mathf.Clamp((float)value, 0f, 100f) / 100f);
             }
         }
 
