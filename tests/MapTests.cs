@@ -114,14 +114,26 @@ public class MapTests
         Run(Command("ClearGoal"));
     }
 
-    // Two fingers spreading in full screen zoom the map, clamped, with the scroll off; a MapToggleMessage resets the pan.
+    // A click without movement switches the map to full screen, where two fingers spreading zoom it, clamped, with the
+    // scroll off; a second click eases it back to its small size. A MapToggleMessage resets the pan.
     [Fact]
-    public void PinchZoomAndPanReset()
+    public void ClickToFullScreenPinchZoomAndPanReset()
     {
         var map = NewMap();
         var zoom = map.GetComponent<MapZoom>();
         var content = (RectTransform)map.transform.Find("Content");
-        zoom.IsFullScreen = true;
+        void Click()
+        {
+            var data = new PointerEventData(EventSystem.current);
+            ExecuteEvents.Execute(map.gameObject, data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.Execute(map.gameObject, data, ExecuteEvents.pointerUpHandler);
+            EngineLoop.RunSeconds(1);
+        }
+        Click();
+        Assert.True(zoom.IsFullScreen);
+        Assert.True(Child(map, "Minimize").activeSelf);
+        Assert.False(Child(map, "Maximize").activeSelf);
+        Assert.Equal(1.1f, content.localScale.x, 2);
         void Spread(float d)
         {
             FakeInput.SetTouches(new Touch { fingerId = 0, position = new Vector2(100, 100), deltaPosition = new Vector2(-d, 0) },
@@ -129,13 +141,17 @@ public class MapTests
             EngineLoop.RunFrame();
         }
         Spread(0.2f);
-        Assert.Equal(1.2f, content.localScale.x, 3);
+        Assert.Equal(1.3f, content.localScale.x, 2);
         Assert.False(map.GetComponent<ScrollRect>().enabled);
         Spread(2f);
         Assert.Equal(2f, content.localScale.x, 3);
         FakeInput.SetTouches();
         EngineLoop.RunFrame();
         Assert.True(map.GetComponent<ScrollRect>().enabled);
+        Click();
+        Assert.False(zoom.IsFullScreen);
+        Assert.True(Child(map, "Maximize").activeSelf);
+        Assert.Equal(zoom.defaultZoom, content.localScale.x, 2);
 
         content.anchoredPosition = new Vector2(40, -30);
         content.GetComponent<MapPanZoom>().OnMapToggle(new MapToggleMessage());

@@ -106,6 +106,9 @@ public class MapZoom : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
     public void SwitchMapSizeMode()
     {
+        IsFullScreen = !IsFullScreen;
+        OnEnable();
+        _animateFullScreen = true;
     }
 
     public void QueueMapReset()
