@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -132,6 +133,27 @@ namespace Tests
             Assert.Equal("1440 x 900", resolution.options[resolution.value].text);
         }
 
+        // The main screen's Settings button opens the settings, whose Back button returns; both pressed with Return through
+        // the menu's own EventSystem.
+        [Fact]
+        public void SettingsOpenFromTheMainScreenAndGoBack()
+        {
+            MainMenu menu = Boot.ToMainMenu();
+            GameObject main = menu.mainScreen.gameObject, settings = menu.transform.Find("Settings").gameObject;
+            void Press(Transform button)
+            {
+                EventSystem.current.SetSelectedGameObject(button.gameObject);
+                FakeInput.PressKey(KeyCode.Return);
+                EngineLoop.RunFrame();
+                FakeInput.ReleaseKey(KeyCode.Return);
+                EngineLoop.RunSeconds(1);
+            }
+            Press(main.transform.Find("Settings"));
+            Assert.True(settings.activeSelf && !main.activeSelf);
+            Press(settings.transform.Find("Back"));
+            Assert.True(main.activeSelf && !settings.activeSelf);
+        }
+
         [Fact]
         public void MenuLabelsFollowTheSaveAndTheBuild()
         {
@@ -208,6 +230,35 @@ namespace Tests
             Assert.Equal(1f, Time.timeScale);
             Assert.NotNull(Object.FindObjectOfType<MainMenu>());
             Assert.True(PlayerCharacter.main == null);
+        }
+
+        // The album opens from the pause menu and selects its first photo; enabling an item selects it through the
+        // menu's own EventSystem, and a photo not taken shows nothing. Back returns to the main screen.
+        [Fact]
+        public void PauseMenuAlbumShowsTheTakenPhotos()
+        {
+            ToMenuInBeach(out _).OnPlay();
+            EngineLoop.RunFrames(3);
+            PolaroidManager.TakePhoto("Polaroid_01", false);
+            PlayerCharacter.main.Pause();
+            Transform pause = Object.FindObjectOfType<PauseMenu>().transform, album = pause.Find("Photos"), photo = album.Find("Photo");
+            pause.Find("Main/Photos").GetComponent<Button>().onClick.Invoke();
+            EngineLoop.RunSeconds(1);
+            Assert.Equal("Polaroid_01(Clone)", photo.GetChild(0).name);
+            Assert.True(photo.GetComponent<Animator>().GetBool("show"));
+
+            album.GetComponent<UIGroup>().SetItemEnabled("Polaroid_02");
+            EngineLoop.RunFrames(3);
+            Assert.Same(album.Find("Polaroid_02").gameObject, EventSystem.current.currentSelectedGameObject);
+            Assert.Equal(0, photo.childCount);
+            Assert.False(photo.GetComponent<Animator>().GetBool("show"));
+            album.GetComponent<UIGroup>().SetItemEnabled("Polaroid_01");
+            EngineLoop.RunFrames(3);
+            Assert.Equal("Polaroid_01(Clone)", photo.GetChild(0).name);
+
+            album.Find("Back").GetComponent<Button>().onClick.Invoke();
+            EngineLoop.RunSeconds(1);
+            Assert.True(pause.Find("Main").gameObject.activeSelf && !album.gameObject.activeSelf);
         }
 
         [Fact]

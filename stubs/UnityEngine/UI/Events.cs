@@ -19,15 +19,19 @@ namespace UnityEngine.Events
     public class ArgumentCache
     {
         [SerializeField] Object m_ObjectArgument;
+        [SerializeField] string m_ObjectArgumentAssemblyTypeName;
         [SerializeField] int m_IntArgument;
         [SerializeField] float m_FloatArgument;
         [SerializeField] string m_StringArgument;
         [SerializeField] bool m_BoolArgument;
+        // As Unity: the object argument is given as the type its saved type name names (a GameObject stands for its
+        // component of that type).
+        internal Type objectType => TypeFinder.Find(m_ObjectArgumentAssemblyTypeName) ?? typeof(Object);
         internal object Get(PersistentListenerMode mode)
         {
             switch (mode)
             {
-                case PersistentListenerMode.Object: return m_ObjectArgument;
+                case PersistentListenerMode.Object: return AssetLoader.Adapt(m_ObjectArgument, objectType);
                 case PersistentListenerMode.Int: return m_IntArgument;
                 case PersistentListenerMode.Float: return m_FloatArgument;
                 case PersistentListenerMode.String: return m_StringArgument;
@@ -57,8 +61,9 @@ namespace UnityEngine.Events
             else if (m_Mode == PersistentListenerMode.Void) { types = Type.EmptyTypes; args = Array.Empty<object>(); }
             else
             {
-                object a = (m_Arguments ?? new ArgumentCache()).Get(m_Mode);
-                types = new[] { m_Mode == PersistentListenerMode.Object ? typeof(Object) : m_Mode == PersistentListenerMode.Int ? typeof(int) : m_Mode == PersistentListenerMode.Float ? typeof(float) : m_Mode == PersistentListenerMode.String ? typeof(string) : typeof(bool) };
+                ArgumentCache cache = m_Arguments ?? new ArgumentCache();
+                object a = cache.Get(m_Mode);
+                types = new[] { m_Mode == PersistentListenerMode.Object ? cache.objectType : m_Mode == PersistentListenerMode.Int ? typeof(int) : m_Mode == PersistentListenerMode.Float ? typeof(float) : m_Mode == PersistentListenerMode.String ? typeof(string) : typeof(bool) };
                 args = new[] { a };
             }
             // A target given as a GameObject (e.g. a {"child": ...} reference in a JSON asset) means the first of its components with the method.
