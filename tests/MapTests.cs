@@ -177,37 +177,6 @@ public class MapTests
         Assert.True(note == null);
     }
 
-    // The album: an item enabled through its UIGroup selects its PhotoSelector and loads the taken photo under
-    // photoParent; choosing a photo not taken shows none.
-    [Fact]
-    public void AlbumShowsOnlyTakenPhotos()
-    {
-        PolaroidManager.TakePhoto("Polaroid_02", false);
-        ControlModeManager.Init();
-        var album = new GameObject("Album", typeof(EventSystem));
-        var go = new GameObject("Photos", typeof(Animator), typeof(CanvasGroup), typeof(UIGroup));
-        go.transform.SetParent(album.transform);
-        var screen = go.AddComponent<PhotosScreen>();
-        screen.photoRootAnimator = go.GetComponent<Animator>();
-        screen.photoParent = new GameObject("PhotoParent", typeof(RectTransform)).transform;
-        screen.photoParent.SetParent(go.transform);
-        screen.photoFrameSprite = new GameObject("Frame").AddComponent<Image>();
-        PhotoSelector Item(string id) { var s = new GameObject(id).AddComponent<PhotoSelector>(); s.photoName = id; s.transform.SetParent(go.transform); return s; }
-        var taken = Item("Polaroid_02"); var missing = Item("Polaroid_99");
-        EngineLoop.RunFrame();
-
-        go.GetComponent<UIGroup>().SetItemEnabled("Polaroid_02");
-        EngineLoop.RunFrames(3);
-        Assert.Same(taken.gameObject, album.GetComponent<EventSystem>().currentSelectedGameObject);
-        Assert.Equal("Polaroid_02(Clone)", screen.photoParent.GetChild(0).name);
-        Assert.True(screen.photoRootAnimator.GetBool("show"));
-
-        album.GetComponent<EventSystem>().SetSelectedGameObject(missing.gameObject);
-        EngineLoop.RunFrames(3);
-        Assert.Equal(0, screen.photoParent.childCount);
-        Assert.False(screen.photoRootAnimator.GetBool("show"));
-    }
-
     // PolaroidModule shows itself or its opposite as its conditions say when it wakes.
     [Fact]
     public void PolaroidModuleFollowsItsConditions()

@@ -237,6 +237,7 @@ namespace Tests
         [Fact]
         public void PauseMenuAlbumShowsTheTakenPhotos()
         {
+            ((ISaveable)typeof(PolaroidManager).GetField("_main", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).ResetState();
             ToMenuInBeach(out _).OnPlay();
             EngineLoop.RunFrames(3);
             PolaroidManager.TakePhoto("Polaroid_01", false);
