@@ -229,5 +229,30 @@ namespace Tests
             EngineLoop.RunUntil(() => !player.isMoving, 10f);
             Assert.InRange(Time.time, 3f, 6f);
         }
+
+        // A slope with a lane (a lone edge) from its corner: running right along the lane, the player turns back (its
+        // TurnAround state) and walks on left onto the slope, then to a clicked point.
+        [Fact]
+        public void RunningPlayerTurnsBackAndWalksOn()
+        {
+            NavScene.Mesh(new List<string> { NavScene.N(0, 0, 0, 1), NavScene.N(10, 0, 0, 1), NavScene.N(0, 2, 4, 1), NavScene.N(10, 2, 4, 1), NavScene.N(14, 0, 0, 1) },
+                new List<string> { NavScene.L(0, 1), NavScene.L(1, 2), NavScene.L(2, 0), NavScene.L(1, 3), NavScene.L(3, 2), NavScene.L(1, 4) },
+                new List<string> { NavScene.F(0, 1, 2), NavScene.F(1, 3, 2) });
+            var cam = NavScene.MainCamera(12);
+            var player = NavScene.Player(new Vector3(10.5f, 0, 0));
+            FakeInput.PressKey(KeyCode.D);
+            EngineLoop.RunSeconds(0.6f);
+            FakeInput.ReleaseKey(KeyCode.D);
+            FakeInput.PressKey(KeyCode.A);
+            EngineLoop.RunSeconds(1.6f);
+            FakeInput.ReleaseKey(KeyCode.A);
+            Assert.True(player.transform.forward.x < -0.99f && player.transform.position.x < 10f, "at " + player.transform.position);
+            var target = new Vector3(6, 1, 2);
+            FakeInput.mousePosition = cam.WorldToScreenPoint(target);
+            FakeInput.SetMouseButton(0, true); EngineLoop.RunFrame();
+            FakeInput.SetMouseButton(0, false); EngineLoop.RunFrames(2);
+            EngineLoop.RunUntil(() => !player.isMoving, 5f);
+            Assert.True((player.transform.position - target).magnitude < 0.5f, "stopped at " + player.transform.position);
+        }
     }
 }

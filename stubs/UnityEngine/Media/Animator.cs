@@ -118,6 +118,16 @@ namespace UnityEngine
         // get OnStateEnter/Update/Move/Exit for every state of layer 0 (entered by Play/CrossFade or m_DefaultState).
         public List<StateMachineBehaviour> stateMachineBehaviours = new List<StateMachineBehaviour>();
         [SerializeField] string m_DefaultState = "";
+        // Stand-in for layer 0's states that hold their own behaviours (called only while in that state) or are entered
+        // by a trigger; a state entered by its trigger goes back to m_DefaultState at its end.
+        [Serializable]
+        class State
+        {
+            public string name = "";
+            public string trigger = "";
+            public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+        }
+        [SerializeField] List<State> m_States = new List<State>();
         // Stand-in for the states' clips' root motion: the float parameter (e.g. a locomotion blend's speed) at which
         // they carry the root forward, in units per second; none when empty.
         [SerializeField] string m_RootMotionSpeed = "";
@@ -301,16 +311,39 @@ namespace UnityEngine
                 l.inTransition = false; l.next = default;
                 l.cur = info;
             }
-            if (layer == 0) Enter(old, info);
+            // As Unity, a target match ends with the layer-0 state it was started in.
+            if (layer == 0) { _matching = false; Enter(old, info); }
         }
 
         void Enter(AnimatorStateInfo old, AnimatorStateInfo info)
         {
-            var list = stateMachineBehaviours;
-            if (list == null || list.Count == 0) return;
-            if (_started) foreach (var b in list.ToArray()) if (b != null) b.OnStateExit(this, old, 0);
+            List<StateMachineBehaviour> exit = Behaviours(old), enter = Behaviours(info);
+            if (exit.Count + enter.Count == 0) return;
+            if (_started) foreach (var b in exit) b.OnStateExit(this, old, 0);
             _started = true;
-            foreach (var b in list.ToArray()) if (b != null) b.OnStateEnter(this, info, 0);
+            foreach (var b in enter) b.OnStateEnter(this, info, 0);
+        }
+
+        State StateOf(AnimatorStateInfo info) => m_States?.Find(s => StringToHash(s.name) == info.m_Name);
+
+        // The machine's behaviours, then the state's own.
+        List<StateMachineBehaviour> Behaviours(AnimatorStateInfo info)
+        {
+            var r = new List<StateMachineBehaviour>(stateMachineBehaviours ?? new List<StateMachineBehaviour>());
+            var state = StateOf(info);
+            if (state != null) r.AddRange(state.behaviours);
+            r.RemoveAll(b => b == null);
+            return r;
+        }
+
+        // A set trigger that names a state is used up entering it; a trigger's state at its end goes back to the default state.
+        void FireTriggers()
+        {
+            if (m_States == null || m_States.Count == 0) return;
+            var cur = GetLayer(0).cur;
+            var next = m_States.Find(s => s.trigger != "" && GetBool(s.trigger));
+            if (next != null) { ResetTrigger(next.trigger); Play(next.name, 0, 0f); }
+            else if (cur.m_NormalizedTime >= 1f && (StateOf(cur)?.trigger ?? "") != "") Play(m_DefaultState, 0, 0f);
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => GetLayer(Math.Max(0, layerIndex)).cur;
@@ -401,9 +434,15 @@ namespace UnityEngine
         // As Unity, each Animator runs its own copies of the controller's behaviours.
         void Awake()
         {
-            if (stateMachineBehaviours == null) return;
-            for (int i = 0; i < stateMachineBehaviours.Count; i++)
-                if (stateMachineBehaviours[i] != null) stateMachineBehaviours[i] = Instantiate(stateMachineBehaviours[i]);
+            if (m_States != null) foreach (var s in m_States) Copy(s.behaviours);
+            Copy(stateMachineBehaviours);
+        }
+
+        static void Copy(List<StateMachineBehaviour> list)
+        {
+            if (list == null) return;
+            for (int i = 0; i < list.Count; i++)
+                if (list[i] != null) list[i] = Instantiate(list[i]);
         }
 
         void OnEnable()
@@ -420,6 +459,7 @@ namespace UnityEngine
         void Update()
         {
             _hasRoot = false;
+            FireTriggers();
             float dt = (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
             if (_layers != null)
                 foreach (var l in _layers.Values)
@@ -447,11 +487,12 @@ namespace UnityEngine
                 _rootPos = transform.position + transform.forward * (GetFloat(m_RootMotionSpeed) * dt); _rootRot = transform.rotation; _hasRoot = true;
             }
             _velocity = _hasRoot && dt > 0f ? (_rootPos - transform.position) / dt : Vector3.zero;
-            if (_started && stateMachineBehaviours != null && stateMachineBehaviours.Count > 0)
+            if (_started)
             {
                 var info = GetLayer(0).cur;
-                foreach (var b in stateMachineBehaviours.ToArray()) if (b != null) b.OnStateUpdate(this, info, 0);
-                foreach (var b in stateMachineBehaviours.ToArray()) if (b != null) b.OnStateMove(this, info, 0);
+                var list = Behaviours(info);
+                foreach (var b in list) b.OnStateUpdate(this, info, 0);
+                foreach (var b in list) b.OnStateMove(this, info, 0);
             }
             if (m_IKPass) gameObject.SendMessage("OnAnimatorIK", 0, SendMessageOptions.DontRequireReceiver);
         }
