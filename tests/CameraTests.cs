@@ -110,7 +110,7 @@ namespace Tests
         }
 
         [Fact]
-        public void OldChainByTriggerAndSceneryFollowingCameraAndMesh()
+        public void OldChainByTriggerOrCutAndSceneryFollowingCameraAndMesh()
         {
             var mesh = NavScene.Floor();
             var cam = NavScene.MainCamera(0, 0);
@@ -146,6 +146,15 @@ namespace Tests
             Assert.Equal(-2f, lamp.transform.position.z);
             Assert.Equal(0f, Vector3.Dot(cart.transform.up, new Vector3(3, -1, 0).normalized), 2);
             Assert.True(cart.transform.up.x > 0.2f);
+
+            // CutToStartingAt gives the chain the camera from a current rig at the given ortho; the rig leaves it be.
+            Rig(Vector3.zero, new CameraNodeSetOrtho { orthoSize = 5 }).CutTo();
+            var go = new GameObject("Script");
+            var script = go.AddComponent<Script>();
+            Graphs.Chain(go, Graphs.Command("CutToStartingAt", Graphs.Param("cam", NavScene.Ref(script, chain)), Graphs.Param("startPos", NavScene.Ref(script, cart.transform)), Graphs.Param("ortho", 4f))).Run();
+            EngineLoop.RunFrames(2);
+            Assert.Same(chainGo.transform, cam.transform.parent);
+            Assert.Equal(4f, cam.orthographicSize, 3);
         }
     }
 }

@@ -211,7 +211,8 @@ namespace VelveZo.CameraChain
 		}
 
 		void LateUpdate(){
-			if (_current == this) {
+			// Only while the camera is still under this rig: an old CameraMovementChain that took it keeps its view.
+			if (_current == this && (_cam == null || _cam.transform.parent == transform)) {
 				UpdatePosition (Time.deltaTime);
 			}
 		}
