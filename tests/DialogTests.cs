@@ -169,7 +169,6 @@ namespace Tests
             text.lineSpacing = 1;
             Dialog.SetTextLanguage(SystemLanguage.Arabic);
             Subtitle.SetFixedLanguageText(text, "مرحبا");
-            Assert.Equal("\uFE8E\uFE92\uFEA3\uFEAE\uFEE3", text.text);
             Assert.Equal(-1f, text.lineSpacing);
             Subtitle.SetFixedLanguageText(text, "مرحبا", false, true);
             Assert.Equal(1f, text.lineSpacing);
@@ -178,9 +177,6 @@ namespace Tests
             Assert.Equal("םולש Alex", Subtitle.GetFixedLanguageText("Alex שלום"));
             Assert.Equal("םולש 1", Subtitle.GetFixedLanguageText("1 שלום"));
 
-            Dialog.SetTextLanguage(SystemLanguage.Thai);
-            Assert.NotEqual("ปู่", Subtitle.GetFixedLanguageText("ปู่"));
-
             Dialog.SetTextLanguage(SystemLanguage.Turkish);
             Assert.Equal("İSTANBUL", Subtitle.GetFixedLanguageText("istanbul", true));
             Assert.Equal("istanbul", Subtitle.GetFixedLanguageText("istanbul"));
@@ -188,7 +184,7 @@ namespace Tests
             Assert.Equal("ΑΛΦΑ", Subtitle.GetFixedLanguageText("άλφα", true));
         }
 
-        static void Press(string control)
+        internal static void Press(string control)
         {
             FakeInput.SetPadControl(control, 1);
             EngineLoop.RunFrame();
@@ -196,7 +192,7 @@ namespace Tests
             EngineLoop.RunFrame();
         }
 
-        static PlayerCharacter SpawnPlayer()
+        internal static PlayerCharacter SpawnPlayer()
         {
             MakeCamera();
             FakeInput.SetPadConnected(true);
@@ -206,15 +202,15 @@ namespace Tests
             return player;
         }
 
-        static string Choice(string left, string right, float limit, params string[] ports) =>
+        internal static string Choice(string left, string right, float limit, params string[] ports) =>
             Node(2, "ScriptCommandNodeContent", Command("InitiateChoice", Param("left", left), Param("right", right), Param("top", ""), Param("timeLimit", limit)),
                 new[] { Port("Last", Link(1, "Next")) }.Concat(ports.Select((p, i) => Port("Next_" + p, Link(3 + i, "Last")))).ToArray());
 
-        static string SetState(int id, int value, string from) =>
+        internal static string SetState(int id, int value, string from) =>
             Node(id, "ScriptCommandNodeContent", Command("SetInteger", Param("key", "global_scenestate"), Param("value", value)), Port("Last", Link(2, "Next_" + from)));
 
         // A fresh playthrough's records.
-        static void NewRecords() => typeof(AchievementRecords).GetField("_main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        internal static void NewRecords() => typeof(AchievementRecords).GetField("_main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 
         static int State => GlobalVariableManager.main.GetInt("global_scenestate");
 

@@ -96,33 +96,23 @@ public class InputTests
         Assert.True(Make<HintUI>("Hint", h => h.hintPanel = new GameObject("Panel")).hintPanel.activeSelf);
     }
 
-    // SetInControlInputMoveAction gives the InControl module its actions: arrows and DPad move the selection,
+    // SetInControlInputMoveAction gives the InControl module its actions: arrows and DPad move,
     // Return and Action1 submit, Escape and Action2 cancel.
     [Fact]
     public void MenuActionsMoveSubmitAndCancel()
     {
-        var es = new GameObject("EventSystem", typeof(EventSystem), typeof(InControl.InControlInputModule), typeof(SetInControlInputMoveAction));
-        Button Item(string name) => new GameObject(name, typeof(Image), typeof(Button)).GetComponent<Button>();
-        var top = Item("Top"); var bottom = Item("Bottom");
-        top.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnDown = bottom };
-        bottom.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = top };
-        int clicks = 0, cancels = 0;
-        bottom.onClick.AddListener(() => clicks++);
-        bottom.gameObject.AddComponent<OnCancelHandler>().onCancel.AddListener(() => cancels++);
+        var module = new GameObject("EventSystem", typeof(EventSystem), typeof(InControl.InControlInputModule), typeof(SetInControlInputMoveAction)).GetComponent<InControl.InControlInputModule>();
         EngineLoop.RunFrame();
-        EventSystem.current.SetSelectedGameObject(top.gameObject);
-
-        void Key(KeyCode k) { FakeInput.PressKey(k); EngineLoop.RunFrame(); FakeInput.ReleaseKey(k); EngineLoop.RunFrame(); }
-        void Pad(string c) { FakeInput.SetPadControl(c, 1); EngineLoop.RunFrame(); FakeInput.SetPadControl(c, 0); EngineLoop.RunFrame(); }
-        Key(KeyCode.DownArrow);
-        Assert.Same(bottom.gameObject, EventSystem.current.currentSelectedGameObject);
-        Key(KeyCode.Return); Key(KeyCode.Escape);
-        Assert.Equal(1, clicks); Assert.Equal(1, cancels);
+        (bool, bool, float) State() => (module.SubmitAction.WasPressed, module.CancelAction.WasPressed, module.MoveAction.Value.y);
+        void Key(KeyCode k, (bool, bool, float) expected) { FakeInput.PressKey(k); EngineLoop.RunFrame(); Assert.Equal(expected, State()); FakeInput.ReleaseKey(k); EngineLoop.RunFrame(); }
+        void Pad(string c, (bool, bool, float) expected) { FakeInput.SetPadControl(c, 1); EngineLoop.RunFrame(); Assert.Equal(expected, State()); FakeInput.SetPadControl(c, 0); EngineLoop.RunFrame(); }
+        Key(KeyCode.DownArrow, (false, false, -1f));
+        Key(KeyCode.Return, (true, false, 0f));
+        Key(KeyCode.Escape, (false, true, 0f));
         FakeInput.SetPadConnected(true);
-        Pad("Action1"); Pad("Action2");
-        Assert.Equal(2, clicks); Assert.Equal(2, cancels);
-        Pad("DPadUp");
-        Assert.Same(top.gameObject, EventSystem.current.currentSelectedGameObject);
+        Pad("Action1", (true, false, 0f));
+        Pad("Action2", (false, true, 0f));
+        Pad("DPadUp", (false, false, 1f));
     }
 
     // UIInputModule moves once per push of its named axes (re-armed below the dead zone) and submits

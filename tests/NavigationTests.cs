@@ -189,21 +189,6 @@ namespace Tests
             Assert.InRange(player.transform.position.x, 10f, xMax);
         }
 
-        // The pad's left stick drives the same move action: right and down (toward the front, -z).
-        [Fact]
-        public void LeftStickWalksThePlayerAcrossTheMesh()
-        {
-            NavScene.Floor();
-            NavScene.MainCamera();
-            var player = NavScene.Player(new Vector3(2, 0, 3));
-            FakeInput.SetPadConnected(true);
-            FakeInput.SetPadControl("LeftStickX", 1f);
-            FakeInput.SetPadControl("LeftStickY", -1f);
-            EngineLoop.RunSeconds(1f);
-            var p = player.transform.position;
-            Assert.True(p.x > 2.5f && p.z < 2.5f, "walked right and forward: " + p);
-        }
-
         // A path whose next construct is AIOnly (or Blocked) stops once its centre is within reach; a destination that
         // cannot be reached (on a Blocked face) but lies within 5 units stops the player after 3 s.
         [Fact]

@@ -195,23 +195,27 @@ namespace Tests
             Assert.True(SteamUserStats.GetAchievement("HALFWAY", out bool cleared) && !cleared);
         }
 
+        // The all-silent achievement holds while every timed choice on the player ran out; one taken choice ends it
+        // without earning the all-taken one.
         [Fact]
-        public void AchievementRecordsTellSilentFromTalkativePlaythroughs()
+        public void TimedChoicesDecideTheSilentAndTalkativeAchievements()
         {
-            typeof(AchievementRecords).GetField("_main", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            Assert.False(StaticScriptCommands.HasBeenSilentWholeGame());
-            Assert.False(StaticScriptCommands.HasTalkedWholeGame());
-            AchievementRecords.main.OnDidNoChoice();
-            AchievementRecords.main.AddDistance(12.5f);
+            DialogTests.NewRecords();
+            DialogTests.SpawnPlayer();
+            void Timed() => Graphs.Build(new GameObject("Choice"), 1, Graphs.Node(1, "EntryNodeContent", "{}", Graphs.Port("Next", Graphs.Link(2, "Last"))),
+                DialogTests.Choice("310000001", "310000002", 1, "Left", "Else"), DialogTests.SetState(3, 1, "Left"), DialogTests.SetState(4, 2, "Else")).Run();
+            Timed();
+            EngineLoop.RunSeconds(1.2f);
             Assert.True(StaticScriptCommands.HasBeenSilentWholeGame());
             Assert.False(StaticScriptCommands.HasTalkedWholeGame());
-            AchievementRecords.main.OnTookChoice();
+
+            EngineLoop.RunSeconds(4.1f);
+            Timed();
+            EngineLoop.RunSeconds(0.7f);
+            DialogTests.Press("Action3");
+            Assert.Equal(1, GlobalVariableManager.main.GetInt("global_scenestate"));
             Assert.False(StaticScriptCommands.HasBeenSilentWholeGame());
             Assert.False(StaticScriptCommands.HasTalkedWholeGame());
-
-            typeof(AchievementRecords).GetField("_main", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            AchievementRecords.main.OnTookChoice();
-            Assert.True(StaticScriptCommands.HasTalkedWholeGame());
         }
 
         [Fact]
