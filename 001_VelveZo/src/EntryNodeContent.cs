@@ -8,12 +8,6 @@ public class EntryNodeContent : GraphNodeContent
     public EntryNodeContent() {
     }
 
-    public override Vector2 nodeSize {
-        get {
-            return new Vector2(140, 40);
-        }
-    }
-
     public override void InitializePorts() {
         nodeRef.RegisterPort(new NextPort(nodeRef, "Next", new Vector2(nodeSize.x + 4, nodeSize.y / 2)));
     }

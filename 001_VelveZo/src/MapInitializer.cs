@@ -64,9 +64,15 @@ public class MapInitializer : MonoBehaviour
 		}
 	}
 
-	public static void SetCurrentGoal(string scene) { _goal = scene; }
+	public static void SetCurrentGoal(string scene)
+	{
+		_goal = scene;
+	}
 
-	public static void ClearCurrentGoal() { _goal = ""; }
+	public static void ClearCurrentGoal()
+	{
+		_goal = "";
+	}
 
 	public static void EnableWriting(string textKey)
 	{
@@ -80,9 +86,15 @@ public class MapInitializer : MonoBehaviour
 			_scratched.Add(_writings[_writings.Count - 1]);
 	}
 
-	public static void SetCharacterLocation(string characterID, string scene) { _characterLocations[characterID] = scene; }
+	public static void SetCharacterLocation(string characterID, string scene)
+	{
+		_characterLocations[characterID] = scene;
+	}
 
-	public static void RemoveCharacterLocation(string characterID) { _characterLocations.Remove(characterID); }
+	public static void RemoveCharacterLocation(string characterID)
+	{
+		_characterLocations.Remove(characterID);
+	}
 
 	public static void AddBlockade(string scene)
 	{
@@ -90,5 +102,8 @@ public class MapInitializer : MonoBehaviour
 			_blockades.Add(scene);
 	}
 
-	public static void RemoveBlockade(string scene) { _blockades.Remove(scene); }
+	public static void RemoveBlockade(string scene)
+	{
+		_blockades.Remove(scene);
+	}
 }

@@ -19,7 +19,6 @@ public class ScriptCommandNodeContent : GraphNodeContent
     private List<ParameterPort> _parameterPorts = new List<ParameterPort>();
 
     private const int headerHeight = 40;
-    private const int defaultWidth = 200;
 
     public string commandName { get { return _commandName; } }
     public ScriptCommand command { get { return _command; } }
@@ -45,20 +44,6 @@ public class ScriptCommandNodeContent : GraphNodeContent
                 return script.serializedObjects;
             }
             return null;
-        }
-    }
-
-    public override Vector2 nodeSize {
-        get {
-            float height = headerHeight;
-            NodeWidthAttribute widthAtt = null;
-            if (_command != null) {
-                for (int i = 0; i < _command.parameterCount; i++) {
-                    height += _command.GetParameter(i).height;
-                }
-                widthAtt = _command.GetAttribute<NodeWidthAttribute>();
-            }
-            return new Vector2(widthAtt != null ? widthAtt.width : defaultWidth, height);
         }
     }
 

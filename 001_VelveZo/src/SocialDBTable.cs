@@ -11,10 +11,12 @@ using Amazon.DynamoDBv2.Model;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
-// Shares the answers to the three social questions (UserChoicesEntry) and the worldwide choice
-// counts (ChoiceTotalsEntry) through DynamoDB. The client takes its endpoint, region and keys from
-// the SDK's own settings. Requests run off the main thread; a coroutine waits for each and applies
-// the result in a frame, so nothing here blocks. A failed request is logged and changes nothing.
+/// <summary>
+/// Shares the answers to the three social questions (UserChoicesEntry) and the worldwide choice
+/// counts (ChoiceTotalsEntry) through DynamoDB. The client takes its endpoint, region and keys from
+/// the SDK's own settings. Requests run off the main thread; a coroutine waits for each and applies
+/// the result in a frame, so nothing here blocks. A failed request is logged and changes nothing.
+/// </summary>
 public class SocialDBTable : SingletonBehaviour
 {
     private static SocialDBTable _instance;
@@ -30,9 +32,11 @@ public class SocialDBTable : SingletonBehaviour
         }
     }
 
-    // The answer to one question: 1 to 3, or 0 while none is set. It comes from a friend's (or any
-    // player's) entry, or RemoteChoiceSplit picks one; this playthrough then goes on with it, so it
-    // is also what UploadChoices sends. A locked choice is kept as it is by later downloads.
+    /// <summary>
+    /// The answer to one question: 1 to 3, or 0 while none is set. It comes from a friend's (or any
+    /// player's) entry, or RemoteChoiceSplit picks one; this playthrough then goes on with it, so it
+    /// is also what UploadChoices sends. A locked choice is kept as it is by later downloads.
+    /// </summary>
     [Serializable]
     public class SocialChoice
     {
@@ -78,8 +82,10 @@ public class SocialDBTable : SingletonBehaviour
             (UserChoicesEntry saved) => Debug.Log("Uploaded choices of " + saved.Username + ": " + saved.Q1Answer + ", " + saved.Q2Answer + ", " + saved.Q3Answer));
     }
 
-    // Reads the entries of the local user's friends and takes, for each unlocked question, the
-    // answer of a random friend who gave one.
+    /// <summary>
+    /// Reads the entries of the local user's friends and takes, for each unlocked question, the
+    /// answer of a random friend who gave one.
+    /// </summary>
     public void LoadRemoteChoicesFromFriends()
     {
         ILocalUser user = Social.localUser;
@@ -96,7 +102,10 @@ public class SocialDBTable : SingletonBehaviour
             {
                 foreach (IUserProfile friend in user.friends)
                 {
-                    if (!string.IsNullOrEmpty(friend.id)) { friendIDs.Add(friend.id); }
+                    if (!string.IsNullOrEmpty(friend.id))
+                    {
+                        friendIDs.Add(friend.id);
+                    }
                 }
             }
 
@@ -109,14 +118,19 @@ public class SocialDBTable : SingletonBehaviour
             Request("Loading friends' choices", async () =>
             {
                 IBatchGet<UserChoicesEntry> batch = _context.CreateBatchGet<UserChoicesEntry>();
-                foreach (string id in friendIDs) { batch.AddKey(id); }
+                foreach (string id in friendIDs)
+                {
+                    batch.AddKey(id);
+                }
                 await batch.ExecuteAsync();
                 return batch.Results;
             }, SetRemoteChoices);
         });
     }
 
-    // Like LoadRemoteChoicesFromFriends, from the entries of any players but the local user.
+    /// <summary>
+    /// Like LoadRemoteChoicesFromFriends, from the entries of any players but the local user.
+    /// </summary>
     public void LoadRemoteChoicesFromAnon()
     {
         ILocalUser user = Social.localUser;
@@ -138,15 +152,23 @@ public class SocialDBTable : SingletonBehaviour
             (List<ChoiceTotalsEntry> totals) =>
             {
                 _choiceTotals.Clear();
-                foreach (ChoiceTotalsEntry totalsEntry in totals) { _choiceTotals[totalsEntry.ChoiceID] = totalsEntry; }
+                foreach (ChoiceTotalsEntry totalsEntry in totals)
+                {
+                    _choiceTotals[totalsEntry.ChoiceID] = totalsEntry;
+                }
                 Debug.Log("Downloaded " + totals.Count + " choice totals.");
             });
     }
 
-    // Adds one to the count of the choice on the server, which makes the row if needed.
+    /// <summary>
+    /// Adds one to the count of the choice on the server, which makes the row if needed.
+    /// </summary>
     public void IncrementChoiceTotals(string key)
     {
-        if (string.IsNullOrEmpty(key)) { return; }
+        if (string.IsNullOrEmpty(key))
+        {
+            return;
+        }
 
         UpdateItemRequest request = new UpdateItemRequest
         {
@@ -162,7 +184,9 @@ public class SocialDBTable : SingletonBehaviour
             (UpdateItemResponse response) => GetChoiceTotals(key).Count = int.Parse(response.Attributes[TOTALS_COUNT].N, CultureInfo.InvariantCulture));
     }
 
-    // The last downloaded count of the choice; a count of 0 when it has none.
+    /// <summary>
+    /// The last downloaded count of the choice; a count of 0 when it has none.
+    /// </summary>
     public ChoiceTotalsEntry GetChoiceTotals(string key)
     {
         ChoiceTotalsEntry totals;
@@ -183,10 +207,16 @@ public class SocialDBTable : SingletonBehaviour
 
     private static void SetRemoteChoice(SocialChoice choice, List<UserChoicesEntry> entries, Func<UserChoicesEntry, int> answer)
     {
-        if (choice.locked) { return; }
+        if (choice.locked)
+        {
+            return;
+        }
 
         List<UserChoicesEntry> answered = entries.FindAll(e => answer(e) > 0 && answer(e) < 4);
-        if (answered.Count == 0) { return; }
+        if (answered.Count == 0)
+        {
+            return;
+        }
 
         UserChoicesEntry entry = answered[UnityEngine.Random.Range(0, answered.Count)];
         choice.choiceValue = answer(entry);
@@ -195,7 +225,10 @@ public class SocialDBTable : SingletonBehaviour
 
     private bool Connect()
     {
-        if (_context != null) { return true; }
+        if (_context != null)
+        {
+            return true;
+        }
 
         try
         {
@@ -213,13 +246,19 @@ public class SocialDBTable : SingletonBehaviour
 
     private void Request<T>(string description, Func<Task<T>> request, Action<T> onDone)
     {
-        if (!Connect()) { return; }
+        if (!Connect())
+        {
+            return;
+        }
         StartCoroutine(WaitForRequest(description, Task.Run(request), onDone));
     }
 
     private IEnumerator WaitForRequest<T>(string description, Task<T> task, Action<T> onDone)
     {
-        while (!task.IsCompleted) { yield return null; }
+        while (!task.IsCompleted)
+        {
+            yield return null;
+        }
 
         if (task.IsFaulted || task.IsCanceled)
         {
@@ -231,7 +270,13 @@ public class SocialDBTable : SingletonBehaviour
 
     private void OnDestroy()
     {
-        if (_context != null) { _context.Dispose(); }
-        if (_client != null) { _client.Dispose(); }
+        if (_context != null)
+        {
+            _context.Dispose();
+        }
+        if (_client != null)
+        {
+            _client.Dispose();
+        }
     }
 }

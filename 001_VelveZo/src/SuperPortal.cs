@@ -384,9 +384,15 @@ public class SuperPortal : RadioTrigger
 	/// </summary>
 	public void FinishPortal() {
 		_count = 3;
-		foreach (var t in triangles) t.UpdateFill(1f);
+		foreach (var t in triangles)
+		{
+			t.UpdateFill(1f);
+		}
 		SetFillAmount(1f);
-		foreach (var l in _links) l.EnableLine(true);
+		foreach (var l in _links)
+		{
+			l.EnableLine(true);
+		}
 		GetComponent<Renderer>().enabled = true;
 	}
 
@@ -403,8 +409,16 @@ public class SuperPortal : RadioTrigger
 	/// </summary>
 	public void KillPortal() {
 		RenderFromStarfield();
-		foreach (var t in triangles) t.gameObject.SetActive(false);
-		foreach (var l in _links) { l.EnableAll(false); l.EnableLine(true); l.SetDead(); }
+		foreach (var t in triangles)
+		{
+			t.gameObject.SetActive(false);
+		}
+		foreach (var l in _links)
+		{
+			l.EnableAll(false);
+			l.EnableLine(true);
+			l.SetDead();
+		}
 	}
 
 	IEnumerator AnimateAlpha (float time)

@@ -112,13 +112,6 @@ namespace VelveZo.CameraChain
 			}
 		}
 
-		void OnDestroy(){
-			// A lock belongs to the scene of the rig that held the camera; leaving it ends the lock.
-			if (_current == this) {
-				_isLocked = false;
-			}
-		}
-
 		public T GetNode<T>() where T : CameraNode{
 			for (int i = 0; i < nodes.Count; i++) {
 				T node = nodes [i] as T;
