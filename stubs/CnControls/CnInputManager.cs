@@ -6,14 +6,14 @@ namespace CnControls
 {
     public class VirtualButton
     {
-        int lastPressedFrame = -10, lastReleasedFrame = -10;
+        int lastReleasedFrame = -10;
 
         public string Name { get; set; }
         public bool IsPressed { get; private set; }
 
         public VirtualButton(string name) { Name = name; }
 
-        public void Press() { IsPressed = true; lastPressedFrame = Time.frameCount; }
+        public void Press() { IsPressed = true; }
         public void Release() { IsPressed = false; lastReleasedFrame = Time.frameCount; }
         // Lets go without a release: GetButtonUp never reports it.
         public void CancelPress() { IsPressed = false; }
@@ -21,7 +21,6 @@ namespace CnControls
         // An edge made in frame F reads true in F and F+1, so a reader updated before or after the UI event in F sees it once.
         static bool Recent(int frame) { int d = Time.frameCount - frame; return d == 0 || d == 1; }
         public bool GetButton => IsPressed;
-        public bool GetButtonDown => Recent(lastPressedFrame);
         public bool GetButtonUp => Recent(lastReleasedFrame);
     }
 
@@ -69,8 +68,6 @@ namespace CnControls
             return false;
         }
 
-        public static bool GetButton(string buttonName) => Any(buttonName, b => b.GetButton);
-        public static bool GetButtonDown(string buttonName) => Any(buttonName, b => b.GetButtonDown);
         public static bool GetButtonUp(string buttonName) => Any(buttonName, b => b.GetButtonUp);
 
         // True while any on-screen button is held or has just been released, so that touch belongs to the button.

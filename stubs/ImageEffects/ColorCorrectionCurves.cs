@@ -5,12 +5,9 @@ namespace UnityStandardAssets.ImageEffects
 {
     public class ColorCorrectionCurves : PostEffectsBase
     {
-        public enum ColorCorrectionMode { Simple = 0, Advanced = 1 }
-
         public AnimationCurve redChannel = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
         public AnimationCurve greenChannel = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
         public AnimationCurve blueChannel = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
-        public ColorCorrectionMode mode;
         public bool updateTextures = true;
 
         // The curves baked at 256 steps, as the effect's lookup texture would hold them.

@@ -18,7 +18,6 @@ namespace InControl
 
         public float Value { get { Refresh(); return thisValue; } }
         public bool State { get { Refresh(); return thisState; } }
-        public bool IsPressed => State;
         public bool WasPressed { get { Refresh(); return thisState && !lastState; } }
         public bool WasReleased { get { Refresh(); return !thisState && lastState; } }
         public bool HasChanged { get { Refresh(); return thisState != lastState || thisValue != lastValue; } }
@@ -44,7 +43,6 @@ namespace InControl
             return Mathf.Sign(v) * Mathf.Clamp01((a - LowerDeadZone) / Mathf.Max(UpperDeadZone - LowerDeadZone, 1e-5f));
         }
 
-        public static implicit operator bool(OneAxisInputControl c) => c != null && c.State;
         public static implicit operator float(OneAxisInputControl c) => c == null ? 0f : c.Value;
     }
 
@@ -74,8 +72,6 @@ namespace InControl
         public Vector2 Value { get { Refresh(); return thisValue; } }
         public bool State { get { Refresh(); return thisState; } }
         public bool IsPressed => State;
-        public bool WasPressed { get { Refresh(); return thisState && !lastState; } }
-        public bool WasReleased { get { Refresh(); return !thisState && lastState; } }
         public bool HasChanged { get { Refresh(); return thisState != lastState || thisValue != lastValue; } }
 
         // Circular dead zone: magnitudes below LowerDeadZone read 0, above UpperDeadZone read 1, and the vector is never longer than 1.
@@ -99,7 +95,6 @@ namespace InControl
             X.ClearState(); Y.ClearState(); Left.ClearState(); Right.ClearState(); Up.ClearState(); Down.ClearState();
         }
 
-        public static implicit operator bool(TwoAxisInputControl c) => c != null && c.State;
         public static implicit operator Vector2(TwoAxisInputControl c) => c == null ? Vector2.zero : c.Value;
     }
 }

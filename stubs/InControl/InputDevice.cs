@@ -51,31 +51,18 @@ namespace InControl
         }
 
         public InputControl GetControl(InputControlType type) => controls.TryGetValue(type, out var c) ? c : InputControl.Null;
-        public InputControl this[InputControlType type] => GetControl(type);
 
         public InputControl Action1 => controls[InputControlType.Action1];
-        public InputControl Action2 => controls[InputControlType.Action2];
-        public InputControl Action3 => controls[InputControlType.Action3];
-        public InputControl Action4 => controls[InputControlType.Action4];
         public InputControl LeftTrigger => controls[InputControlType.LeftTrigger];
         public InputControl RightTrigger => controls[InputControlType.RightTrigger];
         public InputControl LeftBumper => controls[InputControlType.LeftBumper];
         public InputControl RightBumper => controls[InputControlType.RightBumper];
-        public InputControl LeftStickButton => controls[InputControlType.LeftStickButton];
-        public InputControl RightStickButton => controls[InputControlType.RightStickButton];
         public InputControl DPadUp => controls[InputControlType.DPadUp];
         public InputControl DPadDown => controls[InputControlType.DPadDown];
         public InputControl DPadLeft => controls[InputControlType.DPadLeft];
         public InputControl DPadRight => controls[InputControlType.DPadRight];
-        public InputControl LeftStickX => controls[InputControlType.LeftStickX];
-        public InputControl LeftStickY => controls[InputControlType.LeftStickY];
-        public InputControl RightStickX => controls[InputControlType.RightStickX];
-        public InputControl RightStickY => controls[InputControlType.RightStickY];
-
-        public bool IsActive { get { InputManager.EnsureUpdated(); return LastChangeTick > 0; } }
 
         public void Vibrate(float leftMotor, float rightMotor) { VibrationLeft = leftMotor; VibrationRight = rightMotor; }
-        public void Vibrate(float intensity) => Vibrate(intensity, intensity);
         public void StopVibration() => Vibrate(0f, 0f);
 
         static float Pad(InputControlType t) => FakeInput.GetPadControl(t.ToString());

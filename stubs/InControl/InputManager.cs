@@ -26,7 +26,6 @@ namespace InControl
         public static InputDevice ActiveDevice { get { EnsureUpdated(); return activeDevice; } }
 
         internal static void Register(PlayerActionSet set) { lock (actionSets) actionSets.Add(new WeakReference<PlayerActionSet>(set)); }
-        internal static void Unregister(PlayerActionSet set) { lock (actionSets) actionSets.RemoveAll(w => !w.TryGetTarget(out var s) || s == set); }
 
         // Reads are lazy: the first read in a frame (or InControlManager's Update) runs the frame's update once.
         internal static void EnsureUpdated()

@@ -88,8 +88,6 @@ namespace InControl
         }
 
         public void Reset() { foreach (var a in actions) a.ResetBindings(); }
-
-        public void Destroy() { InputManager.Unregister(this); ClearInputState(); }
     }
 
     public class PlayerAction : OneAxisInputControl
@@ -99,7 +97,6 @@ namespace InControl
 
         public string Name { get; }
         public PlayerActionSet Owner { get; }
-        public BindingSourceType LastInputType { get { InputManager.EnsureUpdated(); return LastInputTypeRaw; } }
         internal BindingSourceType LastInputTypeRaw { get; private set; } = BindingSourceType.None;
         public ulong LastInputTypeChangedTick { get; private set; }
         public InputDevice Device => Owner?.ActiveDevice ?? InputManager.ActiveDevice;

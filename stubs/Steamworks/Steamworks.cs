@@ -33,8 +33,6 @@ namespace Steamworks
         public override string ToString() => m_SteamID.ToString();
         public static bool operator ==(CSteamID a, CSteamID b) => a.m_SteamID == b.m_SteamID;
         public static bool operator !=(CSteamID a, CSteamID b) => a.m_SteamID != b.m_SteamID;
-        public static explicit operator ulong(CSteamID id) => id.m_SteamID;
-        public static explicit operator CSteamID(ulong id) => new CSteamID(id);
     }
 
     // The stand-in Steam client. Settings file <persistentDataPath>/steam_user.json, all keys optional:
@@ -238,20 +236,12 @@ namespace Steamworks
         }
 
         public static bool SetStat(string pchName, int nData) { if (!SteamAPI.IsInitialized || string.IsNullOrEmpty(pchName)) return false; Data.Stats[pchName] = nData; return true; }
-        public static bool SetStat(string pchName, float fData) { if (!SteamAPI.IsInitialized || string.IsNullOrEmpty(pchName)) return false; Data.Stats[pchName] = fData; return true; }
 
         public static bool GetStat(string pchName, out int pData)
         {
             pData = 0;
             if (!SteamAPI.IsInitialized || pchName == null || !Data.Stats.TryGetValue(pchName, out var v)) return false;
             pData = (int)v; return true;
-        }
-
-        public static bool GetStat(string pchName, out float pData)
-        {
-            pData = 0f;
-            if (!SteamAPI.IsInitialized || pchName == null || !Data.Stats.TryGetValue(pchName, out var v)) return false;
-            pData = (float)v; return true;
         }
 
         public static bool ResetAllStats(bool bAchievementsToo)

@@ -12,7 +12,6 @@ namespace UnityEngine
         public static bool isEditor => false;
         public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
         public static string productName => "VelveZo";
-        public static string version => "1.0";
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
 

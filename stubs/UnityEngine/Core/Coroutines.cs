@@ -47,7 +47,6 @@ namespace UnityEngine
 
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Root;
-        internal string m_MethodName;
         internal bool m_Done;
         internal Wait m_Wait;
         readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
@@ -58,14 +57,14 @@ namespace UnityEngine
 
         Coroutine() { }
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (owner.m_Destroyed || owner.m_GameObject == null || !owner.m_GameObject.live)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.m_GameObject?.rawName + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { m_Owner = owner, m_Root = routine, m_MethodName = methodName };
+            var c = new Coroutine { m_Owner = owner, m_Root = routine };
             c.m_Stack.Push(routine);
             owner.m_Coroutines.Add(c);
             EngineLoop.s_Coroutines.Add(c);
@@ -146,17 +145,11 @@ namespace UnityEngine
     {
         internal bool m_Done;
         internal float m_Progress;
-        Action<AsyncOperation> m_Completed;
 
         public bool isDone => m_Done;
         public float progress => m_Progress;
         public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed
-        {
-            add { if (m_Done) value?.Invoke(this); else m_Completed += value; }
-            remove { m_Completed -= value; }
-        }
 
         // Advances one frame; returns true once complete. Plain operations complete on the next frame.
         internal virtual bool Tick() { Complete(); return true; }
@@ -166,8 +159,6 @@ namespace UnityEngine
             if (m_Done) return;
             m_Done = true;
             m_Progress = 1f;
-            try { m_Completed?.Invoke(this); }
-            catch (Exception ex) { Debug.LogException(ex); }
         }
     }
 

@@ -25,7 +25,6 @@ namespace UnityEngine
         internal static readonly List<AsyncOperation> s_AsyncOps = new List<AsyncOperation>();
         internal static readonly List<KeyValuePair<string, LoadSceneMode>> s_PendingLoads = new List<KeyValuePair<string, LoadSceneMode>>();
         internal static readonly Dictionary<string, Action<Scene>> s_SceneBuilders = new Dictionary<string, Action<Scene>>();
-        internal static readonly List<string> s_SceneOrder = new List<string>();
         static int s_Dead;
 
         public static bool quitRequested { get; internal set; }
@@ -33,7 +32,6 @@ namespace UnityEngine
         public static void RegisterScene(string name, Action<Scene> build)
         {
             s_SceneBuilders[name] = build;
-            if (!s_SceneOrder.Contains(name)) s_SceneOrder.Add(name);
         }
 
         public static void RunFrames(int count) { for (int i = 0; i < count; i++) RunFrame(); }

@@ -37,7 +37,6 @@ namespace UnityEngine
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -109,7 +108,6 @@ namespace UnityEngine
             return s_BtnCur[buttonName];
         }
         public static bool GetButtonDown(string buttonName) => GetButton(buttonName) && !Btn(s_BtnPrev, buttonName);
-        public static bool GetButtonUp(string buttonName) => !GetButton(buttonName) && Btn(s_BtnPrev, buttonName);
 
         public static float GetAxis(string axisName)
         {
@@ -158,7 +156,6 @@ namespace UnityEngine
         public static float GetPadControl(string name) => padConnected && s_Pad.TryGetValue(name, out var v) ? v : 0f;
 
         // A touch shows as given for one frame; then Began/Moved become Stationary and Ended/Canceled go away.
-        public static void AddTouch(Touch touch) => s_Touches.Add(touch);
         public static void SetTouches(params Touch[] touches) { s_Touches.Clear(); if (touches != null) s_Touches.AddRange(touches); }
 
         internal static Touch[] TakeTouches()

@@ -78,7 +78,7 @@ namespace UnityEngine
             if (m == null) return;
             var r = Invoke(target, m, null);
             if (r is IEnumerator e && target is MonoBehaviour mb && !mb.m_Destroyed && mb.m_GameObject.live)
-                Coroutine.Start(mb, e, null);
+                Coroutine.Start(mb, e);
         }
 
         public static bool Send(GameObject g, string name, object value)
@@ -91,7 +91,7 @@ namespace UnityEngine
                 if (m == null) continue;
                 any = true;
                 var r = Invoke(c, m, value);
-                if (r is IEnumerator e && c is MonoBehaviour mb) Coroutine.Start(mb, e, null);
+                if (r is IEnumerator e && c is MonoBehaviour mb) Coroutine.Start(mb, e);
             }
             return any;
         }

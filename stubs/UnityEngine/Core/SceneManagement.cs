@@ -12,23 +12,16 @@ namespace UnityEngine.SceneManagement
         static int s_NextHandle;
         public readonly int handle = ++s_NextHandle;
         public string name;
-        public int buildIndex;
-        public bool isLoaded = true;
     }
 
     public struct Scene
     {
         readonly SceneData m_Data;
         internal Scene(SceneData data) { m_Data = data; }
-        internal SceneData data => m_Data;
 
         public string name => m_Data?.name;
-        public int buildIndex => m_Data?.buildIndex ?? -1;
-        public bool isLoaded => m_Data != null && m_Data.isLoaded;
         public int handle => m_Data?.handle ?? 0;
 
-        public static bool operator ==(Scene a, Scene b) => a.m_Data == b.m_Data;
-        public static bool operator !=(Scene a, Scene b) => a.m_Data != b.m_Data;
         public override bool Equals(object o) => o is Scene s && s.m_Data == m_Data;
         public override int GetHashCode() => handle;
     }
@@ -51,7 +44,7 @@ namespace UnityEngine.SceneManagement
 
         static readonly List<SceneData> s_Loaded = new List<SceneData>();
         static SceneData s_Active;
-        internal static SceneData dontDestroyScene { get; private set; } = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1 };
+        internal static SceneData dontDestroyScene { get; private set; } = new SceneData { name = "DontDestroyOnLoad" };
 
         static SceneManager() => ResetScenes();
 
@@ -64,8 +57,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => new Scene(s_Active);
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(NameOf(sceneBuildIndex), mode);
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             if (EngineLoop.inFrame) EngineLoop.s_PendingLoads.Add(new KeyValuePair<string, LoadSceneMode>(sceneName, mode));
@@ -73,16 +64,12 @@ namespace UnityEngine.SceneManagement
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var op = new SceneLoadOperation { name = sceneName, mode = mode };
             EngineLoop.s_AsyncOps.Add(op);
             return op;
         }
-
-        static string NameOf(int index) =>
-            index >= 0 && index < EngineLoop.s_SceneOrder.Count ? EngineLoop.s_SceneOrder[index] : throw new ArgumentException("Scene with build index " + index + " is not registered.");
 
         // A scene path such as "Assets/Scenes/Beach.unity" is loaded by its file name.
         internal static void DoLoad(string sceneName, LoadSceneMode mode)
@@ -95,13 +82,9 @@ namespace UnityEngine.SceneManagement
                 foreach (var o in EngineLoop.EnumerateLiveSnapshot())
                     if (o.m_Transform.m_Parent == null && o.m_Scene != dontDestroyScene && !o.m_Destroyed) Lifecycle.DestroyNow(o);
                 s_Loaded.Clear();
-                foreach (var s in old)
-                {
-                    s.isLoaded = false;
-                    Raise(() => sceneUnloaded?.Invoke(new Scene(s)));
-                }
+                foreach (var s in old) Raise(() => sceneUnloaded?.Invoke(new Scene(s)));
             }
-            var data = new SceneData { name = name, buildIndex = EngineLoop.s_SceneOrder.IndexOf(name) };
+            var data = new SceneData { name = name };
             s_Loaded.Add(data);
             if (mode == LoadSceneMode.Single)
             {
@@ -129,8 +112,8 @@ namespace UnityEngine.SceneManagement
         internal static void ResetScenes()
         {
             s_Loaded.Clear();
-            dontDestroyScene = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1 };
-            s_Active = new SceneData { name = "", buildIndex = -1 };
+            dontDestroyScene = new SceneData { name = "DontDestroyOnLoad" };
+            s_Active = new SceneData { name = "" };
             s_Loaded.Add(s_Active);
         }
     }

@@ -5,10 +5,8 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
-    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
     public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
     public enum AvatarTarget { Root = 0, Body = 1, LeftFoot = 2, RightFoot = 3, LeftHand = 4, RightHand = 5 }
-    public enum AvatarIKGoal { LeftFoot = 0, RightFoot = 1, LeftHand = 2, RightHand = 3 }
 
     public enum HumanBodyBones
     {
@@ -32,34 +30,17 @@ namespace UnityEngine
         public float defaultFloat;
         public int defaultInt;
         public bool defaultBool;
-        public int nameHash => Animator.StringToHash(name);
     }
 
     public struct AnimatorStateInfo
     {
-        internal int m_FullPath, m_Name, m_Tag;
-        internal float m_NormalizedTime, m_Length, m_Speed, m_SpeedMultiplier;
-        internal bool m_Loop;
+        internal int m_FullPath, m_Name;
+        internal float m_NormalizedTime, m_Length;
 
-        public int fullPathHash => m_FullPath;
         public int shortNameHash => m_Name;
-        public int nameHash => m_FullPath;
-        public int tagHash => m_Tag;
         public float normalizedTime => m_NormalizedTime;
         public float length => m_Length;
-        public float speed => m_Speed;
-        public float speedMultiplier => m_SpeedMultiplier;
-        public bool loop => m_Loop;
         public bool IsName(string name) { int h = Animator.StringToHash(name); return h == m_FullPath || h == m_Name; }
-        public bool IsTag(string tag) => Animator.StringToHash(tag) == m_Tag;
-    }
-
-    public struct AnimatorClipInfo
-    {
-        internal AnimationClip m_Clip;
-        internal float m_Weight;
-        public AnimationClip clip => m_Clip;
-        public float weight => m_Weight;
     }
 
     public struct MatchTargetWeightMask
@@ -75,33 +56,12 @@ namespace UnityEngine
         public float rotationWeight { get => m_RotationWeight; set => m_RotationWeight = value; }
     }
 
-    public class Motion : Object { }
-
-    public class AnimationClip : Motion
-    {
-        public float length;
-        public float frameRate = 60f;
-        public bool isLooping;
-    }
-
-    public class RuntimeAnimatorController : Object
-    {
-        public AnimationClip[] animationClips = new AnimationClip[0];
-    }
-
-    public class Avatar : Object
-    {
-        public bool isHuman;
-        public bool isValid => true;
-    }
-
     public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
         public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
     }
@@ -109,8 +69,6 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         // Serialized set-up (a prefab's JSON or a test may fill these).
-        [SerializeField] RuntimeAnimatorController m_Controller;
-        [SerializeField] Avatar m_Avatar;
         [SerializeField] List<AnimatorControllerParameter> m_Parameters = new List<AnimatorControllerParameter>();
         // Layer names by index; layer 0 is "Base Layer" when none are given.
         [SerializeField] List<string> m_Layers = new List<string>();
@@ -137,7 +95,6 @@ namespace UnityEngine
         public float speed = 1f;
         public bool applyRootMotion;
         public bool keepAnimatorControllerStateOnDisable;
-        public AnimatorCullingMode cullingMode;
         public AnimatorUpdateMode updateMode;
 
         class Param { public string name; public AnimatorControllerParameterType type; public float f; public int i; public bool b; }
@@ -160,8 +117,6 @@ namespace UnityEngine
         [NonSerialized] Vector3 _velocity;
         [NonSerialized] Vector3 _lookAtPosition;
         [NonSerialized] float _lookAtWeight;
-        [NonSerialized] Dictionary<AvatarIKGoal, Vector3> _ikPos;
-        [NonSerialized] Dictionary<AvatarIKGoal, float> _ikWeight;
 
         Dictionary<int, Param> Params
         {
@@ -183,7 +138,7 @@ namespace UnityEngine
             if (!_layers.TryGetValue(index, out var l))
             {
                 l = new Layer { weight = index == 0 ? 1f : 0f };
-                l.cur.m_Length = 1f; l.cur.m_Speed = 1f; l.cur.m_SpeedMultiplier = 1f; l.cur.m_Loop = true;
+                l.cur.m_Length = 1f;
                 _layers[index] = l;
             }
             return l;
@@ -212,53 +167,22 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) => GetOrAdd(StringToHash(name), name, AnimatorControllerParameterType.Float).f = value;
         public void SetFloat(int id, float value) => GetOrAdd(id, null, AnimatorControllerParameterType.Float).f = value;
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(StringToHash(name), value, dampTime, deltaTime, name);
-        public void SetFloat(int id, float value, float dampTime, float deltaTime) => SetFloat(id, value, dampTime, deltaTime, null);
-        void SetFloat(int id, float value, float dampTime, float deltaTime, string name)
-        {
-            var p = GetOrAdd(id, name, AnimatorControllerParameterType.Float);
-            p.f = dampTime <= 0f ? value : p.f + (value - p.f) * Mathf.Clamp01(deltaTime / dampTime);
-        }
         public float GetFloat(string name) => Get(StringToHash(name))?.f ?? 0f;
         public float GetFloat(int id) => Get(id)?.f ?? 0f;
 
         public void SetBool(string name, bool value) => GetOrAdd(StringToHash(name), name, AnimatorControllerParameterType.Bool).b = value;
         public void SetBool(int id, bool value) => GetOrAdd(id, null, AnimatorControllerParameterType.Bool).b = value;
         public bool GetBool(string name) => Get(StringToHash(name))?.b ?? false;
-        public bool GetBool(int id) => Get(id)?.b ?? false;
 
         public void SetInteger(string name, int value) => GetOrAdd(StringToHash(name), name, AnimatorControllerParameterType.Int).i = value;
-        public void SetInteger(int id, int value) => GetOrAdd(id, null, AnimatorControllerParameterType.Int).i = value;
         public int GetInteger(string name) => Get(StringToHash(name))?.i ?? 0;
-        public int GetInteger(int id) => Get(id)?.i ?? 0;
 
         public void SetTrigger(string name) => GetOrAdd(StringToHash(name), name, AnimatorControllerParameterType.Trigger).b = true;
         public void SetTrigger(int id) => GetOrAdd(id, null, AnimatorControllerParameterType.Trigger).b = true;
         public void ResetTrigger(string name) => GetOrAdd(StringToHash(name), name, AnimatorControllerParameterType.Trigger).b = false;
         public void ResetTrigger(int id) => GetOrAdd(id, null, AnimatorControllerParameterType.Trigger).b = false;
 
-        public int parameterCount => Params.Count;
-        public AnimatorControllerParameter[] parameters
-        {
-            get
-            {
-                var r = new List<AnimatorControllerParameter>();
-                foreach (var p in Params.Values)
-                    r.Add(new AnimatorControllerParameter { name = p.name, type = p.type, defaultFloat = p.f, defaultInt = p.i, defaultBool = p.b });
-                return r.ToArray();
-            }
-        }
-
         // Layers
-        public int layerCount
-        {
-            get
-            {
-                int n = Math.Max(1, m_Layers?.Count ?? 0);
-                if (_layers != null) foreach (var k in _layers.Keys) n = Math.Max(n, k + 1);
-                return n;
-            }
-        }
         public string GetLayerName(int layerIndex)
         {
             if (m_Layers != null && layerIndex >= 0 && layerIndex < m_Layers.Count) return m_Layers[layerIndex];
@@ -276,24 +200,16 @@ namespace UnityEngine
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
         public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
         public void Play(string stateName, int layer, float normalizedTime) => GoTo(stateName, StringToHash(stateName), layer, normalizedTime, 0f);
-        public void Play(int stateNameHash) => Play(stateNameHash, -1, float.NegativeInfinity);
-        public void Play(int stateNameHash, int layer) => Play(stateNameHash, layer, float.NegativeInfinity);
-        public void Play(int stateNameHash, int layer, float normalizedTime) => GoTo(null, stateNameHash, layer, normalizedTime, 0f);
 
         public void CrossFade(string stateName, float normalizedTransitionDuration) => CrossFade(stateName, normalizedTransitionDuration, -1, float.NegativeInfinity);
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) => CrossFade(stateName, normalizedTransitionDuration, layer, float.NegativeInfinity);
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset) => GoTo(stateName, StringToHash(stateName), layer, normalizedTimeOffset, normalizedTransitionDuration);
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration) => CrossFade(stateHashName, normalizedTransitionDuration, -1, float.NegativeInfinity);
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer) => CrossFade(stateHashName, normalizedTransitionDuration, layer, float.NegativeInfinity);
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset) => GoTo(null, stateHashName, layer, normalizedTimeOffset, normalizedTransitionDuration);
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f) => GoTo(stateName, StringToHash(stateName), layer, fixedTimeOffset, fixedTransitionDuration);
-        public void CrossFadeInFixedTime(int stateHashName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f) => GoTo(null, stateHashName, layer, fixedTimeOffset, fixedTransitionDuration);
 
         void GoTo(string stateName, int hash, int layer, float normalizedTime, float transition)
         {
             if (layer < 0) layer = 0;
             var l = GetLayer(layer);
-            var info = new AnimatorStateInfo { m_Length = 1f, m_Speed = 1f, m_SpeedMultiplier = 1f, m_Loop = true, m_NormalizedTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime };
+            var info = new AnimatorStateInfo { m_Length = 1f, m_NormalizedTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime };
             if (stateName != null)
             {
                 int dot = stateName.LastIndexOf('.');
@@ -349,22 +265,9 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => GetLayer(Math.Max(0, layerIndex)).cur;
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { var l = GetLayer(Math.Max(0, layerIndex)); return l.inTransition ? l.next : default; }
         public bool IsInTransition(int layerIndex) => GetLayer(Math.Max(0, layerIndex)).inTransition;
-        public bool HasState(int layerIndex, int stateID) => true;
-        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) => new AnimatorClipInfo[0];
 
         public void StopPlayback() { }
-        public void Rebind() { _params = null; _layers = null; _matching = false; _started = false; }
         public bool isInitialized => isActiveAndEnabled;
-
-        public RuntimeAnimatorController runtimeAnimatorController { get => m_Controller; set => m_Controller = value; }
-        public Avatar avatar { get => m_Avatar; set => m_Avatar = value; }
-        public bool isHuman => m_Avatar != null && m_Avatar.isHuman;
-
-        public T GetBehaviour<T>() where T : StateMachineBehaviour
-        {
-            if (stateMachineBehaviours != null) foreach (var b in stateMachineBehaviours) if (b is T t) return t;
-            return null;
-        }
 
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour
         {
@@ -376,10 +279,7 @@ namespace UnityEngine
         // Root motion: none is animated, so the root stays where the transform is, unless a MatchTarget moves it.
         public Vector3 rootPosition { get => _hasRoot ? _rootPos : transform.position; set { _rootPos = value; _hasRoot = true; } }
         public Quaternion rootRotation { get => _hasRoot ? _rootRot : transform.rotation; set { _rootRot = value; _hasRoot = true; } }
-        public Vector3 deltaPosition => Vector3.zero;
-        public Quaternion deltaRotation => Quaternion.identity;
         public Vector3 velocity => _velocity;
-        public Vector3 angularVelocity => Vector3.zero;
 
         public Transform GetBoneTransform(HumanBodyBones humanBoneId)
         {
@@ -402,9 +302,6 @@ namespace UnityEngine
 
         public void SetLookAtPosition(Vector3 lookAtPosition) => _lookAtPosition = lookAtPosition;
         public void SetLookAtWeight(float weight) => _lookAtWeight = weight;
-        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight = 1f, float eyesWeight = 0f, float clampWeight = 0.5f) => _lookAtWeight = weight;
-        public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) => (_ikPos ??= new Dictionary<AvatarIKGoal, Vector3>())[goal] = goalPosition;
-        public void SetIKPositionWeight(AvatarIKGoal goal, float value) => (_ikWeight ??= new Dictionary<AvatarIKGoal, float>())[goal] = value;
 
         // Target matching: over the current state's normalized time from start to end, the root moves to the target.
         public bool isMatchingTarget => _matching;
@@ -414,11 +311,6 @@ namespace UnityEngine
             _matchStartPos = rootPosition; _matchStartRot = rootRotation;
             _matchTargetPos = matchPosition; _matchTargetRot = matchRotation;
             _matchMask = weightMask; _matchStart = startNormalizedTime; _matchEnd = targetNormalizedTime;
-        }
-        public void InterruptMatchTarget(bool completeMatch = true)
-        {
-            if (_matching && completeMatch) ApplyMatch(1f);
-            _matching = false;
         }
 
         void ApplyMatch(float t)

@@ -6,7 +6,6 @@ using UnityEngine.Audio;
 namespace UnityEngine
 {
     public enum AudioClipLoadType { DecompressOnLoad = 0, CompressedInMemory = 1, Streaming = 2 }
-    public enum AudioDataLoadState { Unloaded = 0, Loading = 1, Loaded = 2, Failed = 3 }
 
     public sealed class AudioClip : Object
     {
@@ -15,13 +14,8 @@ namespace UnityEngine
         public int frequency = 44100;
         public int channels = 1;
         public AudioClipLoadType loadType = AudioClipLoadType.DecompressOnLoad;
-        public bool preloadAudioData = true;
-        [NonSerialized] AudioDataLoadState _loadState = AudioDataLoadState.Loaded;
 
         public int samples => (int)(length * frequency);
-        public AudioDataLoadState loadState => _loadState;
-        public bool LoadAudioData() { _loadState = AudioDataLoadState.Loaded; return true; }
-        public bool UnloadAudioData() { _loadState = AudioDataLoadState.Unloaded; return true; }
 
         // Placeholder sound is silence.
         public bool GetData(float[] data, int offsetSamples)
@@ -45,17 +39,14 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
         public AudioMixerGroup outputAudioMixerGroup;
         public float spatialBlend;
-        public int priority = 128;
         public bool ignoreListenerPause;
-        public bool ignoreListenerVolume;
         public bool bypassReverbZones;
 
         [NonSerialized] bool _playing, _paused;
-        [NonSerialized] float _time, _delay;
+        [NonSerialized] float _time;
         [NonSerialized] List<float> _oneShotsList;
         List<float> _oneShots => _oneShotsList ??= new List<float>();
 
@@ -76,13 +67,7 @@ namespace UnityEngine
         public void Play()
         {
             if (clip == null) return;
-            _playing = true; _paused = false; _delay = 0f;
-        }
-
-        public void PlayDelayed(float delay)
-        {
-            if (clip == null) return;
-            _playing = true; _paused = false; _delay = Mathf.Max(0f, delay);
+            _playing = true; _paused = false;
         }
 
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
@@ -95,15 +80,11 @@ namespace UnityEngine
 
         public void Stop()
         {
-            _playing = false; _paused = false; _time = 0f; _delay = 0f;
+            _playing = false; _paused = false; _time = 0f;
             _oneShots.Clear();
         }
 
         public void Pause() { if (_playing) _paused = true; }
-        public void UnPause() { _paused = false; }
-
-        public void GetOutputData(float[] samples, int channel) { if (samples != null) Array.Clear(samples, 0, samples.Length); }
-        public void GetSpectrumData(float[] samples, int channel, FFTWindow window) { if (samples != null) Array.Clear(samples, 0, samples.Length); }
 
         void Awake()
         {
@@ -121,7 +102,6 @@ namespace UnityEngine
                 if (_oneShots[i] <= 0f) _oneShots.RemoveAt(i);
             }
             if (!_playing || _paused) return;
-            if (_delay > 0f) { _delay -= dt; return; }
             if (clip == null) { _playing = false; _time = 0f; return; }
             _time += dt * pitch;
             if (_time >= clip.length)
@@ -133,13 +113,9 @@ namespace UnityEngine
         }
     }
 
-    public enum FFTWindow { Rectangular = 0, Triangle = 1, Hamming = 2, Hanning = 3, Blackman = 4, BlackmanHarris = 5 }
-
     public class AudioListener : Behaviour
     {
         public static bool pause { get; set; }
-        static float _volume = 1f;
-        public static float volume { get => _volume; set => _volume = value; }
     }
 }
 
@@ -147,13 +123,10 @@ namespace UnityEngine.Audio
 {
     public class AudioMixer : Object
     {
-        public AudioMixerGroup outputAudioMixerGroup;
         [NonSerialized] Dictionary<string, float> _floatsD;
         Dictionary<string, float> _floats => _floatsD ??= new Dictionary<string, float>();
         [NonSerialized] List<AudioMixerSnapshot> _snapshotsL;
         List<AudioMixerSnapshot> _snapshots => _snapshotsL ??= new List<AudioMixerSnapshot>();
-        [NonSerialized] List<AudioMixerGroup> _groupsL;
-        List<AudioMixerGroup> _groups => _groupsL ??= new List<AudioMixerGroup>();
         [NonSerialized] internal AudioMixerSnapshot currentSnapshot;
 
         public bool SetFloat(string name, float value)
@@ -169,8 +142,6 @@ namespace UnityEngine.Audio
             return name != null && _floats.TryGetValue(name, out value);
         }
 
-        public bool ClearFloat(string name) => name != null && _floats.Remove(name);
-
         public AudioMixerSnapshot FindSnapshot(string name)
         {
             foreach (var s in _snapshots) if (s.name == name) return s;
@@ -178,24 +149,6 @@ namespace UnityEngine.Audio
             snap.name = name;
             _snapshots.Add(snap);
             return snap;
-        }
-
-        public AudioMixerGroup[] FindMatchingGroups(string subPath)
-        {
-            var r = new List<AudioMixerGroup>();
-            foreach (var g in _groups) if (subPath == null || g.name.Contains(subPath)) r.Add(g);
-            return r.ToArray();
-        }
-
-        internal void Register(AudioMixerGroup g) { if (!_groups.Contains(g)) _groups.Add(g); }
-
-        public void TransitionToSnapshots(AudioMixerSnapshot[] snapshots, float[] weights, float timeToReach)
-        {
-            if (snapshots == null || snapshots.Length == 0) return;
-            int best = 0;
-            for (int i = 1; i < snapshots.Length && weights != null && i < weights.Length; i++)
-                if (weights[i] > weights[best]) best = i;
-            currentSnapshot = snapshots[best];
         }
     }
 
@@ -208,7 +161,6 @@ namespace UnityEngine.Audio
             get
             {
                 if (m_AudioMixer == null) { m_AudioMixer = new AudioMixer(); m_AudioMixer.name = name; }
-                m_AudioMixer.Register(this);
                 return m_AudioMixer;
             }
         }

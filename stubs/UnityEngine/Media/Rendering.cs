@@ -1,7 +1,6 @@
 // Stand-in for Unity's rendering classes (Renderer, Material, Shader, Texture, Sprite, Mesh, Light, Graphics...): they keep their state; nothing is drawn.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Rendering;
 
 namespace UnityEngine.Rendering
 {
@@ -10,13 +9,9 @@ namespace UnityEngine.Rendering
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14 }
     public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Shadowmap = 3, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, ARGB2101010 = 8, DefaultHDR = 9 }
     public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
-    public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
-    public enum SpriteDrawMode { Simple = 0, Sliced = 1, Tiled = 2 }
 
     public class Shader : Object
     {
@@ -45,20 +40,6 @@ namespace UnityEngine
 
         internal static string IDToName(int id) { lock (_ids) return id >= 0 && id < _names.Count ? _names[id] : null; }
         internal bool Declares(string prop) => m_Properties != null && m_Properties.Contains(prop);
-    }
-
-    public class MaterialPropertyBlock
-    {
-        internal readonly Dictionary<int, object> values = new Dictionary<int, object>();
-        public void SetFloat(string name, float value) => values[Shader.PropertyToID(name)] = value;
-        public void SetFloat(int nameID, float value) => values[nameID] = value;
-        public float GetFloat(string name) => values.TryGetValue(Shader.PropertyToID(name), out var v) && v is float f ? f : 0f;
-        public void SetColor(string name, Color value) => values[Shader.PropertyToID(name)] = value;
-        public Color GetColor(string name) => values.TryGetValue(Shader.PropertyToID(name), out var v) && v is Color c ? c : default;
-        public void SetVector(string name, Vector4 value) => values[Shader.PropertyToID(name)] = value;
-        public void SetTexture(string name, Texture value) => values[Shader.PropertyToID(name)] = value;
-        public void Clear() => values.Clear();
-        public bool isEmpty => values.Count == 0;
     }
 
     public class Material : Object
@@ -99,37 +80,19 @@ namespace UnityEngine
         T Get<T>(int id, T def) => Values.TryGetValue(id, out var v) && v is T t ? t : def;
 
         public void SetFloat(string name, float value) => Values[Shader.PropertyToID(name)] = value;
-        public void SetFloat(int nameID, float value) => Values[nameID] = value;
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
         public float GetFloat(int nameID) => Values.TryGetValue(nameID, out var v) ? v is float f ? f : v is int i ? i : 0f : 0f;
-        public void SetInt(string name, int value) => Values[Shader.PropertyToID(name)] = (float)value;
-        public void SetInt(int nameID, int value) => Values[nameID] = (float)value;
-        public int GetInt(string name) => (int)GetFloat(name);
-        public int GetInt(int nameID) => (int)GetFloat(nameID);
         public void SetColor(string name, Color value) => Values[Shader.PropertyToID(name)] = value;
-        public void SetColor(int nameID, Color value) => Values[nameID] = value;
         public Color GetColor(string name) => Get(Shader.PropertyToID(name), Color.white);
-        public Color GetColor(int nameID) => Get(nameID, Color.white);
         public void SetVector(string name, Vector4 value) => Values[Shader.PropertyToID(name)] = value;
-        public void SetVector(int nameID, Vector4 value) => Values[nameID] = value;
-        public Vector4 GetVector(string name) => Get(Shader.PropertyToID(name), default(Vector4));
-        public Vector4 GetVector(int nameID) => Get(nameID, default(Vector4));
         public void SetTexture(string name, Texture value) => Values[Shader.PropertyToID(name)] = value;
-        public void SetTexture(int nameID, Texture value) => Values[nameID] = value;
         public Texture GetTexture(string name) => Get<Texture>(Shader.PropertyToID(name), null);
-        public Texture GetTexture(int nameID) => Get<Texture>(nameID, null);
-
-        public void EnableKeyword(string keyword) => Keywords.Add(keyword);
-        public void DisableKeyword(string keyword) => Keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => Keywords.Contains(keyword);
     }
 
     public class Texture : Object
     {
         [SerializeField] protected int m_Width = 1;
         [SerializeField] protected int m_Height = 1;
-        public FilterMode filterMode = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
         public virtual int width { get => m_Width; set => m_Width = value; }
         public virtual int height { get => m_Height; set => m_Height = value; }
     }
@@ -140,7 +103,6 @@ namespace UnityEngine
         public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
 
         Texture2D() { }
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             m_Width = Math.Max(1, width); m_Height = Math.Max(1, height); format = textureFormat;
@@ -156,20 +118,8 @@ namespace UnityEngine
             }
         }
 
-        int Index(int x, int y)
-        {
-            x = wrapMode == TextureWrapMode.Repeat ? ((x % m_Width) + m_Width) % m_Width : Mathf.Clamp(x, 0, m_Width - 1);
-            y = wrapMode == TextureWrapMode.Repeat ? ((y % m_Height) + m_Height) % m_Height : Mathf.Clamp(y, 0, m_Height - 1);
-            return y * m_Width + x;
-        }
-
-        public Color GetPixel(int x, int y) => Pixels[Index(x, y)];
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) Pixels[y * m_Width + x] = color; }
-        public Color[] GetPixels() => (Color[])Pixels.Clone();
-        public void SetPixels(Color[] colors) { if (colors != null) Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length)); }
         public void Apply() { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
-        public bool Resize(int width, int height) { m_Width = width; m_Height = height; _pixels = null; return true; }
 
         // Nothing is drawn, so what is read from the screen is black.
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
@@ -184,22 +134,12 @@ namespace UnityEngine
     {
         public int depth;
         public RenderTextureFormat format;
-        [NonSerialized] bool _created;
         public static RenderTexture active { get; set; }
 
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             m_Width = width; m_Height = height; this.depth = depth; this.format = format;
         }
-
-        public bool Create() { _created = true; return true; }
-        public void Release() { _created = false; }
-        public bool IsCreated() => _created;
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)
-            => new RenderTexture(width, height, depthBuffer, format);
-        public static void ReleaseTemporary(RenderTexture temp) { temp?.Release(); }
     }
 
     public sealed class Sprite : Object
@@ -233,49 +173,23 @@ namespace UnityEngine
 
     public sealed class Mesh : Object
     {
-        Vector3[] _vertices = new Vector3[0], _normals = new Vector3[0];
+        Vector3[] _vertices = new Vector3[0];
         int[] _triangles = new int[0];
         Color[] _colors = new Color[0];
         Vector2[] _uv = new Vector2[0];
-        Bounds _bounds;
 
-        public Vector3[] vertices { get => (Vector3[])_vertices.Clone(); set { _vertices = (Vector3[])(value ?? new Vector3[0]).Clone(); RecalculateBounds(); } }
+        public Vector3[] vertices { get => (Vector3[])_vertices.Clone(); set => _vertices = (Vector3[])(value ?? new Vector3[0]).Clone(); }
         public int[] triangles { get => (int[])_triangles.Clone(); set => _triangles = (int[])(value ?? new int[0]).Clone(); }
         public Color[] colors { get => (Color[])_colors.Clone(); set => _colors = (Color[])(value ?? new Color[0]).Clone(); }
         public Vector2[] uv { get => (Vector2[])_uv.Clone(); set => _uv = (Vector2[])(value ?? new Vector2[0]).Clone(); }
-        public Vector3[] normals { get => (Vector3[])_normals.Clone(); set => _normals = (Vector3[])(value ?? new Vector3[0]).Clone(); }
-        public int vertexCount => _vertices.Length;
-        public Bounds bounds { get => _bounds; set => _bounds = value; }
 
-        public void Clear() { _vertices = new Vector3[0]; _normals = new Vector3[0]; _triangles = new int[0]; _colors = new Color[0]; _uv = new Vector2[0]; _bounds = default; }
-
-        public void RecalculateBounds()
-        {
-            if (_vertices.Length == 0) { _bounds = default; return; }
-            Vector3 min = _vertices[0], max = _vertices[0];
-            foreach (var v in _vertices) { min = Vector3.Min(min, v); max = Vector3.Max(max, v); }
-            _bounds = new Bounds((min + max) * 0.5f, max - min);
-        }
-
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[_vertices.Length];
-            for (int i = 0; i + 2 < _triangles.Length; i += 3)
-            {
-                int a = _triangles[i], b = _triangles[i + 1], c = _triangles[i + 2];
-                if (a >= n.Length || b >= n.Length || c >= n.Length) continue;
-                var f = Vector3.Cross(_vertices[b] - _vertices[a], _vertices[c] - _vertices[a]);
-                n[a] += f; n[b] += f; n[c] += f;
-            }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            _normals = n;
-        }
+        // No normals are kept: nothing is drawn.
+        public void RecalculateNormals() { }
     }
 
     public class MeshFilter : Component
     {
         [SerializeField] Mesh m_Mesh;
-        public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
         public Mesh mesh { get => m_Mesh ??= new Mesh(); set => m_Mesh = value; }
     }
 
@@ -284,12 +198,7 @@ namespace UnityEngine
         [SerializeField] bool m_Enabled = true;
         [SerializeField] List<Material> m_Materials = new List<Material>();
         [NonSerialized] bool[] _instanced;
-        public int sortingOrder;
         public string sortingLayerName = "Default";
-        public int sortingLayerID;
-        public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
-        public bool receiveShadows = true;
-        [NonSerialized] MaterialPropertyBlock _block;
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
 
@@ -331,20 +240,6 @@ namespace UnityEngine
             set { sharedMaterials = value; _instanced = new bool[m_Materials.Count]; for (int i = 0; i < _instanced.Length; i++) _instanced[i] = true; }
         }
 
-        public void GetPropertyBlock(MaterialPropertyBlock properties)
-        {
-            if (properties == null) return;
-            properties.values.Clear();
-            if (_block != null) foreach (var kv in _block.values) properties.values[kv.Key] = kv.Value;
-        }
-
-        public void SetPropertyBlock(MaterialPropertyBlock properties)
-        {
-            _block ??= new MaterialPropertyBlock();
-            _block.values.Clear();
-            if (properties != null) foreach (var kv in properties.values) _block.values[kv.Key] = kv.Value;
-        }
-
         public virtual Bounds bounds
         {
             get
@@ -372,26 +267,12 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public class SkinnedMeshRenderer : Renderer
-    {
-        public Mesh sharedMesh;
-        public Transform rootBone;
-    }
+    public class SkinnedMeshRenderer : Renderer { }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
-        public SpriteDrawMode drawMode;
-        [SerializeField] Vector2 m_Size = Vector2.one;
-
-        public Vector2 size
-        {
-            get => drawMode == SpriteDrawMode.Simple && sprite != null ? (Vector2)sprite.bounds.size : m_Size;
-            set => m_Size = value;
-        }
 
         public override Bounds bounds
         {
@@ -409,12 +290,8 @@ namespace UnityEngine
     {
         [SerializeField] List<Vector3> m_Positions = new List<Vector3>();
         public bool useWorldSpace = true;
-        public bool loop;
-        public Color startColor = Color.white;
-        public Color endColor = Color.white;
         public float startWidth = 1f;
         public float endWidth = 1f;
-        public float widthMultiplier = 1f;
 
         List<Vector3> Positions => m_Positions ??= new List<Vector3>();
 
@@ -436,19 +313,6 @@ namespace UnityEngine
         }
 
         public Vector3 GetPosition(int index) => index >= 0 && index < Positions.Count ? Positions[index] : Vector3.zero;
-
-        public void SetPositions(Vector3[] positions)
-        {
-            if (positions == null) return;
-            for (int i = 0; i < positions.Length && i < Positions.Count; i++) Positions[i] = positions[i];
-        }
-
-        public int GetPositions(Vector3[] positions)
-        {
-            int n = 0;
-            for (; positions != null && n < positions.Length && n < Positions.Count; n++) positions[n] = Positions[n];
-            return n;
-        }
     }
 
     public class Light : Behaviour
@@ -457,11 +321,7 @@ namespace UnityEngine
         public Color color = Color.white;
         public float intensity = 1f;
         public float range = 10f;
-        public float spotAngle = 30f;
-        public LightShadows shadows;
-        public float shadowStrength = 1f;
         public int cullingMask = -1;
-        public float bounceIntensity = 1f;
     }
 
     public static class Graphics

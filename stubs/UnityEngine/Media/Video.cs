@@ -3,7 +3,6 @@ using System;
 
 namespace UnityEngine.Video
 {
-    public enum VideoRenderMode { CameraFarPlane = 0, CameraNearPlane = 1, RenderTexture = 2, MaterialOverride = 3, APIOnly = 4 }
     public enum VideoAudioOutputMode { None = 0, AudioSource = 1, Direct = 2, APIOnly = 3 }
     public enum VideoSource { VideoClip = 0, Url = 1 }
 
@@ -11,10 +10,6 @@ namespace UnityEngine.Video
     {
         // Public fields so a JSON asset {"fields": {...}} fills them.
         public double length;
-        public uint width = 1920;
-        public uint height = 1080;
-        public double frameRate = 30.0;
-        public ulong frameCount => (ulong)Math.Max(0.0, Math.Round(length * frameRate));
     }
 
     public sealed class VideoPlayer : Behaviour
@@ -27,7 +22,6 @@ namespace UnityEngine.Video
         public bool playOnAwake = true;
         public bool isLooping;
         public float playbackSpeed = 1f;
-        public VideoRenderMode renderMode = VideoRenderMode.CameraFarPlane;
         public RenderTexture targetTexture;
         public VideoAudioOutputMode audioOutputMode = VideoAudioOutputMode.Direct;
 
@@ -46,14 +40,7 @@ namespace UnityEngine.Video
         }
 
         public bool isPlaying => _playing;
-        public double time { get => _time; set => _time = Math.Max(0.0, value); }
         public double length => m_Clip != null ? m_Clip.length : 0.0;
-        public ulong frameCount => m_Clip != null ? m_Clip.frameCount : 0;
-        public long frame
-        {
-            get => m_Clip != null ? (long)Math.Floor(_time * m_Clip.frameRate) : -1;
-            set { if (m_Clip != null && m_Clip.frameRate > 0) _time = value / m_Clip.frameRate; }
-        }
 
         bool HasSource => source == VideoSource.Url ? !string.IsNullOrEmpty(url) : m_Clip != null;
 
@@ -70,13 +57,6 @@ namespace UnityEngine.Video
             Prepare();
             _playing = true;
             if (!_startedRaised) { _startedRaised = true; started?.Invoke(this); }
-        }
-
-        public void Pause() { _playing = false; }
-
-        public void Stop()
-        {
-            _playing = false; _prepared = false; _time = 0; _startedRaised = false;
         }
 
         public void SetTargetAudioSource(ushort trackIndex, AudioSource source)

@@ -16,7 +16,6 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
         public Camera worldCamera { get; set; }
         public float referencePixelsPerUnit { get; set; } = 100f;
-        public string sortingLayerName { get; set; } = "Default";
         public int sortingLayerID { get; set; }
         public float scaleFactor { get => m_ScaleFactor; set { m_ScaleFactor = value > 0f ? value : 1f; Drive(); } }
 
@@ -82,7 +81,6 @@ namespace UnityEngine
         public Color GetColor() => m_Color;
         public void SetAlpha(float alpha) { Color c = m_Color; c.a = alpha; m_Color = c; }
         public float GetAlpha() => m_Color.a;
-        public void Clear() { }
     }
 }
 
@@ -101,8 +99,6 @@ namespace UnityEngine.UI
         [SerializeField] protected ScreenMatchMode m_ScreenMatchMode = ScreenMatchMode.MatchWidthOrHeight;
         [SerializeField] protected float m_MatchWidthOrHeight;
 
-        public float referencePixelsPerUnit { get => m_ReferencePixelsPerUnit; set => m_ReferencePixelsPerUnit = value; }
-        public float scaleFactor { get => m_ScaleFactor; set => m_ScaleFactor = Mathf.Max(0.01f, value); }
         public Vector2 referenceResolution { get => m_ReferenceResolution; set => m_ReferenceResolution = value; }
 
         protected override void OnEnable() { base.OnEnable(); Handle(); }

@@ -16,13 +16,7 @@ namespace UnityEngine.EventSystems
 
     public enum MoveDirection { Left, Up, Right, Down, None }
 
-    public abstract class AbstractEventData
-    {
-        protected bool m_Used;
-        public virtual void Reset() => m_Used = false;
-        public virtual void Use() => m_Used = true;
-        public virtual bool used => m_Used;
-    }
+    public abstract class AbstractEventData { }
 
     public class BaseEventData : AbstractEventData
     {
@@ -85,7 +79,6 @@ namespace UnityEngine.EventSystems
         public Vector3 worldPosition, worldNormal;
         public Vector2 screenPosition;
         public GameObject gameObject { get => m_GameObject; set => m_GameObject = value; }
-        public void Clear() => this = default;
         public override string ToString() => gameObject == null ? "" : "Name: " + gameObject.name;
     }
 
@@ -121,7 +114,6 @@ namespace UnityEngine.EventSystems
         public int pixelDragThreshold { get => m_DragThreshold; set => m_DragThreshold = value; }
         public GameObject firstSelectedGameObject { get => m_FirstSelected; set => m_FirstSelected = value; }
         public GameObject currentSelectedGameObject => m_CurrentSelected;
-        public bool alreadySelecting => m_SelectionGuard;
 
 
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)

@@ -9,8 +9,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     public enum PersistentListenerMode { EventDefined, Void, Object, Int, Float, String, Bool }
     public enum UnityEventCallState { Off, EditorAndRuntime, RuntimeOnly }
@@ -50,8 +48,6 @@ namespace UnityEngine.Events
         [SerializeField] PersistentListenerMode m_Mode;
         [SerializeField] ArgumentCache m_Arguments = new ArgumentCache();
         [SerializeField] UnityEventCallState m_CallState = UnityEventCallState.RuntimeOnly;
-        public Object target => m_Target;
-        public string methodName => m_MethodName;
 
         internal void Invoke(Type[] eventTypes, object[] eventArgs)
         {
@@ -135,26 +131,5 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) => AddCall(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> d in InvokePersistent(new[] { typeof(T0) }, new object[] { arg0 })) d(arg0); }
-    }
-
-    [Serializable]
-    public abstract class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => AddCall(call);
-        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> d in InvokePersistent(new[] { typeof(T0), typeof(T1) }, new object[] { arg0, arg1 })) d(arg0, arg1); }
-    }
-
-    [Serializable]
-    public abstract class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) => AddCall(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (UnityAction<T0, T1, T2> d in InvokePersistent(new[] { typeof(T0), typeof(T1), typeof(T2) }, new object[] { arg0, arg1, arg2 })) d(arg0, arg1, arg2); }
-    }
-
-    [Serializable]
-    public abstract class UnityEvent<T0, T1, T2, T3> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2, T3> call) => AddCall(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) { foreach (UnityAction<T0, T1, T2, T3> d in InvokePersistent(new[] { typeof(T0), typeof(T1), typeof(T2), typeof(T3) }, new object[] { arg0, arg1, arg2, arg3 })) d(arg0, arg1, arg2, arg3); }
     }
 }

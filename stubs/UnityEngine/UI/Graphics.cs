@@ -9,24 +9,13 @@ namespace UnityEngine
 
     public sealed class Font : Object
     {
-        public Material material;
-        public int fontSize;
         public Font() { }
-        public Font(string name) { this.name = name; }
     }
 
     public sealed class TextMesh : Component
     {
         public string text { get; set; } = "";
-        public Font font { get; set; }
-        public int fontSize { get; set; }
-        public float offsetZ { get; set; }
-        public TextAlignment alignment { get; set; }
-        public float lineSpacing { get; set; } = 1f;
-        public Color color { get; set; } = Color.white;
     }
-
-    public enum TextAlignment { Left = 0, Center = 1, Right = 2 }
 }
 
 namespace UnityEngine.UI
@@ -47,7 +36,6 @@ namespace UnityEngine.UI
         public virtual Material defaultMaterial => defaultGraphicMaterial;
         public virtual Material material { get => m_Material != null ? m_Material : defaultMaterial; set { if (m_Material == value) return; m_Material = value; SetMaterialDirty(); } }
         public virtual Material materialForRendering => material;
-        public virtual Texture mainTexture => null;
         public RectTransform rectTransform => transform as RectTransform;
         public Canvas canvas => GetComponentInParent<Canvas>();
 
@@ -118,14 +106,12 @@ namespace UnityEngine.UI
         public Sprite overrideSprite { get => m_OverrideSprite != null ? m_OverrideSprite : sprite; set { m_OverrideSprite = value; SetAllDirty(); } }
         public Type type { get => m_Type; set => m_Type = value; }
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
-        public override Texture mainTexture => overrideSprite != null ? overrideSprite.texture : null;
     }
 
     public class RawImage : MaskableGraphic
     {
         [SerializeField] private Texture m_Texture;
         public Texture texture { get => m_Texture; set { if (m_Texture == value) return; m_Texture = value; SetMaterialDirty(); } }
-        public override Texture mainTexture => m_Texture;
     }
 
     public class Text : MaskableGraphic
@@ -145,21 +131,10 @@ namespace UnityEngine.UI
         public bool resizeTextForBestFit { get => m_BestFit; set => m_BestFit = value; }
         public TextAnchor alignment { get => m_Alignment; set => m_Alignment = value; }
         public float lineSpacing { get => m_LineSpacing; set => m_LineSpacing = value; }
-        public override Texture mainTexture => null;
 
         // Estimates: a glyph is half the font size wide and a line is the font size times the line spacing high.
         private string PlainText => m_RichText ? System.Text.RegularExpressions.Regex.Replace(m_Text ?? "", "<[^>]*>", "") : (m_Text ?? "");
         private float CharWidth => m_FontSize * 0.5f;
-
-        public virtual float preferredWidth
-        {
-            get
-            {
-                int longest = 0;
-                foreach (string line in PlainText.Split('\n')) longest = Math.Max(longest, line.Length);
-                return longest * CharWidth;
-            }
-        }
 
         public virtual float preferredHeight
         {

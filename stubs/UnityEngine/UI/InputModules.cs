@@ -31,8 +31,6 @@ namespace UnityEngine.EventSystems
             return new RaycastResult();
         }
 
-        protected static MoveDirection DetermineMoveDirection(float x, float y) => DetermineMoveDirection(x, y, 0.6f);
-
         protected static MoveDirection DetermineMoveDirection(float x, float y, float deadZone)
         {
             if (x * x + y * y < deadZone * deadZone) return MoveDirection.None;
@@ -78,7 +76,6 @@ namespace UnityEngine.EventSystems
         protected virtual AxisEventData GetAxisEventData(float x, float y, float moveDeadZone)
         {
             if (m_AxisEventData == null) m_AxisEventData = new AxisEventData(eventSystem);
-            m_AxisEventData.Reset();
             m_AxisEventData.moveVector = new Vector2(x, y);
             m_AxisEventData.moveDir = DetermineMoveDirection(x, y, moveDeadZone);
             return m_AxisEventData;
@@ -87,7 +84,6 @@ namespace UnityEngine.EventSystems
         protected virtual BaseEventData GetBaseEventData()
         {
             if (m_BaseEventData == null) m_BaseEventData = new BaseEventData(eventSystem);
-            m_BaseEventData.Reset();
             return m_BaseEventData;
         }
     }
@@ -104,7 +100,6 @@ namespace UnityEngine.EventSystems
         {
             bool created = m_Mouse == null;
             if (created) m_Mouse = new PointerEventData(eventSystem) { pointerId = kMouseLeftId };
-            m_Mouse.Reset();
             Vector2 pos = Input.mousePosition;
             m_Mouse.delta = created ? Vector2.zero : pos - m_LastMousePosition;
             m_Mouse.position = pos;

@@ -91,8 +91,6 @@ namespace UnityEngine.UI
         private bool isPointerInside, isPointerDown, hasSelection;
 
         public Navigation navigation { get => m_Navigation; set => m_Navigation = value; }
-        public Transition transition { get => m_Transition; set => m_Transition = value; }
-        public ColorBlock colors { get => m_Colors; set { m_Colors = value; OnSetProperty(); } }
         public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
 
         public bool interactable
@@ -238,12 +236,6 @@ namespace UnityEngine.UI
         public virtual void OnPointerExit(PointerEventData eventData) { isPointerInside = false; Evaluate(); }
         public virtual void OnSelect(BaseEventData eventData) { hasSelection = true; Evaluate(); }
         public virtual void OnDeselect(BaseEventData eventData) { hasSelection = false; Evaluate(); }
-
-        public virtual void Select()
-        {
-            if (EventSystem.current == null || EventSystem.current.alreadySelecting) return;
-            EventSystem.current.SetSelectedGameObject(gameObject);
-        }
     }
 
     public class Button : Selectable, IPointerClickHandler, ISubmitHandler

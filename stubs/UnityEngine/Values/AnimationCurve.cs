@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         float m_Time, m_Value, m_InTangent, m_OutTangent;
 
-        public Keyframe(float time, float value) { m_Time = time; m_Value = value; m_InTangent = 0f; m_OutTangent = 0f; }
         public Keyframe(float time, float value, float inTangent, float outTangent) { m_Time = time; m_Value = value; m_InTangent = inTangent; m_OutTangent = outTangent; }
 
         public float time { get => m_Time; set => m_Time = value; }
@@ -37,7 +36,6 @@ namespace UnityEngine
             }
         }
         public int length => _keys.Count;
-        public Keyframe this[int index] => _keys[index];
 
         public float Evaluate(float time)
         {
@@ -64,18 +62,6 @@ namespace UnityEngine
             _keys.Insert(i, key);
             return i;
         }
-        public int AddKey(float time, float value)
-        {
-            int i = AddKey(new Keyframe(time, value));
-            if (i < 0) return i;
-            // Smooth tangents from the neighbouring keys, as Unity computes for a key added by time and value.
-            float tangent = 0f;
-            if (i > 0 && i < _keys.Count - 1) tangent = (_keys[i + 1].value - _keys[i - 1].value) / (_keys[i + 1].time - _keys[i - 1].time);
-            else if (i > 0) tangent = (value - _keys[i - 1].value) / (time - _keys[i - 1].time);
-            else if (i < _keys.Count - 1) tangent = (_keys[i + 1].value - value) / (_keys[i + 1].time - time);
-            _keys[i] = new Keyframe(time, value, tangent, tangent);
-            return i;
-        }
         public int MoveKey(int index, Keyframe key)
         {
             Keyframe old = _keys[index];
@@ -84,8 +70,5 @@ namespace UnityEngine
                 if (_keys[j].time == key.time) { key.time = old.time; break; }
             return AddKey(key);
         }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-            => new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
     }
 }

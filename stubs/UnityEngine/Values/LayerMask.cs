@@ -15,8 +15,6 @@ namespace UnityEngine
             _names[8] = "Characters"; _names[9] = "PosessedCharacters";
         }
 
-        public int value { get => m_Mask; set => m_Mask = value; }
-
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
