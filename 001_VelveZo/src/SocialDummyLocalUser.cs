@@ -9,13 +9,10 @@ public class SocialDummyLocalUser : ILocalUser
 {
 	public string userName { get { return ""; } }
 	public string id { get { return ""; } }
-	public bool isFriend { get { return false; } }
-	public UserState state { get { return UserState.Offline; } }
 	public Texture2D image { get { return null; } }
 
 	public IUserProfile[] friends { get { return new IUserProfile[0]; } }
 	public bool authenticated { get { return false; } }
-	public bool underage { get { return false; } }
 
 	public void Authenticate(Action<bool> callback)
 	{
