@@ -73,7 +73,7 @@ namespace Tests
             Object.Destroy(waypoint);
             player.agentRef.Place(new Vector3(7, 0, 1));
             EngineLoop.RunSeconds(4);
-            Assert.True(npc.transform.position.x > 6f, "led on to " + npc.transform.position);
+            Assert.True((npc.transform.position - end.position).magnitude < (player.transform.position - end.position).magnitude - 1f, "led on to " + npc.transform.position + ", player at " + player.transform.position);
         }
 
         [Fact]

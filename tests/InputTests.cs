@@ -15,7 +15,12 @@ namespace Tests;
 
 public class InputTests
 {
-    public InputTests() { EngineLoop.Reset(); }
+    // A load left running by another test class keeps LevelLoader's static block, which hides the touch buttons.
+    public InputTests()
+    {
+        EngineLoop.Reset();
+        typeof(LevelLoader).GetField("_blockLoadCalls", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+    }
 
     internal static T Set<T>(T target, string field, object value)
     {

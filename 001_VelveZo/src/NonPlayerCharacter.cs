@@ -282,6 +282,9 @@ public class NonPlayerCharacter : Actor
         {
             bool needRecalculate;
             lead = _walkAheadNavigator.GetPointAtDistanceAlongPath(_walkAheadDist, follower, out needRecalculate);
+            // The route's constructs ran out short of aheadDist: the lead goes on toward the destination.
+            if (lead == _walkAheadNavigator.LastNode.position)
+                lead = Vector3.MoveTowards(follower, to.position, _walkAheadDist);
         }
         lead = ApplyWaypoints(lead, lead);
 
