@@ -67,9 +67,9 @@ namespace Tests
             var jonas = NavScene.Spawn<Actor>("Prefabs/Characters/Jonas", new Vector3(8, 0, 1));
             var target = new GameObject("Target").transform;
             target.position = new Vector3(10, 3, 0);
-            // Follow x only, ortho 10 (a whole number, saved as one), zoomed in 2 by the letterbox and 1 by the radio,
+            // Ortho 10 (a whole number, saved as one) kept by a follower of x only, zoomed in 2 by the letterbox and 1 by the radio,
             // the centre pushed a quarter view right, the view kept inside x 50, turned 90 degrees.
-            var rig = Rig(Vector3.zero, new CameraNodeFollowObject { target = target, followY = false }, new CameraNodeSetOrtho { orthoSize = 10 },
+            var rig = Rig(Vector3.zero, new CameraNodeSetOrtho { orthoSize = 10 }, new CameraNodeFollowObject { target = target, followY = false },
                 new CameraNodeLetterboxZoom { amount = 2, speed = 100 }, new CameraZoomOnRadio { zoom = 1 }, new CameraNodeFrameOffset { xRatio = 0.25f },
                 new CameraNodeBounds { minX = -50, maxX = 50 }, new CameraNodeSetRotation { rotation = 90 });
             rig.transitionTime = 1;

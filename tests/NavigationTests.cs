@@ -189,6 +189,22 @@ namespace Tests
             Assert.InRange(player.transform.position.x, 10f, xMax);
         }
 
+        // Put from the floor onto the lone edge (scale 2) and back on the same floor point, the player takes the floor's scale again.
+        [Fact]
+        public void PlayerPutBackOnTheFloorTakesItsScaleAgain()
+        {
+            NavScene.Floor();
+            NavScene.MainCamera();
+            var player = NavScene.Player(new Vector3(2, 0, 1));
+            Assert.Equal(1.2f, player.transform.localScale.x, 3);
+            player.agentRef.Place(new Vector3(12, 0, 0));
+            EngineLoop.RunFrame();
+            Assert.Equal(2f, player.transform.localScale.x, 3);
+            player.agentRef.Place(new Vector3(2, 0, 1));
+            EngineLoop.RunFrame();
+            Assert.Equal(1.2f, player.transform.localScale.x, 3);
+        }
+
         // A path whose next construct is AIOnly (or Blocked) stops once its centre is within reach; a destination that
         // cannot be reached (on a Blocked face) but lies within 5 units stops the player after 3 s.
         [Fact]

@@ -16,9 +16,8 @@ namespace VelveZo.CameraChain
 		public bool followZ;
 
         protected override Vector3 UpdatePosition(Vector3 inputPosition, Vector3 recordedPosition, float delta){
-            // Starts from the last output, so unfollowed axes keep their previous value instead of
-            // taking the incoming one.
-            Vector3 np = recordedPosition;
+            // Starts from the incoming position, so unfollowed axes take the earlier nodes' output.
+            Vector3 np = inputPosition;
             Vector3 tp;
 
 			if (target != null) {

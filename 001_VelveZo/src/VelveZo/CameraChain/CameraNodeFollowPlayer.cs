@@ -14,7 +14,7 @@ namespace VelveZo.CameraChain
 		public bool followZ = false;
 
         protected override Vector3 UpdatePosition(Vector3 inputPosition, Vector3 recordedPosition, float delta){
-            // Unlike the object follower, unfollowed axes take the incoming position.
+            // Like the object follower, unfollowed axes take the incoming position.
             Vector3 np = inputPosition;
             Vector3 tp;
 

@@ -142,6 +142,7 @@ namespace VelveZo.Navigation2D {
 			// With one node the agent is on a point, so it takes that node's scale directly.
 			if (currentInterp.Count == 1) {
 				float weight = currentInterp[0].scale;
+				_scale = weight;
 				transform.localScale = (Vector3.one * weight) * scaleMultiplier;
 			}
 			else if (currentInterp.Count == 2) {
@@ -151,6 +152,7 @@ namespace VelveZo.Navigation2D {
 				float w0 = 1f - (currentPos - currentInterp[0].position).magnitude / totalDist;
 				float combinedScale = w0 * currentInterp[0].scale + (1 - w0) * currentInterp[1].scale;
 
+				_scale = combinedScale;
 				transform.localScale = (Vector3.one * combinedScale) * scaleMultiplier;
 			}
 			else if (currentInterp.Count == 3) {
@@ -179,8 +181,8 @@ namespace VelveZo.Navigation2D {
 				// not add to exactly 1.
 				combinedScale /= total;
 
-				// The scale is only reassigned when it changes; the one- and two-node branches do
-				// not update this cached value.
+				// The scale is only reassigned when it changes; the one- and two-node branches
+				// update this cached value too.
 				if (_scale != combinedScale) {
 					_scale = combinedScale;
 					transform.localScale = Vector3.one * combinedScale * scaleMultiplier;

@@ -170,8 +170,6 @@ namespace VelveZo.Navigation2D {
 		}
 
 		public void UpdatePathHead(NavMeshPositionData position) {
-			// The flag is forced true, so the branches below always run.
-			_isPathSet = true;
 			if (_isPathSet) {
 				if (position.IsSameConstructAs(_targetPos)) {
 					_currentPos = position;
@@ -224,10 +222,8 @@ namespace VelveZo.Navigation2D {
 		public void UpdateDestination(Vector3 pos) {
 			NavMeshPositionData newTarget = _navRef.SamplePosition(ref _posCache, pos, NavMeshSurfaceType.Any, Vector3.down, true);
 
-			_isPathSet = true;
-
 			// Changes near the path's tail are trimmed in place instead of rerunning A*; only an
-			// unrelated target triggers a full search.
+			// unrelated target, or no path set, triggers a full search.
 			if (_isPathSet) {
 				if (newTarget.IsSameConstructAs(_currentPos)) {
 					_targetPos = newTarget;
@@ -252,6 +248,9 @@ namespace VelveZo.Navigation2D {
 					_targetPos = newTarget;
 					SetPathFromTo(_currentPos, newTarget);
 				}
+			}
+			else {
+				SetPathFromTo(_currentPos, newTarget);
 			}
 		}
 
