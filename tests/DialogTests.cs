@@ -172,6 +172,8 @@ namespace Tests
             Assert.Equal(-1f, text.lineSpacing);
             Subtitle.SetFixedLanguageText(text, "مرحبا", false, true);
             Assert.Equal(1f, text.lineSpacing);
+            // Left-to-right text: Latin words kept, the Arabic run fixed as one group, a double space kept.
+            Assert.Equal("Hi  ﺎﻳ ﺎﺒﺣﺮﻣ ", ArabicSupport.ArabicFixer.Fix("Hi  مرحبا يا", false));
 
             Dialog.SetTextLanguage(SystemLanguage.Hebrew);
             Assert.Equal("םולש Alex", Subtitle.GetFixedLanguageText("Alex שלום"));

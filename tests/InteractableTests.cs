@@ -59,5 +59,27 @@ namespace Tests
             Interact();
             Assert.Equal(2, Count());
         }
+
+        // A scene change destroys the interactable; the language event keeps no hold on it.
+        [Fact]
+        public void InteractableLeftBehindByASceneChangeIsReleased()
+        {
+            var door = Door();
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Next");
+            EngineLoop.RunFrames(2);
+            System.GC.Collect();
+            System.GC.WaitForPendingFinalizers();
+            System.GC.Collect();
+            Assert.False(door.IsAlive);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        static System.WeakReference Door()
+        {
+            var door = new GameObject("Door").AddComponent<Interactable>();
+            door.buttonPromptPrefab = Resources.Load<ButtonPrompt>("Prefabs/ButtonPrompt");
+            EngineLoop.RunFrames(2);
+            return new System.WeakReference(door);
+        }
     }
 }

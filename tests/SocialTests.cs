@@ -413,9 +413,11 @@ namespace Tests
             // The frames run faster than real time: the intro (3 s of game time) is held until the finale's own download has come in.
             Time.timeScale = 0f;
             var finale = Finale(new FinalePhotoCamera.FinaleEntry { key = saved, netChoiceKey2 = lost, locID = "340000002", talkScript = Bit(2) });
+            finale.topLocID = "310000009"; // not in the choices table
             Assert.True(Online.Until(() => SocialDBTable.instance.GetChoiceTotals(lost).Count == 3), "the totals never downloaded");
             Time.timeScale = 1f;
             Assert.True(Online.Until(() => UnityEngine.Object.FindObjectOfType<TalkSelection>() != null, 60), "the final choice never came");
+            Assert.Equal("[missing text]", UnityEngine.Object.FindObjectOfType<TalkSelection>().topButton.optionText.text);
             Assert.Equal("25% of players saved them", finale.pieChartLeft.descriptionText.text);
             Assert.Equal(new[] { 0.25f, 0.75f, 0f }, finale.pieChartLeft.segments.Take(3).Select(g => g.fillImage.fillAmount));
             Assert.Equal(1 | 2 | 32, SceneState);

@@ -212,9 +212,9 @@ public class FinalePhotoCamera : MonoBehaviour
 
 		// The ?? only covers a null result. An empty string from the lookup is still shown as it
 		// is.
-		var leftStr = (LocalizationReference.GetMain("Choices").GetEntry(leftLocID)[Dialog.textLanguage]) ?? "[missing text]";
-		var rightStr = (LocalizationReference.GetMain("Choices").GetEntry(rightLocID)[Dialog.textLanguage]) ?? "[missing text]";
-		var topStr = (LocalizationReference.GetMain("Choices").GetEntry(topLocID)[Dialog.textLanguage]) ?? "[missing text]";
+		var leftStr = (LocalizationReference.GetMain("Choices").GetEntry(leftLocID)?[Dialog.textLanguage]) ?? "[missing text]";
+		var rightStr = (LocalizationReference.GetMain("Choices").GetEntry(rightLocID)?[Dialog.textLanguage]) ?? "[missing text]";
+		var topStr = (LocalizationReference.GetMain("Choices").GetEntry(topLocID)?[Dialog.textLanguage]) ?? "[missing text]";
 
 		_currentSelection.InitiateChoice(leftStr, rightStr, topStr, -1f);
 

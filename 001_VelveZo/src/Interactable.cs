@@ -110,6 +110,7 @@ public class Interactable : Trigger
 	void OnDestroy()
 	{
 		SceneManager.sceneLoaded -= OnSceneWasLoaded;
+		Dialog.onLanguageChanged -= UpdateLocalization;
 	}
 
 	void Start()

@@ -69,7 +69,7 @@ public class TalkSelection : MonoBehaviour
 				SelectElse();
 
                 // The no-choice record applies only to timed prompts attached to the player.
-                if (_totalTime > 0 && pivotPoint.GetComponentInParent<PlayerCharacter>() != null)
+                if (_totalTime > 0 && pivotPoint != null && pivotPoint.GetComponentInParent<PlayerCharacter>() != null)
                     AchievementRecords.main.OnDidNoChoice();
 			}
 		}
@@ -229,7 +229,7 @@ public class TalkSelection : MonoBehaviour
 		
 		StartCoroutine(ControllerBump());
 
-        if (_totalTime > 0 && pivotPoint.GetComponentInParent<PlayerCharacter>() != null)
+        if (_totalTime > 0 && pivotPoint != null && pivotPoint.GetComponentInParent<PlayerCharacter>() != null)
             AchievementRecords.main.OnTookChoice();
 	}
 	
@@ -249,7 +249,7 @@ public class TalkSelection : MonoBehaviour
 		
 		StartCoroutine(ControllerBump());
 
-        if (_totalTime > 0 && pivotPoint.GetComponentInParent<PlayerCharacter>() != null)
+        if (_totalTime > 0 && pivotPoint != null && pivotPoint.GetComponentInParent<PlayerCharacter>() != null)
             AchievementRecords.main.OnTookChoice();
     }
 	
@@ -269,7 +269,7 @@ public class TalkSelection : MonoBehaviour
 		
 		StartCoroutine(ControllerBump());
 
-        if (_totalTime > 0 && pivotPoint.GetComponentInParent<PlayerCharacter>() != null)
+        if (_totalTime > 0 && pivotPoint != null && pivotPoint.GetComponentInParent<PlayerCharacter>() != null)
             AchievementRecords.main.OnTookChoice();
     }
 	

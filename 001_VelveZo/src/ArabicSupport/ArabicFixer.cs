@@ -16,8 +16,8 @@ public class ArabicFixer
 
     /// <summary>
     /// With rtl false, a word whose middle character is lowercase after ToLower is kept as is. The
-    /// Arabic words before it are fixed as one group. Consecutive spaces give an empty word, and
-    /// indexing its middle throws.
+    /// Arabic words before it are fixed as one group. Consecutive spaces give an empty word, which
+    /// joins that group as a space.
     /// </summary>
     public static string Fix(string str, bool rtl)
     {
@@ -30,7 +30,7 @@ public class ArabicFixer
 
         foreach (string ss in s)
         {
-            if (char.IsLower(ss.ToLower()[ss.Length / 2]))
+            if (ss.Length > 0 && char.IsLower(ss.ToLower()[ss.Length / 2]))
             {
                 newString += Fix(temp) + ss + " ";
                 temp = "";

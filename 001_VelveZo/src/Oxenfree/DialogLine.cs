@@ -276,6 +276,11 @@ namespace Oxenfree
 		//Unload this line
 		public void Unload()
 		{
+			if (!_isLoaded)
+			{
+				return;
+			}
+
 			string myPath = this[_loadedLanguage].fullAudioPath;
 
 			//If its in the our list of loaded lines, decrement it.
