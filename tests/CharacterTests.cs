@@ -54,6 +54,18 @@ namespace Tests
             Assert.False(npc.isMoving);
         }
 
+        // Two actors of one name: when the earlier one goes, the name still finds the later one.
+        [Fact]
+        public void ANameStillFindsTheLaterActorWhenTheEarlierOneGoes()
+        {
+            NavScene.Floor();
+            var earlier = NavScene.Spawn<NonPlayerCharacter>("Prefabs/Characters/Jonas", new Vector3(2, 0, 1));
+            var later = NavScene.Spawn<NonPlayerCharacter>("Prefabs/Characters/Jonas", new Vector3(6, 0, 1));
+            Object.Destroy(earlier.gameObject);
+            EngineLoop.RunFrame();
+            Assert.Same(later, CharacterDatabase.main.GetEntry("jonas").runtimeActor);
+        }
+
         [Fact]
         public void WalkAheadLeadsThePlayerByWaypointsAndWaits()
         {

@@ -189,6 +189,40 @@ public class InputTests
         Assert.Equal(new Vector2(100, 40), rect.sizeDelta);
     }
 
+    // Two directions of the on-screen stick bound to one action are two bindings: pushing the stick down presses it.
+    [Fact]
+    public void TouchStickDirectionsBoundToOneActionEachPressIt()
+    {
+        var controls = Object.Instantiate(Resources.Load<GameObject>("Prefabs/TouchControls"));
+        var actions = new PlayerActions();
+        actions.interact.AddDefaultBinding(new TouchJoystickCnSource(TouchJoystickControlType.LeftStickUp));
+        actions.interact.AddDefaultBinding(new TouchJoystickCnSource(TouchJoystickControlType.LeftStickDown));
+        var vertical = (VirtualAxis)typeof(SimpleDirection).GetField("VerticalAxis", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(controls.GetComponentInChildren<SimpleDirection>());
+        vertical.Value = -1f;
+        EngineLoop.RunSeconds(0.5f);
+        Assert.True(actions.interact.State);
+    }
+
+    // In touch mode a tutorial sits over the target of its id, the newer one when an older target of that id goes.
+    [Fact]
+    public void TouchTutorialSitsOverTheLiveTargetOfItsId()
+    {
+        NavScene.Floor(); NavScene.MainCamera();
+        ControlModeManager.Init();
+        NavScene.Player(new Vector3(2, 0, 2));
+        FakeInput.SetTouches(At(new Vector2(5, 5)));
+        EngineLoop.RunFrame();
+        FakeInput.SetTouches();
+        var older = Make<TutorialTarget>("Older", t => t._idTarget = "radio");
+        var live = Make<TutorialTarget>("Live", t => { t._idTarget = "radio"; t.transform.position = new Vector3(6, 1, 2); });
+        Object.Destroy(older.gameObject);
+        EngineLoop.RunFrame();
+        Chain(new GameObject("Tut"), Command("ActivateTutorial", Param("tutorial", "tut_radio"), Param("height", 0.5f), Param("targetID", "radio"))).Run();
+        EngineLoop.RunFrame();
+        var ui = Object.FindObjectsOfType<TutorialAnimation>()[0];
+        Assert.Equal(live.transform.position + Vector3.up * 0.5f * 5 - Vector3.forward * 10, ui.transform.position);
+    }
+
     // SimpleDirection: a touch held past the delay walks the player toward it, only inside the active TouchRect
     // (SetActiveTouchRect switches zones), and stops on release.
     [Fact]

@@ -110,7 +110,8 @@ public class Actor : MonoBehaviour {
 
     private void OnDestroy()
     {
-        _allActors.Remove(actorName);
+        if (GetActorWithName(actorName) == this)
+            _allActors.Remove(actorName);
     }
 
     protected virtual void LateUpdate()
@@ -174,7 +175,7 @@ public class Actor : MonoBehaviour {
             _currentLookAt = LookAtLerp(_head, _currentLookAt, headPos + transform.forward.normalized * 3f, multiplier * Mathf.Clamp(dist / 4f, 0.1f, 1f));
         }
 
-        if (hasTargetLookPos && ShouldUpdateLookPos(headPos, targetLookPos))
+        if (hasTargetLookPos && ShouldLookAt(headPos, targetLookPos) && ShouldUpdateLookPos(headPos, targetLookPos))
         {
             float diff = (targetLookPos - headPos).magnitude;
 

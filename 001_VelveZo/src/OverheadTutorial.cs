@@ -54,6 +54,8 @@ public class OverheadTutorial : MonoBehaviour
 
 	private float _height = 0.25f;
 
+	private float _tutorialHeight = 0.25f;
+
 	public bool _screenPosition;
 
 	public Transform _target;
@@ -151,6 +153,7 @@ public class OverheadTutorial : MonoBehaviour
 		}
 		CurrentTutorialID = tutorialID;
 		_height = height;
+		_tutorialHeight = height;
 		_tutorialUI.CrossFade(text, 0f);
 		_tutorialUI.SetBool("on", value: true);
 		// Reset before UpdateTargetTransform so a screen-space target can set it back to true.
@@ -173,7 +176,7 @@ public class OverheadTutorial : MonoBehaviour
 			UpdateTargetTransform();
 			if (_tutorialUI.GetBool("on"))
 			{
-				TriggerTutorial(CurrentTutorialID, _height, _currentTargetID);
+				TriggerTutorial(CurrentTutorialID, _tutorialHeight, _currentTargetID);
 			}
 		}
 	}

@@ -666,7 +666,7 @@ public class PlayerCharacter : NonPlayerCharacter
         yield return new WaitForEndOfFrame();
         if (isControllable)
         {
-            if (((!actualRadio.activeSelf && _lastMouseClickPos != Vector3.zero) || (actualRadio.activeSelf && (_lastMouseClickPos - Input.mousePosition).magnitude < 0.7f)) &&
+            if (((!actualRadio.activeSelf && _lastMouseClickPos != Vector3.zero) || (actualRadio.activeSelf && (_lastMouseClickPos - Input.mousePosition).magnitude < 6)) &&
                !CnControls.CnInputManager.GetAnyButton() && (_currentSelection == null || !_currentSelection.IsAnySelected()) && (TouchRectController.Controller == null || TouchRectController.Controller.IsHit))
             {
                 if (TouchRectController.Controller != null && TouchRectController.Controller.HitRect.UseZFromRect)

@@ -9,7 +9,7 @@ public class TouchInputCnSource : BindingSource
     public string Control { get; protected set; }
 
     /// <summary>
-    /// Leaves Control unset. The joystick subclass keys on ControlVector instead.
+    /// Leaves Control unset. The joystick subclass sets it to its ControlVector's name.
     /// </summary>
     internal TouchInputCnSource()
     {
@@ -87,6 +87,7 @@ public class TouchJoystickCnSource : TouchInputCnSource
     public TouchJoystickCnSource(TouchJoystickControlType AxisName) : base()
     {
         ControlVector = AxisName;
+        Control = AxisName.ToString();
 
     }
 

@@ -26,6 +26,7 @@ public class TutorialTarget : MonoBehaviour
 
     private void OnDestroy()
     {
-        Targets.Remove(_idTarget);
+        if (Targets.TryGetValue(_idTarget, out var target) && target == this)
+            Targets.Remove(_idTarget);
     }
 }

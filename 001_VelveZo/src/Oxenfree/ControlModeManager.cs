@@ -49,11 +49,11 @@ namespace Oxenfree
         // Use this for initialization
         void Start()
         {
-            // A second instance destroys itself, but the rest of Start still runs on it for this
-            // frame.
+            // A second instance destroys itself and leaves the mode to the first.
             if (_main != this)
             {
                 Destroy(gameObject);
+                return;
             }
 
             SetMouseKeyboardMode();
