@@ -225,7 +225,8 @@ namespace Tests
             var followers = Object.FindObjectsOfType<EnvFlashlight>().Where(e => e.isFollower).ToList();
             Assert.Equal(2, followers.Count);
             Assert.Contains(followers, e => !e.IsDublicate && e.transform.position == new Vector3(3, 2, 5));
-            Assert.Contains(followers, e => e.IsDublicate && e.transform.position == new Vector3(3, 2, 7));
+            Assert.Contains(followers, e => e.IsDublicate && e.transform.position == new Vector3(3, 2, 7) && e.GetComponent<Light>().cullingMask == 28);
+            Assert.Equal(-1, beam.cullingMask);
             Assert.Equal(0.5f, lean.transform.forward.z, 2);
             Run(runner, Command("SwitchFlashlight", Param("flashlight", refs.AddObjectReference(flashlight)), Param("on", false)));
             Assert.False(beam.enabled);

@@ -264,6 +264,16 @@ namespace Tests
             Assert.False(marker.isFull);
             Assert.Equal(new[] { TriggerState.Entered, TriggerState.Exited }, states);
             Assert.Equal(marker.tuningColor, glow.color);
+
+            // Filled again and drained to empty before the reset, the marker still reports Exited.
+            int wasFilled = filled;
+            radio.Invoke("TurnOn", 0);
+            Assert.True(EngineLoop.RunUntil(() => filled > wasFilled, 3));
+            radio.Invoke("TurnOff", 0);
+            Assert.True(EngineLoop.RunUntil(() => tri.fillAmount == 0f, 3));
+            tri.Reset();
+            EngineLoop.RunFrame();
+            Assert.Equal(new[] { TriggerState.Entered, TriggerState.Exited, TriggerState.Entered, TriggerState.Exited }, states);
         }
     }
 }

@@ -66,7 +66,7 @@ public class ClosePortal : RadioTrigger
 		flash.enabled = false;
 
 		// set up triangle links
-		for (int i = 0; i < triangles.Count; i++)
+		for (int i = _links.Count; i < triangles.Count; i++)
 		{
 			_links.Add(Instantiate(linkPrefab) as TriangleLink);
 			_links[i].transform.parent = transform;
@@ -115,8 +115,11 @@ public class ClosePortal : RadioTrigger
 		GetComponent<RadioStation>().frequencyFM = frequencies[0];
 
 		// set up audio stuff
-		_connectedSource = MasterVolumeManager.main.AttachAudioSource(gameObject, MasterVolumeManager.main.masterSfxMixer);
-		_connectingSource = MasterVolumeManager.main.AttachAudioSource(gameObject, MasterVolumeManager.main.masterSfxMixer);
+		if (_connectedSource == null)
+		{
+			_connectedSource = MasterVolumeManager.main.AttachAudioSource(gameObject, MasterVolumeManager.main.masterSfxMixer);
+			_connectingSource = MasterVolumeManager.main.AttachAudioSource(gameObject, MasterVolumeManager.main.masterSfxMixer);
+		}
 
 		// set all the orbs to be off
 		glowOrbs[0].material.SetFloat("_Intensity", 0);
@@ -495,7 +498,7 @@ public class ClosePortal : RadioTrigger
 			// ease out with a slight overshoot
 			float eased = t - 1;
 			eased = eased * eased * (2.70158f * eased + 1.70158f) + 1;
-			rend.material.SetFloat("_Intensity", Mathf.Lerp(1, 2, eased));
+			rend.material.SetFloat("_Intensity", Mathf.LerpUnclamped(1, 2, eased));
 			yield return null;
 		}
 	}

@@ -39,7 +39,7 @@ public class EnvFlashlight : MonoBehaviour
 	            var flashLightGO = clone.GetComponent<EnvFlashlight>();
 	            flashLightGO.IsDublicate = true;
                 // The duplicate lights only the layers in this mask.
-                flashLightGO.lightToFollow.cullingMask = 28;
+                flashLightGO.GetComponent<Light>().cullingMask = 28;
             }
 
         }

@@ -22,6 +22,7 @@ public class FadeParticle : MonoBehaviour
 	
 	public void SetEmission(float percent)
 	{
+		_current = percent;
 		foreach(KeyValuePair<ParticleSystem, float> kvp in _particles)
 		{
 			ParticleSystem system = kvp.Key;

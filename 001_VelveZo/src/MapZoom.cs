@@ -135,7 +135,7 @@ public class MapZoom : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
                 _zoomObject.localScale = Vector3.Lerp(_zoomObject.localScale, Vector3.one * defaultZoom, Time.fixedDeltaTime * 10);
                 _zoomObject.localPosition = Vector3.Lerp(_zoomObject.localPosition, new Vector3(defaultXPos, 0, 0), Time.fixedDeltaTime * 10);
 
-                if (transform.localScale == Vector3.one * 0.7f)
+                if (_zoomObject.localScale == Vector3.one * defaultZoom)
                 {
                     _animateFullScreen = false;
                 }

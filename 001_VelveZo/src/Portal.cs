@@ -414,7 +414,7 @@ public class Portal : RadioTrigger
             rend.material.color = Color.Lerp(new Color(1, 1, 1, 0), Color.white, t);
             // Back-out easing on t: it passes 1 near the middle then settles, so intensity
             // overshoots 2 before ending at exactly 2.
-            rend.material.SetFloat("_Intensity", Mathf.Lerp(1f, 2.0f, (t - 1) * (t - 1) * (2.70158f * (t - 1) + 1.70158f) + 1));
+            rend.material.SetFloat("_Intensity", Mathf.LerpUnclamped(1f, 2.0f, (t - 1) * (t - 1) * (2.70158f * (t - 1) + 1.70158f) + 1));
             yield return null;
         }
     }

@@ -18,11 +18,16 @@ public class SignpostBubble : MonoBehaviour
     }
 
     /// <summary>
-    /// Subscribes to the camera update and never unsubscribes.
+    /// Subscribes to the camera update until destroyed.
     /// </summary>
     void Awake()
     {
         CameraRig.onAfterCameraUpdate += AfterCameraUpdate;
+    }
+
+    void OnDestroy()
+    {
+        CameraRig.onAfterCameraUpdate -= AfterCameraUpdate;
     }
 
     void AfterCameraUpdate()

@@ -434,7 +434,7 @@ public class SuperPortal : RadioTrigger
 			rend.material.color = Color.Lerp(new Color(1,1,1,0), Color.white, t);
 			// An overshooting ease. It gives 0 at t = 0 and 1 at t = 1 but rises above 1 in
 			// between, so the intensity briefly peaks past 2 before settling at 2.
-			rend.material.SetFloat("_Intensity", Mathf.Lerp(1f, 2f, (t - 1f) * (t - 1f) * (2.70158f * (t - 1f) + 1.70158f) + 1f));
+			rend.material.SetFloat("_Intensity", Mathf.LerpUnclamped(1f, 2f, (t - 1f) * (t - 1f) * (2.70158f * (t - 1f) + 1.70158f) + 1f));
 			yield return null;
 		}
 	}

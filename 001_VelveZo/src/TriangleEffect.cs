@@ -53,6 +53,11 @@ public class TriangleEffect : Trigger {
 		if (newFillAmount < 0.01f)
 		{
 			newColor = baseColor;
+
+			if (_prevFill >= 1f)
+			{
+				TriggerUsed(TriggerState.Exited);
+			}
 		}
 		else if (newFillAmount >= 0.01f && newFillAmount < 1f)
 		{
