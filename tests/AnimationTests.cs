@@ -288,5 +288,18 @@ namespace Tests
             jonas.SendMessage("PlayFootstep");
             Assert.True(steps.isPlaying);
         }
+
+        // A looping state left part way and entered again plays its sound once on entry.
+        [Fact]
+        public void LoopingStateSoundPlaysOnceOnReentry()
+        {
+            var actor = Character("Alex", Vector3.zero, New<PlaySoundOnState>(b => { b.clip = Resources.Load<AudioClip>("Audio/Player/Click"); b.loop = true; }));
+            var anim = actor.GetComponent<Animator>();
+            anim.Play("Idle", 0, 0f);
+            EngineLoop.RunSeconds(0.6f);
+            anim.Play("Idle", 0, 0f);
+            EngineLoop.RunFrames(3);
+            Assert.Single(Object.FindObjectsOfType<AudioSource>(), s => s.name == "temp_audio");
+        }
     }
 }

@@ -22,6 +22,7 @@ public class PlaySoundOnState : StateMachineBehaviour
 
 	public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
+		_lastTime = 0f;
 		// The player check compares only object names.
 		YieldHelper.StartCoroutine(FireSound(delay, PlayerCharacter.main != null && ((Object)animator).name == ((Object)PlayerCharacter.main).name));
 	}

@@ -148,8 +148,17 @@ public class RadioStation : MonoBehaviour {
 
 	public void Init(AudioSource src)
 	{
+		// A station found again after it was removed gets a new source; its old one is let go.
+		if (_source != null)
+		{
+			Destroy(_source.gameObject);
+		}
 		_source = src;
 		_source.loop = false;
+		if (!ordered)
+		{
+			SetNextClipIndex();
+		}
 		_source.clip = currentClip;
 		_source.volume = 0f;
 		_source.bypassReverbZones = true;
@@ -165,9 +174,9 @@ public class RadioStation : MonoBehaviour {
 			else
 			{
 				// Unordered stations start at a random point between 0.1 s and the smaller of 20 s
-				// and half the clip. This runs only before any clip index is set, when currentClip
-				// is null.
+				// and half the clip, and go on from there as if paused now.
 				_source.time = Random.Range(0.1f, Mathf.Min(20, currentClip.length/2));
+				_timePaused = Time.time;
 			}
 		}
 

@@ -85,7 +85,7 @@ public class SampleAnalyzer : MonoBehaviour
 			}
 			return 0f;
 		}
-		int num = _audio.timeSamples - delaySamples;
+		int num = (_audio.timeSamples - delaySamples) * _currentClip.channels;
 		if (num < 0 || num >= _data.Length)
 		{
 			return 0f;
