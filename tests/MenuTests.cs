@@ -115,6 +115,8 @@ namespace Tests
             Assert.Equal(0.5f, MasterVolumeManager.main.GetVolumeValue("music"), 3);
             Assert.True(settings.Find("LowPerformance").GetComponent<Toggle>().isOn);
             Assert.Equal(new[] { 1280, 720, 1 }, new[] { PlayerPrefs.GetInt("resolution_width"), PlayerPrefs.GetInt("resolution_height"), PlayerPrefs.GetInt("is_windowed") });
+            ResolutionSetting.SaveCurrentWSAWindowSize();
+            Assert.Equal(0, PlayerPrefs.GetInt("is_windowed"));
             Oxenfree.Dialog.SetTextLanguage(SystemLanguage.English);
             DisableOnLowPerformance.UpdateAll(false);
         }
@@ -173,6 +175,8 @@ namespace Tests
             play.SetActive(true);
             Oxenfree.Dialog.SetTextLanguage(SystemLanguage.English);
             Assert.Equal("Continuer la chronologie ?", play.GetComponent<Text>().text);
+            BuildManager.main.version = new System.Version(1, 2);
+            Assert.Equal(new System.Version(1, 2, 0), BuildManager.main.version);
         }
 
         // A scene with the spawn point "dock" and a DelayedStartTrigger, loaded in menu mode as a saved game would be.

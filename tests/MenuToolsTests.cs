@@ -211,13 +211,22 @@ namespace Tests
             EngineLoop.RunSeconds(0.6f);
             Assert.True(main.gameObject.activeSelf);
             Assert.False(photos.gameObject.activeSelf);
+
+            // Turned off half-way through a fade, the menu fades its default screen in again when it comes back.
+            menu.EnableScreen(photos);
+            EngineLoop.RunSeconds(0.1f);
+            menu.gameObject.SetActive(false);
+            menu.gameObject.SetActive(true);
+            EngineLoop.RunSeconds(0.6f);
+            Assert.True(events.enabled);
+            Assert.Equal(main.defaultButton, events.currentSelectedGameObject);
         }
 
-        // A screen destroyed while it waits in the fade queue must not hold up the screens queued after it.
+        // A screen destroyed while it waits in the fade queue to open or close must not hold up the screens queued after it.
         [Fact]
         public void FadeQueueGoesOnPastADestroyedScreen()
         {
-            UIMenu menu = Menu(out _, out UIGroup photos, "Settings");
+            UIMenu menu = Menu(out UIGroup main, out UIGroup photos, "Settings", "Extras");
             menu.gameObject.SetActive(true);
             UIGroup settings = menu.transform.Find("Settings").GetComponent<UIGroup>();
             menu.EnableScreen(photos);
@@ -226,6 +235,27 @@ namespace Tests
             EngineLoop.RunSeconds(1f);
             Assert.True(settings.gameObject.activeSelf);
             Assert.Equal(1f, settings.GetComponent<CanvasGroup>().alpha);
+
+            menu.EnableScreen(menu.transform.Find("Extras").GetComponent<UIGroup>());
+            menu.DisableScreen(settings);
+            Object.Destroy(settings.gameObject);
+            menu.DisableScreen(main);
+            EngineLoop.RunSeconds(1f);
+            Assert.False(main.gameObject.activeSelf);
+        }
+
+        // A subtitle destroyed half-way through its fade-out while the game is paused ends its fade; frames go on.
+        [Fact]
+        public void FadeOfADestroyedGroupEndsWhilePaused()
+        {
+            Subtitle sub = Object.Instantiate(GlobalValueManager.main.defaultSubtitle);
+            sub.Hide();
+            EngineLoop.RunFrame();
+            Time.timeScale = 0;
+            Object.Destroy(sub.gameObject);
+            int frame = Time.frameCount;
+            EngineLoop.RunFrames(2);
+            Assert.Equal(frame + 2, Time.frameCount);
         }
 
         [Fact]

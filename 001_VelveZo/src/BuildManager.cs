@@ -46,9 +46,8 @@ public class BuildManager : SingletonAsset
         {
             majorVersion = value.Major;
             minorVersion = value.Minor;
-            // Version.Build is -1 for a two-part Version, which would then be stored as the
-            // revision.
-            revision = value.Build;
+            // Version.Build is -1 for a two-part Version, which is stored as revision 0.
+            revision = Math.Max(value.Build, 0);
         }
     }
 

@@ -488,6 +488,7 @@ public class LevelLoader : SingletonBehaviour, ISaveable
 		{
 			StopCoroutine(_currentLoad);
 			_currentLoad = null;
+			_blockLoadCalls = false;
 		}
 	}
 	

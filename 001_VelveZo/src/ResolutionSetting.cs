@@ -154,7 +154,7 @@ public class ResolutionSetting : MonoBehaviour {
 		SettingToggle.SetIntSetting ("resolution_width", Screen.currentResolution.width);
 		SettingToggle.SetIntSetting ("resolution_height", Screen.currentResolution.height);
 		SettingToggle.SetIntSetting ("resolution_refresh", Screen.currentResolution.refreshRate);
-		SettingToggle.SetSettingStatic ("is_windowed", Screen.fullScreen);
+		SettingToggle.SetSettingStatic ("is_windowed", !Screen.fullScreen);
 	}
 	public void SetResolutionValues(Dropdown dropDown)
 	{

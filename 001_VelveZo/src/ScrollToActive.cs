@@ -169,9 +169,9 @@ public class ScrollToActive : MonoBehaviour
 					change = true;
 				}
 
-				float limit = content.rect.height - viewportRect.height;
+				float limit = Mathf.Max(content.rect.height - viewportRect.height, 0f);
 				// Clamped to 0..content height minus viewport height; if the content is shorter
-				// than the viewport, limit is negative and Clamp returns 0.
+				// than the viewport, limit is 0 and Clamp returns 0.
 				newPos.y = Mathf.Clamp(newPos.y, 0f, limit);
 
 			}
@@ -196,7 +196,7 @@ public class ScrollToActive : MonoBehaviour
 					change = true;
 				}
 
-				float limit = content.rect.width - viewportRect.width;
+				float limit = Mathf.Max(content.rect.width - viewportRect.width, 0f);
 				// Horizontal offsets run from -limit to 0, the opposite sign to the vertical
 				// range.
 				newPos.x = Mathf.Clamp(newPos.x, -limit, 0f);

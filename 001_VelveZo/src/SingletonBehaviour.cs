@@ -87,7 +87,7 @@ public abstract class SingletonBehaviour : MonoBehaviour
 
     protected void Hide()
     {
-        gameObject.hideFlags = HideFlags.None;
+        gameObject.hideFlags = HideFlags.HideInHierarchy;
     }
 
     private void OnValidate()

@@ -76,6 +76,10 @@ public static class UIExtensions
                 rend.alpha = (Mathf.Lerp(start, targetAlpha, t / time));
                 yield return null;
             }
+            else
+            {
+                yield break;
+            }
         }
     }
 

@@ -21,6 +21,7 @@ public class UIMenu : MonoBehaviour {
     public List<DeepLink> deepLinks = new List<DeepLink>();
 
     private Queue<UIGroup> _fadeQueue = new Queue<UIGroup>();
+    private EventSystem _fadeEventSystem;
 
     public UIGroup defaultScreen;
     /// <summary>
@@ -48,6 +49,18 @@ public class UIMenu : MonoBehaviour {
 		_currentDeepLinkID = "";
 		_currentMessage = "";
         ControlModeManager.Init();
+    }
+
+    /// <summary>
+    /// Turning the menu off stops its fades, so their groups leave the queue and the event system
+    /// a fade turned off comes back on.
+    /// </summary>
+    void OnDisable() {
+        _fadeQueue.Clear();
+        if(_fadeEventSystem != null) {
+            _fadeEventSystem.enabled = true;
+            _fadeEventSystem = null;
+        }
     }
 
 	private void OnControlModeChange(ControlMode mode)
@@ -106,10 +119,12 @@ public class UIMenu : MonoBehaviour {
         // Input is off during the fade so no item is chosen half-way through; it comes back before
         // the default item is selected.
         evSysRef.enabled = false;
+        _fadeEventSystem = evSysRef;
         group.Enable(true);
         yield return WaitForUnscaledSeconds.Wait(group.enableTime);
 
         evSysRef.enabled = true;
+        _fadeEventSystem = null;
         group.SetDefaultItem();
         yield return null;
         
@@ -127,6 +142,8 @@ public class UIMenu : MonoBehaviour {
         while(_fadeQueue.Peek() != group) {
             yield return null;
         }
+
+        if(group == null) { _fadeQueue.Dequeue(); yield break; }
 
         EventSystem evSysRef = EventSystem.current;
         if(evSysRef == null)
