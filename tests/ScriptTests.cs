@@ -49,6 +49,13 @@ namespace Tests
             typeof(SerializableGraph).GetField("_serializedGraphList", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(again.graph, SavedList(script).ToList());
             again.graph.OnAfterDeserialize();
             Assert.Contains("NoSuchCommand", SavedList(again).Single(n => n.Contains("UndefinedNodeContent")));
+
+            // A stored node that can't be read at all fails the load, and saving keeps the stored list as it was.
+            var stored = new List<string> { "" }.Concat(SavedList(script)).ToList();
+            var broken = new GameObject("Broken").AddComponent<Script>();
+            typeof(SerializableGraph).GetField("_serializedGraphList", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(broken.graph, stored.ToList());
+            broken.graph.OnAfterDeserialize();
+            Assert.Equal(stored, SavedList(broken));
         }
 
         [Fact]
@@ -151,14 +158,33 @@ namespace Tests
             EngineLoop.RunSeconds(1);
             Assert.Equal(1, Vars.GetInt("global_scenestate"));
 
+            // Soft pause: the command finishes meanwhile, and Resume goes on at once without running it again.
+            script.Run();
+            script.Pause();
+            EngineLoop.RunSeconds(1);
+            script.Resume();
+            Assert.Equal(2, Vars.GetInt("global_scenestate"));
+            Assert.False(script.isBusy);
+
+            // A soft stop after a hard pause leaves it idle: the stopped command won't report in.
+            script.Run();
+            script.Pause(false);
+            script.Stop();
+            Assert.False(script.isBusy);
+
             // A busy script ignores Run unless allowMultipleCalls is set.
             script.Run(); script.Run();
             EngineLoop.RunSeconds(1);
-            Assert.Equal(2, Vars.GetInt("global_scenestate"));
+            Assert.Equal(3, Vars.GetInt("global_scenestate"));
             script.allowMultipleCalls = true;
             script.Run(); script.Run();
             EngineLoop.RunSeconds(1);
-            Assert.Equal(4, Vars.GetInt("global_scenestate"));
+            Assert.Equal(5, Vars.GetInt("global_scenestate"));
+            // A run from another entry keeps the first run's command tracked: still busy, and the graph goes on after it.
+            script.Run(); script.RunFromEntryPoint("door");
+            Assert.True(script.isBusy);
+            EngineLoop.RunSeconds(1);
+            Assert.Equal(6, Vars.GetInt("global_scenestate"));
         }
 
         [Fact]

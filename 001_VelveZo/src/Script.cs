@@ -36,6 +36,7 @@ public class Script : Triggerable {
     public bool allowMultipleCalls = false;
 
     private ScriptState _scriptState = ScriptState.Idle;
+    private bool _isSoftPaused = false;
 
     [HideInInspector]
     public SerializableGraph graph = new SerializableGraph();
@@ -161,8 +162,8 @@ public class Script : Triggerable {
     }
 
     /// <summary>
-    /// A second call while busy is dropped unless allowMultipleCalls is set; then the thread list
-    /// is cleared and the new run starts alongside any threads still working.
+    /// A second call while busy is dropped unless allowMultipleCalls is set; then threads no longer
+    /// running are dropped and the new run starts alongside, and tracks, any threads still working.
     /// </summary>
     private void RunFromNode(GraphNode node){
 
@@ -178,7 +179,7 @@ public class Script : Triggerable {
         // Registered before starting so the channel sees this script as busy from its first frame.
         RegisterOnChannel();
 
-        _currentThreads.Clear();
+        _currentThreads.RemoveAll(thread => !thread.isRunning);
 
         _scriptState = ScriptState.Running;
 
@@ -197,6 +198,11 @@ public class Script : Triggerable {
 
         if(_scriptState == ScriptState.Idle){
             return;
+        }
+
+        // Threads stopped by a hard pause, or finished during a soft one, will not report in.
+        if(_scriptState == ScriptState.Paused){
+            _currentThreads.RemoveAll(thread => !thread.isRunning);
         }
 
         _scriptState = ScriptState.Cancelling;
@@ -222,12 +228,13 @@ public class Script : Triggerable {
     }
 
     /// <summary>
-    /// Soft pause leaves threads running; their completion is ignored while paused and they stay in
-    /// the list to be run again on Resume.
+    /// Soft pause leaves threads running; one that finishes while paused stays in the list and goes
+    /// on to its next nodes on Resume. Hard pause stops them, to be run again on Resume.
     /// </summary>
     public void Pause(bool soft = true){
         if(_scriptState == ScriptState.Running){
             _scriptState = ScriptState.Paused;
+            _isSoftPaused = soft;
 
             if(!soft){
                 foreach(ScriptThread thread in _currentThreads){
@@ -248,7 +255,12 @@ public class Script : Triggerable {
 
             for(int i=0; i < threadsCopy.Length; i++){
                 if(threadsCopy[i] != null){
-                    threadsCopy[i].Run();
+                    if(!_isSoftPaused){
+                        threadsCopy[i].Run();
+                    }
+                    else if(!threadsCopy[i].isRunning){
+                        OnThreadFinished(threadsCopy[i]);
+                    }
                 }
             }
         }
@@ -365,7 +377,7 @@ public class Script : Triggerable {
     }
 
     /// <summary>
-    /// While paused the finished thread stays in the list, so Resume will run it again.
+    /// While paused the finished thread stays in the list, so Resume goes on from it.
     /// </summary>
     private void OnThreadFinished(ScriptThread thread){
 

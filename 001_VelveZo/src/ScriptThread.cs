@@ -82,6 +82,7 @@ public class ScriptThread
     public void Stop()
     {
         _isContinuing = false;
+        _isRunning = false;
 
         _metaData.TriggerCancel();
 

@@ -16,6 +16,7 @@ public class SerializableGraph : ISerializationCallbackReceiver, IEnumerable
     [SerializeField]
     private List<string> _serializedGraphList = new List<string>();
     private Dictionary<int, GraphNode> _nodeLibrary = new Dictionary<int, GraphNode>();
+    private bool _deserializeFailed = false;
 
     private UnityEngine.Object _referenceObject;
     public UnityEngine.Object referenceObject { get { return _referenceObject; } }
@@ -51,10 +52,16 @@ public class SerializableGraph : ISerializationCallbackReceiver, IEnumerable
     }
 
     /// <summary>
-    /// Rebuilds the string list from the live nodes; the order follows the dictionary.
+    /// Rebuilds the string list from the live nodes; the order follows the dictionary. After a
+    /// failed load the loaded list is kept.
     /// </summary>
     public void OnBeforeSerialize()
     {
+        if (_deserializeFailed)
+        {
+            return;
+        }
+
         List<string> serializedList = new List<string>();
 
         foreach (GraphNode node in _nodeLibrary.Values)
@@ -73,6 +80,7 @@ public class SerializableGraph : ISerializationCallbackReceiver, IEnumerable
     {
         try
         {
+            _deserializeFailed = false;
             _nodeLibrary.Clear();
 
             foreach (string serializedNode in _serializedGraphList)
@@ -89,8 +97,8 @@ public class SerializableGraph : ISerializationCallbackReceiver, IEnumerable
         }
         catch (Exception e)
         {
-            // The list is left as loaded, but the next OnBeforeSerialize overwrites it from
-            // whatever nodes were rebuilt.
+            // The list is left as loaded, and OnBeforeSerialize keeps it until a load succeeds.
+            _deserializeFailed = true;
             Debug.LogError("Error deserializing graph. Graph will not be saved until correctly deserialized.\n\n" + e.Message + "\n\n" + e.StackTrace);
         }
     }
