@@ -1,10 +1,18 @@
 using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
 using Oxenfree.Shared;
 using SELTEZA.CloudMessaging;
 using Xunit;
 
 namespace Tests
 {
+    public class NamedMessage : CloudMessage<NamedMessage>
+    {
+        [JsonProperty("level")]
+        public int Level { get; set; }
+    }
+
     public class CloudMessageTests
     {
         [Fact]
@@ -34,6 +42,17 @@ namespace Tests
             Assert.True(a.Equals(b));
             Assert.True(a != c);
             Assert.False(new MapToggleMessage() == (CloudMessage)new MapZoomMessage());
+            Assert.Single(new HashSet<CloudMessage> { a, b });
+            CloudMessage none = null;
+            Assert.True(none == null);
+            Assert.False(none != null);
+        }
+
+        [Fact]
+        public void ARenamedPropertyGoesOverTheWire()
+        {
+            var sent = new NamedMessage { Level = 3 };
+            Assert.Equal(3, Assert.IsType<NamedMessage>(CloudMessage.FromJSON(sent.Json)).Level);
         }
 
         [Fact]

@@ -90,5 +90,24 @@ namespace Tests
             Boot.ToMainMenu();
             Assert.True(GlobalVariableManager.main.GetFlag("global_gamestarted"));
         }
+
+        // Variables of an engine type, of an array type and of a list of an engine type (as a save holds it) come back.
+        [Fact]
+        public void VariablesOfAnyTypeComeBackFromTheSave()
+        {
+            Boot.ToMainMenu();
+            GlobalVariableManager.main.Set("global_pausekey", KeyCode.P);
+            GlobalVariableManager.main.AddVariable("global_codes", typeof(int[]));
+            string key = typeof(KeyCode).AssemblyQualifiedName;
+            var keys = new Dictionary<string, object> { { "name", "global_keys" }, { "valueType", typeof(List<KeyCode>).AssemblyQualifiedName }, { "listValueType", key },
+                { "value", new List<object> { new Dictionary<string, object> { { "name", "Elem0" }, { "valueType", key }, { "value", (int)KeyCode.Q } } } } };
+            GlobalVariableManager.main.LoadStateFromJSON(Json.Serialize(new List<object> { Json.Serialize(keys) }));
+            SaveUtility.SaveGame();
+            Boot.Clean(keepSaves: true);
+            Boot.ToMainMenu();
+            Assert.Equal(KeyCode.P, GlobalVariableManager.main.Get("global_pausekey", KeyCode.None));
+            Assert.IsType<ListParameter>(GlobalVariableManager.main.GetVariable("global_codes"));
+            Assert.Equal(new List<KeyCode> { KeyCode.Q }, GlobalVariableManager.main.Get<List<KeyCode>>("global_keys", null));
+        }
     }
 }

@@ -12,6 +12,10 @@ namespace Tests
     class ArrayBeforeField : MonoBehaviour { public int[] numbers; public Target single; }
     class ArrayOfTarget : MonoBehaviour { public Target[] items; }
     class ListOfTarget : MonoBehaviour { public List<Target> items; }
+    class Cycle { public Cycle next; public Target target; }
+    class CycleHolder : MonoBehaviour { public Cycle cycle; }
+    struct Plain { public int value; }
+    class OnlyPrivate { OnlyPrivate(int value) { } }
 
     public class UtilsTests
     {
@@ -51,6 +55,15 @@ namespace Tests
             Assert.Contains(typeof(ArrayBeforeField), behaviours);
             Assert.Contains(typeof(ArrayOfTarget), behaviours);
             Assert.Contains(typeof(ListOfTarget), behaviours);
+            Assert.Contains(typeof(Cycle), nested);
+            Assert.Contains(typeof(CycleHolder), behaviours);
+        }
+
+        [Fact]
+        public void CreateObjectFromTypeWithoutAPublicConstructor()
+        {
+            Assert.Equal(new Plain(), typeof(Plain).CreateObjectFromType());
+            Assert.IsType<OnlyPrivate>(typeof(OnlyPrivate).CreateObjectFromType());
         }
 
         [Fact]

@@ -82,7 +82,7 @@ public class ArithmeticNodeContent : GraphNodeContent
                 ret = "+";
                 break;
             case ArithmeticType.Difference:
-                ret = "--";
+                ret = "-";
                 break;
             default:
                 break;

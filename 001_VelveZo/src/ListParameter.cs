@@ -71,7 +71,7 @@ public class ListParameter : Parameter
             valItemList.Add(_paramList[i].ToDict());
         }
 
-        dict["listValueType"] = _valType.ToString();
+        dict["listValueType"] = _valType.AssemblyQualifiedName;
         dict["value"] = valItemList;
         return dict;
     }

@@ -99,9 +99,8 @@ public class Parameter
         }
         else if (typeof(IList).IsAssignableFrom(paramType)) // List
         {
-            // Takes the first generic argument, so an IList with no generic arguments, such as an
-            // array, throws here.
-            return new ListParameter(pName, null, paramType.GetGenericArguments()[0]);
+            // An array takes its element type, any other list its first generic argument.
+            return new ListParameter(pName, null, paramType.IsArray ? paramType.GetElementType() : paramType.GetGenericArguments()[0]);
         }
         else if (typeof(Enum).IsAssignableFrom(paramType)) // Enum
         {
@@ -132,7 +131,7 @@ public class Parameter
         object param = null;
         if (typeof(ListParameter).IsAssignableFrom(parameterClassType)) // List
         {
-            param = Activator.CreateInstance(parameterClassType, pName, null, paramType.GetGenericArguments()[0]);
+            param = Activator.CreateInstance(parameterClassType, pName, null, paramType.IsArray ? paramType.GetElementType() : paramType.GetGenericArguments()[0]);
         }
         else if (typeof(UnityObjectParameter).IsAssignableFrom(parameterClassType)) // UnityObject
         {
@@ -162,9 +161,8 @@ public class Parameter
         dict.Add("value", _value);
 
         dict.Add("paramType", this.GetType().ToString());
-        // Stores the Type object itself, while CreateDefaultParameter reads "valueType" back as a
-        // string.
-        dict.Add("valueType", this.rawValueType);
+        // The assembly-qualified name, so CreateDefaultParameter finds types of any assembly.
+        dict.Add("valueType", this.rawValueType.AssemblyQualifiedName);
 
         return dict;
     }

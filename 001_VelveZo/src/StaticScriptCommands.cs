@@ -141,6 +141,7 @@ public static class StaticScriptCommands
     public static void SetTrigger(Animator animator, string trigger, int animIndex = 0)
     {
         if (animator == null) { return; }
+        animator.SetInteger("AnimIndex", animIndex);
         animator.SetTrigger(trigger);
     }
 
@@ -871,7 +872,7 @@ public static class StaticScriptCommands
             Debug.LogWarning("LookAtCharacter: Could not find character with ID: " + characterID);
             return;
         }
-        entry.runtimeActor.LookAt(GetCharacterBodyPart(characterLookID, HumanBodyBones.Head));
+        entry.runtimeActor.LookAt(GetCharacterBodyPart(characterLookID, bodyPart));
     }
 
     [ParameterClassType("characterID", "CharacterSelectionParameter")]

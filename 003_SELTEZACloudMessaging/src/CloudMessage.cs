@@ -61,7 +61,7 @@ namespace SELTEZA.CloudMessaging
         {
             if ((object)msg1 == null || (object)msg2 == null)
             {
-                return false;
+                return (object)msg1 == (object)msg2;
             }
             else if (msg1.GetType() != msg2.GetType())
             {
@@ -85,7 +85,7 @@ namespace SELTEZA.CloudMessaging
 
         public override int GetHashCode()
         {
-            return Json.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(CloudMessageJsonConvert.SerializeMessageForComparison(this));
         }
 
         private static class CloudMessageJsonConvert
@@ -154,7 +154,7 @@ namespace SELTEZA.CloudMessaging
                         return false;
 
                     // With expression-bodied properties, there will be no corresponding backing field in the class. 
-                    return property.DeclaringType.GetField($"<{property.PropertyName}>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic) == null;
+                    return property.DeclaringType.GetField($"<{property.UnderlyingName}>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic) == null;
                 }
             }
             class ComparisonContractResolver : ContractResolver

@@ -286,9 +286,11 @@ namespace SELTEZA.UnityUtils
             }
 
             // The first public constructor found is used, and reflection does not promise any
-            // order. A type with no public constructor gives null here, and the next line then
-            // throws.
-            ConstructorInfo constructor = type.GetConstructors().FirstOrDefault();
+            // order. A type with no public constructor falls back to a non-public one, and one with
+            // none declared, such as a struct, to its default value.
+            ConstructorInfo constructor = type.GetConstructors().FirstOrDefault() ?? type.GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic).FirstOrDefault();
+            if (constructor == null)
+                return Activator.CreateInstance(type);
             ParameterInfo[] parameters = constructor.GetParameters();
             int length = parameters.Length;
             object[] parameterValues = new object[length];
@@ -381,13 +383,12 @@ namespace SELTEZA.UnityUtils
                         {
                             // A plain class or struct holding the target is recorded, and its own
                             // referrers are then searched. This lets a MonoBehaviour that reaches
-                            // the target through an intermediate type be found. A cycle of such
-                            // types would recurse without end, because the set is not checked
-                            // before recursing.
+                            // the target through an intermediate type be found. A type already
+                            // in the set has been searched, so a cycle of such types ends.
                             if (!typeof(MonoBehaviour).IsAssignableFrom(type))
                             {
-                                nestedTypeReferenceLookup.Add(type);
-                                BuildReferenceLookups(type, nestedTypeReferenceLookup, monoBehavioursWithReferencesToType);
+                                if (nestedTypeReferenceLookup.Add(type))
+                                    BuildReferenceLookups(type, nestedTypeReferenceLookup, monoBehavioursWithReferencesToType);
                             }
                             else
                             {
