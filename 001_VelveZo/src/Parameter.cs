@@ -99,8 +99,7 @@ public class Parameter
         }
         else if (typeof(IList).IsAssignableFrom(paramType)) // List
         {
-            // An array takes its element type, any other list its first generic argument.
-            return new ListParameter(pName, null, paramType.IsArray ? paramType.GetElementType() : paramType.GetGenericArguments()[0]);
+            return new ListParameter(pName, null, ListElementType(paramType));
         }
         else if (typeof(Enum).IsAssignableFrom(paramType)) // Enum
         {
@@ -114,6 +113,14 @@ public class Parameter
         {
             return new UnsupportedParameter(pName, def);
         }
+    }
+
+    /// <summary>
+    /// An array takes its element type, any other list its first generic argument.
+    /// </summary>
+    private static System.Type ListElementType(System.Type listType)
+    {
+        return listType.IsArray ? listType.GetElementType() : listType.GetGenericArguments()[0];
     }
 
     //Custom parameters--------------------------------------------------
@@ -131,7 +138,7 @@ public class Parameter
         object param = null;
         if (typeof(ListParameter).IsAssignableFrom(parameterClassType)) // List
         {
-            param = Activator.CreateInstance(parameterClassType, pName, null, paramType.IsArray ? paramType.GetElementType() : paramType.GetGenericArguments()[0]);
+            param = Activator.CreateInstance(parameterClassType, pName, null, ListElementType(paramType));
         }
         else if (typeof(UnityObjectParameter).IsAssignableFrom(parameterClassType)) // UnityObject
         {
