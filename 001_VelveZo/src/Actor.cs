@@ -231,9 +231,9 @@ public class Actor : MonoBehaviour {
 
         // On a two-point path the input is steered along the segment, flipped to match the input's
         // sign.
-        if ((agentRef as NavMesh2DAgent).currentInterp.Count == 2)
+        if (agentRef.currentInterp.Count == 2)
         {
-            Vector3 newNavDirection = ((agentRef as NavMesh2DAgent).currentInterp[1].position - (agentRef as NavMesh2DAgent).currentInterp[0].position).normalized
+            Vector3 newNavDirection = (agentRef.currentInterp[1].position - agentRef.currentInterp[0].position).normalized
                                         * (direction.magnitude);
 
             if (Vector3.Dot(finalDirection.normalized, newNavDirection.normalized) < 0)

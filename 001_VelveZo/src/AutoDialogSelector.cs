@@ -8,7 +8,7 @@ public class AutoDialogSelector : AutoExecutor
 		{
 			Target = GetComponent<TalkSelection>();
 		}
-		if (!(Target == null))
+		if (Target != null)
 		{
 			// Takes the top choice when ready, otherwise the left one.
 			if (Target.topButton != null && Target.topButton.isReady)

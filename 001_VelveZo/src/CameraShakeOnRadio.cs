@@ -46,7 +46,7 @@ public class CameraShakeOnRadio : RadioTriggerable
         StaticScriptCommands.ResetColorCorrect();
         StaticScriptCommands.SetCameraShake(0f);
         // The burst sound plays only when both a mixer group and a clip are assigned.
-        if ((bool)chan && (bool)lampExplodeSFX)
+        if (chan && lampExplodeSFX)
         {
             YieldHelper.StartCoroutine(StaticScriptCommands.PlaySoundOnce(lampExplodeSFX, chan, 0.5f));
         }

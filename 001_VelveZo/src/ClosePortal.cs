@@ -68,7 +68,7 @@ public class ClosePortal : RadioTrigger
 		// set up triangle links
 		for (int i = _links.Count; i < triangles.Count; i++)
 		{
-			_links.Add(Instantiate(linkPrefab) as TriangleLink);
+			_links.Add(Instantiate(linkPrefab));
 			_links[i].transform.parent = transform;
 			_links[i].transform.localPosition = Vector3.zero;
 

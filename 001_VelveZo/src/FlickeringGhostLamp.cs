@@ -85,7 +85,7 @@ public class FlickeringGhostLamp : RadioTriggerable
         }
         // Shake is cleared explicitly because fill updates no longer run after this.
         StaticScriptCommands.SetCameraShake(0f);
-        if((bool)chan && (bool)lampExplodeSFX)
+        if(chan && lampExplodeSFX)
         {
             Debug.Log("Doing This");
             YieldHelper.StartCoroutine(StaticScriptCommands.PlaySoundOnce(lampExplodeSFX, chan, 0.5f));

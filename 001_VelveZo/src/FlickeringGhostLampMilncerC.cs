@@ -134,7 +134,7 @@ public class FlickeringGhostLampMilncerC : RadioTriggerable
         }
         StaticScriptCommands.SetCameraShake(0f);
         // The burst sound needs both the mixer group and clip; either missing skips it silently.
-        if ((bool)chan && (bool)lampExplodeSFX)
+        if (chan && lampExplodeSFX)
         {
             Debug.Log("Doing This");
             YieldHelper.StartCoroutine(StaticScriptCommands.PlaySoundOnce(lampExplodeSFX, chan, 0.5f));

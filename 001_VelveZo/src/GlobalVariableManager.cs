@@ -37,7 +37,7 @@ public class GlobalVariableManager : SingletonAsset, ISerializationCallbackRecei
 			{
 				// The copy is made once per run and registered for saving under "GlobalVariables",
 				// so save data goes through the copy only.
-				_runtimeMain = Instantiate(_main) as GlobalVariableManager;
+				_runtimeMain = Instantiate(_main);
 				SaveUtility.RegisterSaveable("GlobalVariables", _runtimeMain);
 			}
 			return _runtimeMain;
@@ -49,7 +49,7 @@ public class GlobalVariableManager : SingletonAsset, ISerializationCallbackRecei
 	private List<Parameter> _variables = new List<Parameter>();
 
 	/// <summary>
-	/// Not read by the shown code; loading from JSON keeps variables that are missing from the save
+	/// Never read; loading from JSON keeps variables that are missing from the save
 	/// and adds saved ones that have no default.
 	/// </summary>
 	private const bool RETAIN_DISCONTINUED_VALUES = true;

@@ -20,7 +20,7 @@ public class HintUI : MonoBehaviour
 
 	private void OnControlModeChanged(ControlMode mode)
 	{
-		if (!(hintPanel == null))
+		if (hintPanel != null)
 		{
 			hintPanel.SetActive(mode == ControlMode.Controller);
 		}

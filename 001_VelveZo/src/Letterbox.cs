@@ -25,7 +25,7 @@ public class Letterbox : SingletonBehaviour
 	{
 		get
 		{
-			if ((bool)_main)
+			if (_main)
 			{
 				return _main.isEnabled;
 			}

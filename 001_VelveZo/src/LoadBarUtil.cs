@@ -16,7 +16,7 @@ public class LoadBarUtil : MonoBehaviour
 
 	public void Update()
 	{
-		if (!(LevelLoader.main != null))
+		if (LevelLoader.main == null)
 		{
 			return;
 		}

@@ -21,7 +21,7 @@ public class OcassionallyTriggerState : StateMachineBehaviour
 	public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
 		_nextTime = Time.time + UnityEngine.Random.Range(minTime, maxTime);
-		_speaker = ((Component)animator).GetComponent<Speaker>();
+		_speaker = animator.GetComponent<Speaker>();
 	}
 
 	public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)

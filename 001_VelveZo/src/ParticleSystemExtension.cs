@@ -8,7 +8,7 @@ public static class ParticleSystemExtension
 	/// </summary>
 	public static void EnableEmission(this ParticleSystem particleSystem, bool enabled)
 	{
-		if (!(particleSystem == null))
+		if (particleSystem != null)
 		{
 			ParticleSystem.EmissionModule emission = particleSystem.emission;
 			emission.enabled = enabled;
@@ -27,7 +27,7 @@ public static class ParticleSystemExtension
 
 	public static void SetEmissionRate(this ParticleSystem particleSystem, float emissionRate)
 	{
-		if (!(particleSystem == null))
+		if (particleSystem != null)
 		{
 			ParticleSystem.EmissionModule emission = particleSystem.emission;
 			ParticleSystem.MinMaxCurve rateOverTime = emission.rateOverTime;
@@ -39,7 +39,7 @@ public static class ParticleSystemExtension
 
 	public static void SetMaxParticles(this ParticleSystem particleSystem, int maxParticles)
 	{
-		if (!(particleSystem == null))
+		if (particleSystem != null)
 		{
 			ParticleSystem.MainModule main = particleSystem.main;
 			main.maxParticles = maxParticles;

@@ -74,7 +74,7 @@ public class PhotosScreen : MonoBehaviour
 
 					GameObject prefab = _polaroidRequest.asset as GameObject;
 
-					_currentPolaroid = Instantiate(prefab) as GameObject;
+					_currentPolaroid = Instantiate(prefab);
 					_currentPolaroid.transform.SetParent(photoParent.transform);
 
 					_currentPolaroid.GetComponent<RectTransform>().localPosition = Vector3.zero;

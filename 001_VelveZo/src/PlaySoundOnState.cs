@@ -24,7 +24,7 @@ public class PlaySoundOnState : StateMachineBehaviour
 	{
 		_lastTime = 0f;
 		// The player check compares only object names.
-		YieldHelper.StartCoroutine(FireSound(delay, PlayerCharacter.main != null && ((Object)animator).name == ((Object)PlayerCharacter.main).name));
+		YieldHelper.StartCoroutine(FireSound(delay, PlayerCharacter.main != null && animator.name == PlayerCharacter.main.name));
 	}
 
 	public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
@@ -35,7 +35,7 @@ public class PlaySoundOnState : StateMachineBehaviour
 			// the sound fires once per loop.
 			if (stateInfo.normalizedTime % 1f < _lastTime)
 			{
-				YieldHelper.StartCoroutine(FireSound(delay, PlayerCharacter.main != null && ((Object)animator).name == ((Object)PlayerCharacter.main).name));
+				YieldHelper.StartCoroutine(FireSound(delay, PlayerCharacter.main != null && animator.name == PlayerCharacter.main.name));
 			}
 			_lastTime = stateInfo.normalizedTime % 1f;
 		}

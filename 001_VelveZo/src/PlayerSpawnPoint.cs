@@ -52,7 +52,7 @@ public class PlayerSpawnPoint : Trigger
 			{
 				spawnPos = enterFrom.position;
 			}
-			_characterRef = (PlayerCharacter)Instantiate(characterPrefab, spawnPos, transform.rotation);
+			_characterRef = Instantiate(characterPrefab, spawnPos, transform.rotation);
 			_characterRef.FaceDirection(transform.forward);
 			
 			StaticScriptCommands.SpawnParty(transform, true);

@@ -8,6 +8,6 @@ public class SetClimbingRotation : StateMachineBehaviour
 	/// </summary>
 	public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		((Component)animator).transform.rotation = Quaternion.LookRotation(Vector3.forward);
+		animator.transform.rotation = Quaternion.LookRotation(Vector3.forward);
 	}
 }

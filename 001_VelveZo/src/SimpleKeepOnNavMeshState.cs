@@ -9,7 +9,7 @@ public class SimpleKeepOnNavMeshState : StateMachineBehaviour
 
 	public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		_actorRef = ((Component)animator).GetComponent<Actor>();
+		_actorRef = animator.GetComponent<Actor>();
 	}
 
 	/// <summary>
@@ -18,10 +18,10 @@ public class SimpleKeepOnNavMeshState : StateMachineBehaviour
 	/// </summary>
 	public override void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		if (!(_actorRef == null))
+		if (_actorRef != null)
 		{
 			_actorRef.agentRef.SetPositionFromCurrent(animator.rootPosition, viableSurface, false, true, 1f, true);
-			((Component)_actorRef.agentRef).transform.rotation = animator.rootRotation;
+			_actorRef.agentRef.transform.rotation = animator.rootRotation;
 		}
 	}
 }

@@ -15,14 +15,14 @@ public class TurnAroundState : StateMachineBehaviour
 
 	public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		_actorRef = ((Component)animator).GetComponent<Actor>();
-		Vector3 forward = ((Component)animator).transform.forward;
+		_actorRef = animator.GetComponent<Actor>();
+		Vector3 forward = animator.transform.forward;
 		// The facing is projected onto the current nav segment and flattened, so the turn ends
 		// exactly reversed along the path.
 		Vector3 normalized = Vector3.Project(forward, _actorRef.agentRef.currentInterp[0].position - _actorRef.agentRef.currentInterp[1].position).normalized;
 		_orientation = Quaternion.LookRotation(normalized.xz3(), Vector3.up);
 		_reverseOrientation = Quaternion.LookRotation(-normalized.xz3(), Vector3.up);
-		((Component)animator).transform.rotation = _orientation;
+		animator.transform.rotation = _orientation;
 	}
 
 	public override void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
@@ -33,17 +33,17 @@ public class TurnAroundState : StateMachineBehaviour
 			{
 				// Position weight is zero, so only rotation is matched and the character turns in
 				// place.
-				animator.MatchTarget(((Component)animator).transform.position, _reverseOrientation, AvatarTarget.Root, new MatchTargetWeightMask(Vector3.zero, 1f), matchStart, matchEnd);
+				animator.MatchTarget(animator.transform.position, _reverseOrientation, AvatarTarget.Root, new MatchTargetWeightMask(Vector3.zero, 1f), matchStart, matchEnd);
 			}
 			_actorRef.agentRef.SetPositionFromCurrent(animator.rootPosition, NavMeshSurfaceType.Normal, false, false, 1f, false);
-			((Component)_actorRef).transform.rotation = animator.rootRotation;
+			_actorRef.transform.rotation = animator.rootRotation;
 		}
 		else
 		{
 			// During transitions the agent is placed halfway between the transform and the
 			// animated root, to soften the jump.
-			_actorRef.agentRef.SetPositionFromCurrent((((Component)animator).transform.position + animator.rootPosition) / 2f, NavMeshSurfaceType.Normal, false, false, 1f, false);
-			((Component)_actorRef).transform.rotation = animator.rootRotation;
+			_actorRef.agentRef.SetPositionFromCurrent((animator.transform.position + animator.rootPosition) / 2f, NavMeshSurfaceType.Normal, false, false, 1f, false);
+			_actorRef.transform.rotation = animator.rootRotation;
 		}
 	}
 }
