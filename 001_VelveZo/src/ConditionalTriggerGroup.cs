@@ -18,7 +18,6 @@ public class ConditionalTriggerGroup : MonoBehaviour
     /// </summary>
     private void Awake()
     {
-        bool show = condition.isTrue;
-        gameObject.SetActive(show);
+        gameObject.SetActive(condition.isTrue);
     }
 }

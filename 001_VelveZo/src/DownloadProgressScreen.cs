@@ -53,8 +53,7 @@ public class DownloadProgressScreen : MonoBehaviour
 		}
 		// P2 multiplies by 100, so progress is expected in 0..1; 0.5 shows as "50.00 %" (exact
 		// form depends on culture).
-		string str = string.Format("{0:P2}", progress);
-		Subtitle.SetFixedLanguageText(progressText, str);
+		Subtitle.SetFixedLanguageText(progressText, string.Format("{0:P2}", progress));
 	}
 
 	/// <summary>

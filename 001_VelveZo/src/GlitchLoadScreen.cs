@@ -12,8 +12,7 @@ public class GlitchLoadScreen : LoadScreen
     {
         // The screengrab must already be captured before this load screen wakes, or tex is null.
         Texture2D tex = GlitchLoadSequence.screengrab;
-        Sprite spr = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0));
-        bgImage.sprite = spr;
+        bgImage.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0));
     }
 
 	public override IEnumerator OnPreLoad()

@@ -11,7 +11,6 @@ public class PlayStateOnEnter : StateMachineBehaviour
 	/// </summary>
 	public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		int layerIndex2 = animator.GetLayerIndex(layer);
-		animator.Play(anim, layerIndex2);
+		animator.Play(anim, animator.GetLayerIndex(layer));
 	}
 }

@@ -17,9 +17,8 @@ public class ScriptCommand
     public ScriptCommand(string name, IUnityObjectReference objRef)
     {
         // The name is looked up only among the public static methods of StaticScriptCommands; an
-        // unknown name leaves _methodInfo null and the next line throws.
-        System.Reflection.MethodInfo methodInfo = (typeof(StaticScriptCommands)).GetMethod(name);
-        _methodInfo = methodInfo;
+        // unknown name leaves _methodInfo null and GetParameters below throws.
+        _methodInfo = (typeof(StaticScriptCommands)).GetMethod(name);
         _objRef = objRef;
         _paramInfo = _methodInfo.GetParameters();
     }

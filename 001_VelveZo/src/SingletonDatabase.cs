@@ -38,8 +38,7 @@ public abstract class SingletonDatabase<T> : SingletonAsset, IDatabase<T> where 
         List<string> result = new List<string>();
         foreach (T e in _entries)
         {
-            DatabaseEntry entry = (e as DatabaseEntry);
-            result.Add(entry.name);
+            result.Add(e.name);
         }
 
         return result;
@@ -50,9 +49,8 @@ public abstract class SingletonDatabase<T> : SingletonAsset, IDatabase<T> where 
         List<string> result = new List<string>();
         foreach (T e in _entries)
         {
-            DatabaseEntry entry = (e as DatabaseEntry);
             // Reading id assigns one to any entry that still lacks it.
-            result.Add(entry.id);
+            result.Add(e.id);
         }
 
         return result;

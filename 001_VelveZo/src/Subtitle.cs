@@ -87,9 +87,8 @@ public class Subtitle : MonoBehaviour
 		var subLines = ProcessLineIntoSublines(workingLine);
 
 		int curTotalCharSize = 0;
-		var characterColor = color;
 		string substitution = characterName;
-		characterText.color = characterColor;
+		characterText.color = color;
 		// A colon is added unless one is already there; a name from Speaker.GetCharacterString
 		// already has one.
 		if (!substitution.Contains(":"))
@@ -217,7 +216,7 @@ public class Subtitle : MonoBehaviour
 						// Remove whichever character is at the last space and add a newline instead.
 						line = line.Remove(lastSpacePosition, 1);
 						line = line.Insert(lastSpacePosition, NEW_LINE_PATTERN);
-						lineSize = (float)0;
+						lineSize = 0;
 						lineBreaksUsed++;
 
 						if (lineBreaksUsed >= numberOfLines - 1)
@@ -316,16 +315,16 @@ public class Subtitle : MonoBehaviour
 		// punctuation mark.
 		int charCountPerLineLineBreak = 50;
 
-		for (int _currentCharIdx = 0; _currentCharIdx < ret.Length; _currentCharIdx++)
+		for (int currentCharIdx = 0; currentCharIdx < ret.Length; currentCharIdx++)
 		{
 			charCountSinceLastBreak++;
-			var char_atiDx = ret[_currentCharIdx];
+			var currentChar = ret[currentCharIdx];
 
-			if (char_atiDx == '，' || char_atiDx == '、' || char_atiDx == '。' || char_atiDx == '…' || char_atiDx == '？' || char_atiDx == '.' || char_atiDx == '！' || char_atiDx == '—')
+			if (currentChar == '，' || currentChar == '、' || currentChar == '。' || currentChar == '…' || currentChar == '？' || currentChar == '.' || currentChar == '！' || currentChar == '—')
 			{
-				posOfLastBreakChar = _currentCharIdx + 1; // record position of allowed linebreak location.
+				posOfLastBreakChar = currentCharIdx + 1; // record position of allowed linebreak location.
 			}
-			else if (char_atiDx == '\n' || char_atiDx == '\r')
+			else if (currentChar == '\n' || currentChar == '\r')
 			{
 				posOfLastBreakChar = -1;
 				charCountSinceLastBreak = 0;
@@ -337,7 +336,7 @@ public class Subtitle : MonoBehaviour
 				charCountSinceLastBreak = 0;
 
 				// The extra increment covers part of the two characters just inserted.
-				_currentCharIdx++;
+				currentCharIdx++;
 			}
 		}
 

@@ -35,9 +35,8 @@ public class TriangleLink : MonoBehaviour
                 if (Application.isPlaying)
                     return;
         }
-        catch (System.Exception e)
+        catch (System.Exception)
         {
-            var test = e.GetType();
         }
     }
 
@@ -106,7 +105,7 @@ public class TriangleLink : MonoBehaviour
 
         // A pulse covers 0.2 of the link's length. Its strength rises from 0 to 1 at mid-life and
         // back to 0.
-        float _ampEndT = Mathf.Clamp (_ampStartT+0.2f, 0, 1);
+        float ampEndT = Mathf.Clamp (_ampStartT+0.2f, 0, 1);
         _ampTime += Time.deltaTime / _ampDuration;
         float ampStrength = 1f - (2 * Mathf.Abs(_ampTime-0.5f));
 
@@ -119,8 +118,8 @@ public class TriangleLink : MonoBehaviour
         for (int i = 0; i < resolution; i++) {
             float t = i / (resolution - 1f);
             Vector3 pos = Vector3.Lerp(from, to, t);
-            if (t > _ampStartT && t < _ampEndT) {
-                float tProg = Mathf.InverseLerp (_ampStartT, _ampEndT, t);
+            if (t > _ampStartT && t < ampEndT) {
+                float tProg = Mathf.InverseLerp (_ampStartT, ampEndT, t);
                 // Jitter is largest at the pulse's centre, up to 0.25 × maxPulseSize at full
                 // strength.
                 float tProgAmt = (1f - (2 * Mathf.Abs(tProg-0.5f)))*ampStrength*0.25f;

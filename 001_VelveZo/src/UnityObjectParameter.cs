@@ -81,8 +81,6 @@ public class UnityObjectParameter : Parameter
     }
 
     protected override void LoadValueFromDict(Dictionary<string, object> data) {
-        int valueID = (int)data["value"];
-
-        _valueID = valueID;
+        _valueID = (int)data["value"];
     }
 }

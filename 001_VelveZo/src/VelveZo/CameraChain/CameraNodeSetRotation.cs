@@ -17,12 +17,11 @@ namespace VelveZo.CameraChain
 		}
 
         protected override Vector3 UpdatePosition(Vector3 inputPosition, Vector3 recordedPosition, float delta){
-            Vector3 p = inputPosition;
             // Rotates the rig transform itself as a side effect; the position passes through
             // unchanged.
             cameraRig.transform.localRotation = Quaternion.AngleAxis (rotation, Vector3.forward);
 
-			return p;
+			return inputPosition;
 		}
 	}
 }

@@ -69,8 +69,7 @@ namespace VelveZo.Navigation2D
 			get {
 				// A vector perpendicular to the link lying in the plane of the link and world up;
 				// for a horizontal link along x it points along ±y.
-				Vector3 np = Vector3.Cross(Vector3.Cross(node1.position - node2.position, Vector3.up), node1.position - node2.position).normalized;
-				return np;
+				return Vector3.Cross(Vector3.Cross(node1.position - node2.position, Vector3.up), node1.position - node2.position).normalized;
 			}
 		}
 
