@@ -91,28 +91,28 @@ public class MasterVolumeManager : SingletonAsset
 		// Turns a linear slider value into decibels: 1 gives 0 dB, 0.1 gives -20 dB, 0.0001 gives
 		// -80 dB. A value of 0 would give negative infinity, which is why values are clamped to
 		// SLIDER_MIN_VALUE.
-		masterMixer.audioMixer.SetFloat(volumeKey, Mathf.Log10(volumeValue) * 20f);
+		masterMixer.audioMixer.SetFloat(volumeKey, Mathf.Log10(volumeValue) * VOLUME_LOGMODIFIER);
 	}
 
 	public float GetVolumeValue(string channel)
 	{
 		// An unknown channel falls through to 0.001.
-		float num = 0.001f;
+		float volume = 0.001f;
 		switch (channel)
 		{
 		case "music":
 			// Stored as thousandths, and the default of 1000 means full volume. A stored 0 becomes
 			// 0, then is clamped to 0.0001.
-			num = (float)SettingToggle.GetIntSetting(masterMusicKey, 1000) * 0.001f;
+			volume = (float)SettingToggle.GetIntSetting(masterMusicKey, 1000) * MIN_MODIFIER;
 			break;
 		case "sfx":
-			num = (float)SettingToggle.GetIntSetting(masterSFXKey, 1000) * 0.001f;
+			volume = (float)SettingToggle.GetIntSetting(masterSFXKey, 1000) * MIN_MODIFIER;
 			break;
 		case "voice":
-			num = (float)SettingToggle.GetIntSetting(masterVoiceKey, 1000) * 0.001f;
+			volume = (float)SettingToggle.GetIntSetting(masterVoiceKey, 1000) * MIN_MODIFIER;
 			break;
 		}
-		return Mathf.Clamp(num, 0.0001f, 1f);
+		return Mathf.Clamp(volume, SLIDER_MIN_VALUE, SLIDER_MAX_VALUE);
 	}
 
 	public void Save(string channel, float volumeValue)
@@ -124,24 +124,24 @@ public class MasterVolumeManager : SingletonAsset
 				SetMasterVolume(masterSFXKey, volumeValue);
 				// The cast truncates, so for example 0.0005 is saved as 0 and restored as the
 				// minimum.
-				SettingToggle.SetIntSetting(masterSFXKey, (int)(volumeValue * 1000f));
+				SettingToggle.SetIntSetting(masterSFXKey, (int)(volumeValue * MAX_MODIFIER));
 			}
 			else if (channel == "voice")
 			{
 				SetMasterVolume(masterVoiceKey, volumeValue);
-				SettingToggle.SetIntSetting(masterVoiceKey, (int)(volumeValue * 1000f));
+				SettingToggle.SetIntSetting(masterVoiceKey, (int)(volumeValue * MAX_MODIFIER));
 			}
 		}
 		else
 		{
 			SetMasterVolume(masterMusicKey, volumeValue);
-			SettingToggle.SetIntSetting(masterMusicKey, (int)(volumeValue * 1000f));
+			SettingToggle.SetIntSetting(masterMusicKey, (int)(volumeValue * MAX_MODIFIER));
 		}
 	}
 
 	public void AddVideoPlayerToSFXChannel(VideoPlayer videoPlayer)
 	{
-		AudioSource audioSource = ((Component)videoPlayer).gameObject.AddComponent<AudioSource>();
+		AudioSource audioSource = videoPlayer.gameObject.AddComponent<AudioSource>();
 		audioSource.outputAudioMixerGroup = masterSfxMixer;
 		videoPlayer.audioOutputMode = VideoAudioOutputMode.AudioSource;
 		videoPlayer.SetTargetAudioSource(0, audioSource);
@@ -150,16 +150,16 @@ public class MasterVolumeManager : SingletonAsset
 	public void CheckAndProcessAudioSources()
 	{
 		// Includes inactive objects, and scans every AudioSource in the loaded scenes.
-		AudioSource[] array = Object.FindObjectsOfType<AudioSource>(includeInactive: true);
-		for (int i = 0; i < array.Length; i++)
+		AudioSource[] audioSources = Object.FindObjectsOfType<AudioSource>(includeInactive: true);
+		for (int i = 0; i < audioSources.Length; i++)
 		{
-			ProcessAudioSource(array[i]);
+			ProcessAudioSource(audioSources[i]);
 		}
 	}
 
 	public void ProcessAudioSource(AudioSource audioSource)
 	{
-		if (!(audioSource == null))
+		if (audioSource != null)
 		{
 			// A source with no group always goes to the master SFX group.
 			if (audioSource.outputAudioMixerGroup == null)
@@ -169,7 +169,7 @@ public class MasterVolumeManager : SingletonAsset
 			}
 			// Routing matches substrings of the lowercased group name, and order matters: a name
 			// containing both "sfx" and "music" is treated as SFX.
-			string mixerName = ((Object)audioSource.outputAudioMixerGroup).name.ToLower();
+			string mixerName = audioSource.outputAudioMixerGroup.name.ToLower();
 			if (mixerName.Contains("sfx"))
 			{
 				AssignSFXReference(audioSource, mixerName);
@@ -192,14 +192,14 @@ public class MasterVolumeManager : SingletonAsset
 
 	public void ProcessSFXAudioSource(AudioSource audioSource)
 	{
-		if (!(audioSource == null))
+		if (audioSource != null)
 		{
 			if (audioSource.outputAudioMixerGroup == null)
 			{
 				audioSource.outputAudioMixerGroup = masterSfxMixer;
 				return;
 			}
-			string mixerName = ((Object)audioSource.outputAudioMixerGroup).name.ToLower();
+			string mixerName = audioSource.outputAudioMixerGroup.name.ToLower();
 			if (mixerName.Contains("sfx"))
 			{
 				AssignSFXReference(audioSource, mixerName);
@@ -232,7 +232,7 @@ public class MasterVolumeManager : SingletonAsset
 	public void ProcessMusicAudioSource(AudioSource audioSource)
 	{
 		// A source with no group, or with a music-named group, is moved to the global music group.
-		if (!(audioSource == null) && (audioSource.outputAudioMixerGroup == null || (audioSource.outputAudioMixerGroup != null && ((Object)audioSource.outputAudioMixerGroup).name.ToLower().Contains("music"))))
+		if (audioSource != null && (audioSource.outputAudioMixerGroup == null || (audioSource.outputAudioMixerGroup != null && audioSource.outputAudioMixerGroup.name.ToLower().Contains("music"))))
 		{
 			audioSource.outputAudioMixerGroup = globalMusicMixer;
 		}
@@ -240,7 +240,7 @@ public class MasterVolumeManager : SingletonAsset
 
 	public void ProcessVoiceAudioSource(AudioSource audioSource)
 	{
-		if (!(audioSource == null) && (audioSource.outputAudioMixerGroup == null || (audioSource.outputAudioMixerGroup != null && ((Object)audioSource.outputAudioMixerGroup).name.ToLower().Contains("voice"))))
+		if (audioSource != null && (audioSource.outputAudioMixerGroup == null || (audioSource.outputAudioMixerGroup != null && audioSource.outputAudioMixerGroup.name.ToLower().Contains("voice"))))
 		{
 			audioSource.outputAudioMixerGroup = globalVoiceMixer;
 		}
@@ -254,16 +254,16 @@ public class MasterVolumeManager : SingletonAsset
 		// that was passed in.
 		if (audioSource.outputAudioMixerGroup != null)
 		{
-			string text = ((Object)audioSource.outputAudioMixerGroup).name.ToLower();
-			if (text.Contains("music"))
+			string mixerName = audioSource.outputAudioMixerGroup.name.ToLower();
+			if (mixerName.Contains("music"))
 			{
 				ProcessMusicAudioSource(audioSource);
 			}
-			else if (text.Contains("sfx"))
+			else if (mixerName.Contains("sfx"))
 			{
 				ProcessSFXAudioSource(audioSource);
 			}
-			else if (text.Contains("voice"))
+			else if (mixerName.Contains("voice"))
 			{
 				ProcessVoiceAudioSource(audioSource);
 			}

@@ -682,10 +682,10 @@ public class PlayerCharacter : NonPlayerCharacter
                     _lastClickPos = pos;
                 }
 
-                // If the path's last node is missing, or lies on a surface other than the zero
-                // value or Climb, the target is moved to the closest normal node unless the hit
-                // rect opts out.
-                if (_navigator.LastNode == null || (_navigator.LastNode.surfaceType != 0 && _navigator.LastNode.surfaceType != NavMeshSurfaceType.Climb))
+                // If the path's last node is missing, or lies on a surface other than Normal or
+                // Climb, the target is moved to the closest normal node unless the hit rect opts
+                // out.
+                if (_navigator.LastNode == null || (_navigator.LastNode.surfaceType != NavMeshSurfaceType.Normal && _navigator.LastNode.surfaceType != NavMeshSurfaceType.Climb))
                     if ((TouchRectController.Controller == null || !TouchRectController.Controller.HitRect.IgnorPathValidate))
                         GetClosestNormalNode(_navigator.GetTargetPos().position);
 

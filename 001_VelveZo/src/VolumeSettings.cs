@@ -17,8 +17,8 @@ public class VolumeSettings : MonoBehaviour
 			// Set before the listener is added, so this value is not saved.
 			_slider.value = _sliderValue;
 			// Minimum is above zero, so the slider never reports 0.
-			_slider.minValue = 0.0001f;
-			_slider.maxValue = 1f;
+			_slider.minValue = MasterVolumeManager.SLIDER_MIN_VALUE;
+			_slider.maxValue = MasterVolumeManager.SLIDER_MAX_VALUE;
 			_slider.onValueChanged.AddListener(SetSetting);
 		}
 	}
