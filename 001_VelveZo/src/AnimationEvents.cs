@@ -53,7 +53,7 @@ public class AnimationEvents : MonoBehaviour {
         // Skipped when still, when no clips exist, or at timeScale 3 or more; volume follows the
         // square root of speed, so speed 4 gives twice the base volume.
         if(_audio == null || footsteps.possibleSounds.Count == 0 || _anim.velocity.sqrMagnitude <= 0.1f || Time.timeScale >= 3f) return;
-        float mute = footsteps.volume * Mathf.Sqrt(_anim.velocity.magnitude);
-        _audio.PlayOneShot(footsteps.possibleSounds[UnityEngine.Random.Range(0, footsteps.possibleSounds.Count)], mute);
+        float volume = footsteps.volume * Mathf.Sqrt(_anim.velocity.magnitude);
+        _audio.PlayOneShot(footsteps.possibleSounds[UnityEngine.Random.Range(0, footsteps.possibleSounds.Count)], volume);
     }
 }

@@ -75,7 +75,7 @@ public class ArithmeticNodeContent : GraphNodeContent
         return toReturn;
     }
 
-    public static string CompareTypeToString(ArithmeticType t) {
+    public static string ArithmeticTypeToString(ArithmeticType t) {
         string ret = "";
         switch (t) {
             case ArithmeticType.Sum:

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class CompoundTrigger : Trigger
 {
-    private int _score = 0;
+    private int _enteredCount = 0;
 
     private void Start()
     {
@@ -28,12 +28,12 @@ public class CompoundTrigger : Trigger
             case TriggerState.Entered:
             {
                 // Only the first child entry is forwarded; later ones just raise the count.
-                if(_score == 0)
+                if(_enteredCount == 0)
                 {
                     TriggerUsed(state);
                 }
 
-                ++_score;
+                ++_enteredCount;
                 break;
             }
 
@@ -41,14 +41,14 @@ public class CompoundTrigger : Trigger
             {
                 // Guards against an exit without a matching entry, which would drive the count
                 // negative.
-                if(_score > 0)
+                if(_enteredCount > 0)
                 {
-                    if(_score == 1)
+                    if(_enteredCount == 1)
                     {
                         TriggerUsed(state);
                     }
 
-                    --_score;
+                    --_enteredCount;
                 }
 
                 break;
@@ -57,7 +57,7 @@ public class CompoundTrigger : Trigger
             case TriggerState.Stayed:
             {
                 // Stays are forwarded only while some child is entered.
-                if(_score > 0)
+                if(_enteredCount > 0)
                 {
                     TriggerUsed(state);
                 }

@@ -332,8 +332,7 @@ public class DriveAnimationOnNavMesh : StateMachineBehaviour {
 		if( constr != null )
 		{
 			// FootIncline is 0 on stairs and 1 elsewhere.
-			float footSole = constr.isStairs ? 0.0f : 1.0f;
-			_animator.SetFloat( footInclineHash, footSole );
+			_animator.SetFloat( footInclineHash, constr.isStairs ? 0.0f : 1.0f );
 		}
 		
 		if( controlRotation && _actorRef.isControllable && !_used && !crawl )
@@ -388,10 +387,10 @@ public class DriveAnimationOnNavMesh : StateMachineBehaviour {
 			footDif.y = Mathf.MoveTowards( footDif.y, 0.0f, Mathf.Abs( footDif.z ) / 4.0f );
 			
 			// Holds the plain length of this frame's movement, not its square.
-			float sqrLength = adjustedPositionDif.magnitude;
+			float moveLength = adjustedPositionDif.magnitude;
 
 			// Flat constructs or near-zero movement ease Incline back toward 0.
-			if( ( constr != null && constr.isFlat ) || sqrLength < 0.001f )
+			if( ( constr != null && constr.isFlat ) || moveLength < 0.001f )
 			{
 				float incline = Mathf.Lerp( animator.GetFloat( inclineHash ), 0.0f, deltaTime * 15.0f );
 				
@@ -402,7 +401,7 @@ public class DriveAnimationOnNavMesh : StateMachineBehaviour {
 			{
 				// Slope angle scaled so 45° maps to 1: a rise of 0.5 over length 1 is 30°, giving
 				// 0.667.
-				float ang = Mathf.Clamp( Mathf.Asin( adjustedPositionDif.y / sqrLength ) / ( Mathf.PI * 0.25f ), -1.0f, 1.0f );
+				float ang = Mathf.Clamp( Mathf.Asin( adjustedPositionDif.y / moveLength ) / ( Mathf.PI * 0.25f ), -1.0f, 1.0f );
 				
 				float incline = Mathf.Lerp( animator.GetFloat( inclineHash ), ang, deltaTime * 12.0f );
 				

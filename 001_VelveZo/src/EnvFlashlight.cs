@@ -36,10 +36,10 @@ public class EnvFlashlight : MonoBehaviour
 	            var clone = Instantiate(gameObject);
 	            clone.transform.parent = transform.parent;
 
-	            var flashLightGO = clone.GetComponent<EnvFlashlight>();
-	            flashLightGO.IsDublicate = true;
+	            var cloneFlashlight = clone.GetComponent<EnvFlashlight>();
+	            cloneFlashlight.IsDublicate = true;
                 // The duplicate lights only the layers in this mask.
-                flashLightGO.GetComponent<Light>().cullingMask = 28;
+                cloneFlashlight.GetComponent<Light>().cullingMask = 28;
             }
 
         }

@@ -46,26 +46,26 @@ public class MainCanvas : SingletonBehaviour
 	/// </summary>
 	public Object InstantiateUI(Object prefab, Vector3 pos, Quaternion rot)
 	{
-		Object @object = null;
+		Object instance = null;
 		if (prefab == null)
 		{
 			return null;
 		}
 		if (prefab is GameObject)
 		{
-			@object = Object.Instantiate(prefab, pos, rot);
-			(@object as GameObject).transform.SetParent(base.transform, worldPositionStays: false);
+			instance = Object.Instantiate(prefab, pos, rot);
+			(instance as GameObject).transform.SetParent(base.transform, worldPositionStays: false);
 		}
 		else if (typeof(Component).IsAssignableFrom(prefab.GetType()))
 		{
-			@object = Object.Instantiate(prefab, pos, rot);
-			(@object as Component).transform.SetParent(base.transform, worldPositionStays: false);
+			instance = Object.Instantiate(prefab, pos, rot);
+			(instance as Component).transform.SetParent(base.transform, worldPositionStays: false);
 		}
 		else
 		{
-			@object = Object.Instantiate(prefab, pos, rot);
+			instance = Object.Instantiate(prefab, pos, rot);
 		}
-		return @object;
+		return instance;
 	}
 
 	/// <summary>
@@ -74,25 +74,25 @@ public class MainCanvas : SingletonBehaviour
 	/// </summary>
 	public Object InstantiateUI(Object prefab)
 	{
-		Object @object = null;
+		Object instance = null;
 		if (prefab == null)
 		{
 			return null;
 		}
 		if (prefab is GameObject)
 		{
-			@object = Object.Instantiate(prefab);
-			(@object as GameObject).transform.SetParent(base.transform, worldPositionStays: false);
+			instance = Object.Instantiate(prefab);
+			(instance as GameObject).transform.SetParent(base.transform, worldPositionStays: false);
 		}
 		else if (typeof(Component).IsAssignableFrom(prefab.GetType()))
 		{
-			@object = Object.Instantiate(prefab);
-			(@object as Component).transform.SetParent(base.transform, worldPositionStays: false);
+			instance = Object.Instantiate(prefab);
+			(instance as Component).transform.SetParent(base.transform, worldPositionStays: false);
 		}
 		else
 		{
-			@object = Object.Instantiate(prefab);
+			instance = Object.Instantiate(prefab);
 		}
-		return @object;
+		return instance;
 	}
 }

@@ -58,32 +58,30 @@ public class MapPanZoom : MonoBehaviour
 	/// </summary>
 	public void ClampPosition()
 	{
-		float x = _rect.sizeDelta.x;
-		float y = _rect.sizeDelta.y;
-		float x2 = _rect.transform.localScale.x;
-		Vector2 vector = new Vector2(x, y);
-		Vector2 zero = Vector2.zero;
-		float num = 200f;
-		float num2 = vector.x * 0.5f;
-		float num3 = vector.y * 0.5f;
-		float num4 = vector.x * 0.5f * x2 + num;
-		float num5 = vector.y * 0.5f * x2 + num;
+		Vector2 size = _rect.sizeDelta;
+		float scale = _rect.transform.localScale.x;
+		Vector2 origin = Vector2.zero;
+		float margin = 200f;
+		float halfWidth = size.x * 0.5f;
+		float halfHeight = size.y * 0.5f;
+		float limitX = size.x * 0.5f * scale + margin;
+		float limitY = size.y * 0.5f * scale + margin;
 		Vector3 anchoredPosition = _rect.anchoredPosition;
-		if (anchoredPosition.x - num2 < zero.x - num4)
+		if (anchoredPosition.x - halfWidth < origin.x - limitX)
 		{
-			anchoredPosition.x = zero.x - num4 + num2;
+			anchoredPosition.x = origin.x - limitX + halfWidth;
 		}
-		else if (anchoredPosition.x + num2 > zero.x + num4)
+		else if (anchoredPosition.x + halfWidth > origin.x + limitX)
 		{
-			anchoredPosition.x = zero.x + num4 - num2;
+			anchoredPosition.x = origin.x + limitX - halfWidth;
 		}
-		if (anchoredPosition.y - num3 < zero.y - num5)
+		if (anchoredPosition.y - halfHeight < origin.y - limitY)
 		{
-			anchoredPosition.y = zero.y - num5 + num3;
+			anchoredPosition.y = origin.y - limitY + halfHeight;
 		}
-		else if (anchoredPosition.y + num3 > zero.y + num5)
+		else if (anchoredPosition.y + halfHeight > origin.y + limitY)
 		{
-			anchoredPosition.y = zero.y + num5 - num3;
+			anchoredPosition.y = origin.y + limitY - halfHeight;
 		}
 		_rect.anchoredPosition = anchoredPosition;
 	}

@@ -96,10 +96,10 @@ public class MatchTargetAnimState : StateMachineBehaviour
 		_clipLength = clipLength;
 		foreach (MatchTiming altTiming in altTimings)
 		{
-			Actor actorPrefab = CharacterDatabase.main.GetEntry(altTiming.characterID).runtimeActor;
+			Actor runtimeActor = CharacterDatabase.main.GetEntry(altTiming.characterID).runtimeActor;
 			// Matches only when the character's live Actor and this animator's Actor are the same
 			// object.
-			if (actorPrefab != null && actorPrefab == ((Component)animator).GetComponent<Actor>())
+			if (runtimeActor != null && runtimeActor == animator.GetComponent<Actor>())
 			{
 				_matchSet = altTiming.matchSet;
 				_matchStart = altTiming.matchStart;
@@ -108,16 +108,16 @@ public class MatchTargetAnimState : StateMachineBehaviour
 				_clipLength = altTiming.clipLength;
 			}
 		}
-		_agentRef = ((Component)animator).GetComponent<NavMesh2DAgent>();
+		_agentRef = animator.GetComponent<NavMesh2DAgent>();
 		// Without a NavMesh2DAgent nothing else is set up, and OnStateUpdate returns at once.
-		if (!(_agentRef == null))
+		if (_agentRef != null)
 		{
 			_agentRef.currentSurfaceTypeAllowed = viableSurface;
 			_agentRef.SetProjectionDir(projectionDir);
 			_count = 0;
-			if (((Component)_agentRef).GetComponent<CastShadow>() != null)
+			if (_agentRef.GetComponent<CastShadow>() != null)
 			{
-				((Component)_agentRef).GetComponent<CastShadow>().Enable(enable: false);
+				_agentRef.GetComponent<CastShadow>().Enable(enable: false);
 			}
 			base.OnStateEnter(animator, stateInfo, layerIndex);
 		}
@@ -153,10 +153,10 @@ public class MatchTargetAnimState : StateMachineBehaviour
 			}
 			else if (normalizedTime >= _tweenStart && !animator.IsInTransition(0))
 			{
-				_agentRef.SetPositionFromCurrent(((Component)animator).transform.position, targetSurface, true, false, 1f, true);
+				_agentRef.SetPositionFromCurrent(animator.transform.position, targetSurface, true, false, 1f, true);
 				Debug.DrawLine(_agentRef.currentPos, _agentRef.currentPos + Vector3.up, Color.red);
-				((Component)animator).transform.position = Vector3.MoveTowards(((Component)animator).transform.position, _agentRef.currentPos, Time.deltaTime * 2f);
-				((Component)animator).transform.rotation = Quaternion.Slerp(((Component)animator).transform.rotation, _targetRot, Time.deltaTime * 7f);
+				animator.transform.position = Vector3.MoveTowards(animator.transform.position, _agentRef.currentPos, Time.deltaTime * 2f);
+				animator.transform.rotation = Quaternion.Slerp(animator.transform.rotation, _targetRot, Time.deltaTime * 7f);
 			}
 		}
 		base.OnStateMove(animator, stateInfo, layerIndex);

@@ -54,12 +54,12 @@ public class MessageScreen : MonoBehaviour
 		{
 			return;
 		}
-		bool flag = true;
+		bool shouldClose = true;
 		if (_onYes != null)
 		{
-			flag = _onYes();
+			shouldClose = _onYes();
 		}
-		if (flag)
+		if (shouldClose)
 		{
 			Destroy();
 		}
@@ -71,12 +71,12 @@ public class MessageScreen : MonoBehaviour
 		{
 			return;
 		}
-		bool flag = true;
+		bool shouldClose = true;
 		if (_onNo != null)
 		{
-			flag = _onNo();
+			shouldClose = _onNo();
 		}
-		if (flag)
+		if (shouldClose)
 		{
 			Destroy();
 		}

@@ -111,7 +111,7 @@ public class OverheadTutorial : MonoBehaviour
 	public void TriggerTutorial(string tutorialID, float height = 0.25f, string targetID = "")
 	{
 		// An unknown id is passed straight to CrossFade as the state name.
-		string text = tutorialID;
+		string stateName = tutorialID;
 		_currentTargetID = targetID;
 		if (!_tutorialUI.gameObject.activeSelf)
 		{
@@ -123,30 +123,30 @@ public class OverheadTutorial : MonoBehaviour
 			{
 				if (Application.platform == RuntimePlatform.PS4)
 				{
-					text = tutorial.ps4Animation;
+					stateName = tutorial.ps4Animation;
 				}
 				else if (Application.platform == RuntimePlatform.XboxOne)
 				{
-					text = tutorial.xboxAnimation;
+					stateName = tutorial.xboxAnimation;
 				}
 				else if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
 				{
 					if (ControlModeManager.main.controlMode == ControlMode.Touch)
 					{
-						text = tutorial.mobileAnimation;
+						stateName = tutorial.mobileAnimation;
 					}
 					else
 					{
-						text = tutorial.genericAnimation;
+						stateName = tutorial.genericAnimation;
 					}
 				}
 				else if (ControlModeManager.main.controlMode == ControlMode.KeyboardMouse)
 				{
-					text = tutorial.keyboardAnimation;
+					stateName = tutorial.keyboardAnimation;
 				}
 				else
 				{
-					text = tutorial.xboxAnimation;
+					stateName = tutorial.xboxAnimation;
 				}
 				break;
 			}
@@ -154,7 +154,7 @@ public class OverheadTutorial : MonoBehaviour
 		CurrentTutorialID = tutorialID;
 		_height = height;
 		_tutorialHeight = height;
-		_tutorialUI.CrossFade(text, 0f);
+		_tutorialUI.CrossFade(stateName, 0f);
 		_tutorialUI.SetBool("on", value: true);
 		// Reset before UpdateTargetTransform so a screen-space target can set it back to true.
 		_screenPosition = false;
@@ -171,7 +171,7 @@ public class OverheadTutorial : MonoBehaviour
 	/// </summary>
 	public void OnControlModeChanged(ControlMode newMode)
 	{
-		if (!(_tutorialUI == null))
+		if (_tutorialUI != null)
 		{
 			UpdateTargetTransform();
 			if (_tutorialUI.GetBool("on"))
@@ -191,11 +191,11 @@ public class OverheadTutorial : MonoBehaviour
 		{
 			_target = base.transform;
 		}
-		else if (TutorialTarget.Targets.TryGetValue(_currentTargetID, out var value))
+		else if (TutorialTarget.Targets.TryGetValue(_currentTargetID, out var tutorialTarget))
 		{
-			_target = value.Object;
-			_screenPosition = value.IsScreenObject;
-			if (value.BlockHightShift)
+			_target = tutorialTarget.Object;
+			_screenPosition = tutorialTarget.IsScreenObject;
+			if (tutorialTarget.BlockHightShift)
 			{
 				_height = 0f;
 			}

@@ -142,11 +142,11 @@ public class Portal : RadioTrigger
                 _links[2].UpdateLinkPositioning(triangles[0].transform.position, triangles[2].transform.position, Mathf.Clamp01(lineFillAmount));
             }
 
-            Vector3 tPos = transform.InverseTransformPoint(triangles[0].transform.position);
-            Vector3 nPos = transform.InverseTransformPoint(triangles[1].transform.position);
-            Vector3 yPos = transform.InverseTransformPoint(triangles[2].transform.position);
+            Vector3 p1 = transform.InverseTransformPoint(triangles[0].transform.position);
+            Vector3 p2 = transform.InverseTransformPoint(triangles[1].transform.position);
+            Vector3 p3 = transform.InverseTransformPoint(triangles[2].transform.position);
             // The flash sits at the centroid of the three markers, in this object's local space.
-            flash.transform.localPosition = (tPos + nPos + yPos) / 3;
+            flash.transform.localPosition = (p1 + p2 + p3) / 3;
 
             // UVs are world x/y mapped into the square bounds, so each marker samples its own spot
             // of the texture.
@@ -159,9 +159,9 @@ public class Portal : RadioTrigger
             uv3.x = Mathf.InverseLerp(_uvBounds.xMin, _uvBounds.xMax, triangles[2].transform.position.x);
             uv3.y = Mathf.InverseLerp(_uvBounds.yMin, _uvBounds.yMax, triangles[2].transform.position.y);
 
-            verts[0] = tPos;
-            verts[1] = nPos;
-            verts[2] = yPos;
+            verts[0] = p1;
+            verts[1] = p2;
+            verts[2] = p3;
             tris[0] = 0;
             tris[1] = 1;
             tris[2] = 2;

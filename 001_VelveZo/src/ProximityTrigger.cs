@@ -12,14 +12,14 @@ public class ProximityTrigger : MonoBehaviour
 	{        
         if (PlayerCharacter.main != null)
 		{
-			float floatDist = (PlayerCharacter.main.transform.position - this.transform.position).magnitude;
+			float distance = (PlayerCharacter.main.transform.position - this.transform.position).magnitude;
             // Fill is 1 at closeDist or nearer and 0 at farDist or beyond; with defaults, 5 units
             // away gives 0.5.
-            float floatCalc = 1f - UnityEngine.Mathf.Clamp01(UnityEngine.Mathf.InverseLerp(closeDist, farDist, floatDist));
+            float fill = 1f - UnityEngine.Mathf.Clamp01(UnityEngine.Mathf.InverseLerp(closeDist, farDist, distance));
 			if (triggerable != null)
 			{
 				// Pushes the fill every frame the player exists, whether or not it changed.
-				triggerable.FillUpdate(floatCalc);
+				triggerable.FillUpdate(fill);
 			}
         }
 	}

@@ -370,9 +370,9 @@ public class RadioStation : MonoBehaviour {
 		{
 			freqDiffFactor = Mathf.Clamp01(freqDiffFactor);
 
-			float distFactor = CalculateProximityFactor(freqDiffFactor, listenerPos);
+			float proximityFactor = CalculateProximityFactor(freqDiffFactor, listenerPos);
 
-			_source.volume = distFactor * volumeMultiplier;
+			_source.volume = proximityFactor * volumeMultiplier;
 			
 
 			if (_source != null && !_source.isPlaying)

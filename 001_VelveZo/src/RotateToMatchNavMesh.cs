@@ -13,11 +13,11 @@ public class RotateToMatchNavMesh : LockToNavMesh
     /// </summary>
     private void LateUpdate()
     {
-        Vector3 blendedPos = navMesh.SamplePosition(ref _posCache, transform.position + (Vector3.right * xoffset), NavMeshSurfaceType.Any, Vector3.down, true).position;
+        Vector3 aheadPos = navMesh.SamplePosition(ref _posCache, transform.position + (Vector3.right * xoffset), NavMeshSurfaceType.Any, Vector3.down, true).position;
         // Keeps z equal so the direction, and the rotation, stay in the XY plane.
-        blendedPos.z = transform.position.z;
+        aheadPos.z = transform.position.z;
 
-        Vector3 perp = Vector3.Cross(Vector3.forward, (blendedPos - transform.position).normalized);
+        Vector3 perp = Vector3.Cross(Vector3.forward, (aheadPos - transform.position).normalized);
 
         Quaternion rot = Quaternion.LookRotation(Vector3.forward, perp);
 

@@ -85,30 +85,30 @@ public class SampleAnalyzer : MonoBehaviour
 			}
 			return 0f;
 		}
-		int num = (_audio.timeSamples - delaySamples) * _currentClip.channels;
-		if (num < 0 || num >= _data.Length)
+		int sampleIndex = (_audio.timeSamples - delaySamples) * _currentClip.channels;
+		if (sampleIndex < 0 || sampleIndex >= _data.Length)
 		{
 			return 0f;
 		}
-		float num2 = _data[num];
+		float level = _data[sampleIndex];
 		// Window of plus or minus smoothness samples, read every interval-th sample. With 500 and
 		// 5, that is about 200 reads.
-		int num3 = Mathf.Max(0, num - smoothness);
-		int num4 = Mathf.Min(_data.Length - 1, num + smoothness);
-		int num5 = (num4 - num3) / interval;
-		for (int i = num3; i < num4; i += interval)
+		int windowStart = Mathf.Max(0, sampleIndex - smoothness);
+		int windowEnd = Mathf.Min(_data.Length - 1, sampleIndex + smoothness);
+		int stepCount = (windowEnd - windowStart) / interval;
+		for (int i = windowStart; i < windowEnd; i += interval)
 		{
-			num2 += Mathf.Sqrt(Mathf.Abs(_data[i]));
+			level += Mathf.Sqrt(Mathf.Abs(_data[i]));
 		}
-		num2 /= (float)num5;
+		level /= (float)stepCount;
 		// Maps the average between floor and ceiling onto 0 to 1. With 0.1 and 0.6, an average of
 		// 0.35 gives 0.5.
-		float num6 = Mathf.Clamp01(Mathf.InverseLerp(floor, ceiling, num2));
-		float num7 = num6 - _lastValue;
+		float value = Mathf.Clamp01(Mathf.InverseLerp(floor, ceiling, level));
+		float delta = value - _lastValue;
 		// The smoothed change is added, weighted by deltaWeight, so a rising level opens the mouth
 		// a little sooner.
-		_smoothDelta = Mathf.Lerp(_smoothDelta, num7, Time.deltaTime * 15f);
-		_lastValue = num6;
-		return num6 + _smoothDelta * deltaWeight;
+		_smoothDelta = Mathf.Lerp(_smoothDelta, delta, Time.deltaTime * 15f);
+		_lastValue = value;
+		return value + _smoothDelta * deltaWeight;
 	}
 }

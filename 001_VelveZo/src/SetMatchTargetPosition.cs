@@ -16,11 +16,11 @@ public class SetMatchTargetPosition : StateMachineBehaviour
 		MatchTargetAnimState[] behaviours = animator.GetBehaviours<MatchTargetAnimState>();
 		foreach (MatchTargetAnimState matchTargetAnimState in behaviours)
 		{
-			NavMesh2DAgent component = ((Component)animator).GetComponent<NavMesh2DAgent>();
-			if (component != null && component.navMesh != null)
+			NavMesh2DAgent agent = animator.GetComponent<NavMesh2DAgent>();
+			if (agent != null && agent.navMesh != null)
 			{
 				// _posCache is reused between calls as the previous sample.
-				matchTargetAnimState.SetTargetPos(component.navMesh.SamplePositionFromOldPosition(ref _posCache, component.currentPosData, ((Component)animator).transform.TransformPoint(offset), viableSurface, Vector3.zero, true, true, false).position);
+				matchTargetAnimState.SetTargetPos(agent.navMesh.SamplePositionFromOldPosition(ref _posCache, agent.currentPosData, animator.transform.TransformPoint(offset), viableSurface, Vector3.zero, true, true, false).position);
 			}
 		}
 	}

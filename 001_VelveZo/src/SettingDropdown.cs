@@ -15,9 +15,9 @@ public class SettingDropdown : MonoBehaviour {
 	/// settingName.
 	/// </summary>
 	void Start () {
-		Dropdown toggle = GetComponent<Dropdown>();
-		if (toggle!=null) {
-			toggle.options = new System.Collections.Generic.List<Dropdown.OptionData>{
+		Dropdown dropdown = GetComponent<Dropdown>();
+		if (dropdown!=null) {
+			dropdown.options = new System.Collections.Generic.List<Dropdown.OptionData>{
 				new Dropdown.OptionData("English"),
 				new Dropdown.OptionData("Français"),
 				new Dropdown.OptionData("Italiano"),
@@ -36,12 +36,12 @@ public class SettingDropdown : MonoBehaviour {
 						defaultVal = Dialog.supportedLanguages.IndexOf (curlang);
 					}
 					// A stored value always wins over the computed default.
-					toggle.value = SettingToggle.GetIntSetting (settingName, defaultVal);
+					dropdown.value = SettingToggle.GetIntSetting (settingName, defaultVal);
 
 				} else
-					toggle.value = SettingToggle.GetIntSetting (settingName, defaultState);
+					dropdown.value = SettingToggle.GetIntSetting (settingName, defaultState);
 			} else
-				toggle.value = SettingToggle.GetIntSetting (settingName, defaultState);
+				dropdown.value = SettingToggle.GetIntSetting (settingName, defaultState);
 
 		}
 	}

@@ -22,10 +22,9 @@ public abstract class SingletonBehaviour : MonoBehaviour
 
         if (main_obj == null)
         {
-            var lockObj = new GameObject(typeof(T).ToString());
-            var player = lockObj.AddComponent<T>();
+            var singletonObject = new GameObject(typeof(T).ToString());
 
-            main_obj = player;
+            main_obj = singletonObject.AddComponent<T>();
             // Only instances created here are marked play-only.
             main_obj._onlyInPlayMode = onlyInPlay;
         }

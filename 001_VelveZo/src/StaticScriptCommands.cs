@@ -509,10 +509,10 @@ public static class StaticScriptCommands
         Vector3 dest = character.GetDestination();
 
         yield return null;
-        Coroutine wat = YieldHelper.StartCoroutine(WaitAndTurn(character, locator, includeDirection));
+        Coroutine waitAndTurn = YieldHelper.StartCoroutine(WaitAndTurn(character, locator, includeDirection));
         if (wait)
         {
-            yield return wat;
+            yield return waitAndTurn;
             if (exact && character.GetDestination() == dest)
             {
                 yield return YieldHelper.StartCoroutine(MoveCharacterExactly(characterID, locator, includeDirection)); 
@@ -2022,7 +2022,7 @@ public static class StaticScriptCommands
     [CommandCategory("Oxenfree - Other")]
     public static void ShowTimestamp(Timestamp prefab, string timeString)
     {
-        ((Timestamp)(object)MainCanvas.main.InstantiateUI(prefab)).SetText(timeString);
+        ((Timestamp)MainCanvas.main.InstantiateUI(prefab)).SetText(timeString);
     }
     #endregion
 

@@ -93,15 +93,15 @@ public class TapePlayer : Trigger
 	{
 		// Unsigned angle since last frame in degrees, so either turning direction counts. 3° at
 		// deltaTime 0.0167 gives about 180°/s.
-		float num = Vector2.Angle(_inputDirection, _currentDirection);
-		float num2 = num / Time.deltaTime;
+		float angleStep = Vector2.Angle(_inputDirection, _currentDirection);
+		float turnSpeed = angleStep / Time.deltaTime;
 		// Dead zone on stick magnitude: 0.5 for controller, 3 for other modes.
-		float num3 = ((ControlModeManager.main.controlMode != ControlMode.Controller) ? 3f : 0.5f);
+		float deadZone = ((ControlModeManager.main.controlMode != ControlMode.Controller) ? 3f : 0.5f);
 		// Jumps of 89° or more in one frame are not taken as turning.
-		float num4 = 89f;
-		if (num < num4 && _inputDirection.magnitude > num3 && !_isClosed)
+		float maxAngleStep = 89f;
+		if (angleStep < maxAngleStep && _inputDirection.magnitude > deadZone && !_isClosed)
 		{
-			_currentRadialSpeed = Mathf.Lerp(_currentRadialSpeed, num2, Time.smoothDeltaTime * 2f);
+			_currentRadialSpeed = Mathf.Lerp(_currentRadialSpeed, turnSpeed, Time.smoothDeltaTime * 2f);
 		}
 		else if (_fill < 1f)
 		{
@@ -152,16 +152,16 @@ public class TapePlayer : Trigger
 		objectGlow2.intensity = _fill;
 		// Stored after use so the next frame measures change since this one.
 		_currentDirection = _inputDirection;
-		float num = (0f - _currentRadialSpeed) * Time.deltaTime;
+		float wheelStep = -_currentRadialSpeed * Time.deltaTime;
 		// Rotation under 0.01° is skipped. Small wheels turn twice as far as the main wheel.
-		if (!float.IsNaN(num) && !(Mathf.Abs(num) <= 0.01f))
+		if (!float.IsNaN(wheelStep) && !(Mathf.Abs(wheelStep) <= 0.01f))
 		{
-			wheel.Rotate(Vector3.forward, num);
-			smallWheel1.Rotate(Vector3.forward, num * 2f);
-			smallWheel2.Rotate(Vector3.forward, num * 2f);
-			physicalWheel.Rotate(Vector3.forward, num);
-			physicalSmallWheel1.Rotate(Vector3.forward, num * 2f);
-			physicalSmallWheel2.Rotate(Vector3.forward, num * 2f);
+			wheel.Rotate(Vector3.forward, wheelStep);
+			smallWheel1.Rotate(Vector3.forward, wheelStep * 2f);
+			smallWheel2.Rotate(Vector3.forward, wheelStep * 2f);
+			physicalWheel.Rotate(Vector3.forward, wheelStep);
+			physicalSmallWheel1.Rotate(Vector3.forward, wheelStep * 2f);
+			physicalSmallWheel2.Rotate(Vector3.forward, wheelStep * 2f);
 		}
 	}
 

@@ -39,24 +39,24 @@ public class VideoAspectRatioHelper : MonoBehaviour
 	public void Set()
 	{
 		_set = true;
-		float num = Screen.width;
-		float num2 = Screen.height;
-		float num3 = num / num2;
-		float num4 = 999f;
-		int num5 = 0;
+		float screenWidth = Screen.width;
+		float screenHeight = Screen.height;
+		float screenAspect = screenWidth / screenHeight;
+		float closestDifference = 999f;
+		int closestIndex = 0;
 		for (int i = 0; i < _aspectRatios.Length; i++)
 		{
-			float num6 = _aspectRatios[i].width / _aspectRatios[i].height;
-			float num7 = Mathf.Abs(num3 - num6);
-			Debug.Log("screen aspect ratio: " + num3 + "helper aspect ratio: " + num6);
-			if (num7 < num4)
+			float clipAspect = _aspectRatios[i].width / _aspectRatios[i].height;
+			float difference = Mathf.Abs(screenAspect - clipAspect);
+			Debug.Log("screen aspect ratio: " + screenAspect + "helper aspect ratio: " + clipAspect);
+			if (difference < closestDifference)
 			{
-				num4 = num7;
-				num5 = i;
+				closestDifference = difference;
+				closestIndex = i;
 			}
 		}
-		Debug.Log($"Used clip for {_aspectRatios[num5].width} by {_aspectRatios[num5].height}");
-		_videoPlayer.clip = _aspectRatios[num5].video;
+		Debug.Log($"Used clip for {_aspectRatios[closestIndex].width} by {_aspectRatios[closestIndex].height}");
+		_videoPlayer.clip = _aspectRatios[closestIndex].video;
 		// Screen-sized target with a 24-bit depth buffer. A RawImage must sit on the player's
 		// object.
 		RenderTexture renderTexture = new RenderTexture(Screen.width, Screen.height, 24, RenderTextureFormat.ARGB32);

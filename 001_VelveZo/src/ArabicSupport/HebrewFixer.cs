@@ -280,8 +280,8 @@ public class HebrewFixer {
     public static bool IsHebrewCharacter(char character) {
         // Letters alef to tav only; vowel points and other marks in the Hebrew block are not
         // counted.
-        int charJson = (int)character;
-        return (charJson >= 0x05D0 && charJson <= 0x05EA);
+        int charCode = (int)character;
+        return (charCode >= 0x05D0 && charCode <= 0x05EA);
     }
     public static bool IsPunctuation(char character)
     {

@@ -141,9 +141,9 @@ namespace VelveZo.Navigation2D {
 		public void UpdateScale() {
 			// With one node the agent is on a point, so it takes that node's scale directly.
 			if (currentInterp.Count == 1) {
-				float weight = currentInterp[0].scale;
-				_scale = weight;
-				transform.localScale = (Vector3.one * weight) * scaleMultiplier;
+				float nodeScale = currentInterp[0].scale;
+				_scale = nodeScale;
+				transform.localScale = (Vector3.one * nodeScale) * scaleMultiplier;
 			}
 			else if (currentInterp.Count == 2) {
 				float totalDist = (currentInterp[0].position - currentInterp[1].position).magnitude;
