@@ -153,8 +153,7 @@ namespace SELTEZA.UnityUtils
         {
             // OfType drops nothing in practice, since GetCustomAttributes already filters by
             // TAttribute. It only gives the result its element type.
-            List<TAttribute> attribute = fieldInfo.GetCustomAttributes(typeof(TAttribute), true).OfType<TAttribute>().ToList();
-            return attribute;
+            return fieldInfo.GetCustomAttributes(typeof(TAttribute), true).OfType<TAttribute>().ToList();
         }
 
         /// <summary>
@@ -171,8 +170,7 @@ namespace SELTEZA.UnityUtils
         /// </summary>
         public static List<TAttribute> GetAttributes<TAttribute>(this MethodInfo methodInfo) where TAttribute : Attribute
         {
-            List<TAttribute> attribute = methodInfo.GetCustomAttributes(typeof(TAttribute), true).OfType<TAttribute>().ToList();
-            return attribute;
+            return methodInfo.GetCustomAttributes(typeof(TAttribute), true).OfType<TAttribute>().ToList();
         }
 
         /// <summary>
