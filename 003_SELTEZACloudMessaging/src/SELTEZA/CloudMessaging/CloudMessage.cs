@@ -129,13 +129,13 @@ namespace SELTEZA.CloudMessaging
 
                 private static object GetValue(object instance, JsonProperty property, MemberInfo member)
                 {
-                    var propertyType   = property.DeclaringType;
+                    var declaringType  = property.DeclaringType;
                     var propertyName   = property.UnderlyingName;
 
                     switch (member.MemberType)
                     {
-                        case MemberTypes.Property: return propertyType.GetProperty(propertyName).GetValue(instance);
-                        case MemberTypes.Field:    return propertyType.GetField(propertyName).GetValue(instance);
+                        case MemberTypes.Property: return declaringType.GetProperty(propertyName).GetValue(instance);
+                        case MemberTypes.Field:    return declaringType.GetField(propertyName).GetValue(instance);
                         default: return null;
                     }
                 }
